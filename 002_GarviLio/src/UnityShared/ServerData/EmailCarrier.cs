@@ -1,0 +1,11 @@
+using System;
+
+namespace UnityShared.ServerData
+{
+	[Serializable]
+	public class EmailCarrier
+    {
+        public string emails;        
+    }
+
+}

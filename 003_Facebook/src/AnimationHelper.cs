@@ -1,0 +1,6 @@
+public class AnimationHelper
+{
+    public int Frames { get; set; }
+
+    public string Name { get; set; }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Boxing_AnimationStopper : MonoBehaviour {
+
+	public Animator  anim;
+
+	public void AnimationResetter()
+	{
+		anim.SetTrigger ("ResetWarningAnimation");
+	}
+}

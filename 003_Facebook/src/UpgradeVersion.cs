@@ -1,0 +1,16 @@
+/*
+ * Component whose Awake is empty, so attaching it has no effect.
+ */
+using UnityEngine;
+
+public class UpgradeVersion : MonoBehaviour {
+
+    private GameObject gradientbg;
+
+    private void Awake()
+    {
+       
+    }
+
+
+}

@@ -1,0 +1,68 @@
+using UnityEngine;
+
+public class button_backtoglobalmap : buttonswap {
+	void Awake(){
+		if(overallinterface.EarlReject()){
+			return;
+		}
+		base._Awake();
+		GameObject overallinterfaceObject=overallinterface.GetOver();
+		if(overallinterfaceObject==null){
+			return;
+		}
+		overall=overallinterfaceObject.GetComponent<overallinterface>();
+		
+	
+	}
+
+	void Update(){	
+		base._Update();
+		
+		if(Application.platform==RuntimePlatform.Android && Input.GetKeyUp(KeyCode.Escape)){
+		    if (UnityEngine.Input.location.status == LocationServiceStatus.Running || UnityEngine.Input.location.status == LocationServiceStatus.Initializing) {
+			    UnityEngine.Input.location.Stop();
+		    }
+		   
+			if(overallinterface.NoChallengeMap){
+				overallinterface.continue_skip_intro=false;
+				overall.OpenLastScenesUntil("game_intro");//no challengemap, to go back to story we don't care, story is used only when called back by challenge map
+			}else{
+				overall.OpenLastScenesUntil("game_gps_globalmap","game_challengemap","game_intro");	
+			}	
+		}	
+		
+	}
+	
+	override public void ButtonPressed () {
+		bool originalstate=true;
+	    if (UnityEngine.Input.location.status == LocationServiceStatus.Running || UnityEngine.Input.location.status == LocationServiceStatus.Initializing) {
+		    UnityEngine.Input.location.Stop();
+	    }
+		GameObject overallinterfaceObject=overallinterface.myself;
+		if(overallinterfaceObject==null){
+			return;
+		}
+		
+		originalstate=overallinterfaceObject.activeInHierarchy;
+		if(!originalstate){
+			overallinterfaceObject.SetActive(true);
+		}
+		overall=overallinterfaceObject.GetComponent<overallinterface>();
+		overall.LogSceneStack();
+		if(bufferme.HasKey("treasure_hunt")){
+			overallinterface qqqq=overallinterface.GetOver().GetComponent<overallinterface>();
+			qqqq.LogSceneStack();
+			overall.OpenScene("game_treasuremenu");
+		}else{
+			if(overallinterface.NoChallengeMap){
+				overallinterface.continue_skip_intro=false;
+				overall.OpenLastScenesUntil("game_intro");//no challengemap, to go back to story we don't care, story is used only when called back by challenge map
+			}else{
+				overall.OpenLastScenesUntil("game_gps_globalmap","game_challengemap","game_intro");	
+			}	
+		}
+		if(!originalstate){
+			overallinterfaceObject.SetActive(false);
+		}
+	}
+}

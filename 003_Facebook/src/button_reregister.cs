@@ -1,0 +1,9 @@
+using UnityEngine;
+public class button_reregister : buttonswap{
+	
+	
+	public override void ButtonPressed() {
+		base.ButtonPressed();
+			login_sequence.TryRegister();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class collect_endOfExplosion : MonoBehaviour {
+
+    public GameObject toDestroy;
+
+    public void DestroyExplosions() { 
+        
+    }
+
+}

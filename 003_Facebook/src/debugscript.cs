@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class debugscript : MonoBehaviour
+{
+
+void Start() {
+}
+
+void Update() {
+}
+
+}

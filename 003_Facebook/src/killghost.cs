@@ -1,0 +1,12 @@
+using UnityEngine;
+
+using Vuforia;
+
+[ExecuteInEditMode]
+
+public class killghost : MonoBehaviour {
+	
+	void Start () {
+	}
+	
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using ZXing;
+using ZXing.QrCode;
+using UnityEngine.UI;
+
+public class settoptitle : MonoBehaviour 
+{
+	void Awake () 
+	{
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using ZXing;
+using ZXing.QrCode;
+
+public class stretchhorizontal : MonoBehaviour {
+	public bool alsoTouchY=true;
+	// Use this for initialization
+	void Awake () 
+	{
+		Camera mycam=null;
+		mycam = GameObject.Find("Main Camera").GetComponent<Camera>();
+		GameObject child;
+	
+		child=Helper.FindInChildren(gameObject,"stretchchild");
+		BoxCollider coli=child.GetComponent<BoxCollider>();
+		if(coli==null)
+		{
+			child.AddComponent<BoxCollider>();
+		}
+		coli=child.GetComponent<BoxCollider>();
+		Vector3 leftbottom=mycam.ScreenToWorldPoint(Vector3.zero);
+		Vector3 righttop=mycam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
+		
+		float length=Mathf.Abs(leftbottom.x-righttop.x);
+		Vector3 origscale=gameObject.transform.localScale;
+		Vector3 newscale=transform.localScale;
+		newscale.x=(length*1.01f)/ coli.size.x;
+		if(alsoTouchY)
+		{
+			newscale.y=(length*1.01f)/ coli.size.x;
+		}
+		newscale.z=1;
+		transform.localScale=newscale;
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class whackem_hole : MonoBehaviour {
+	public bool isBeingUsed = false;
+}
