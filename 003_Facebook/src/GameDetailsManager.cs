@@ -202,7 +202,7 @@ public class GameDetailsManager : MonoBehaviour
 					DeletePressed (message.args ["id"]);
 					break;
 				case "deletegamenoredirect":
-					DeletePressed(message.args ["id"],true);
+					DeletePressed(message.args ["id"],false);
 					break;
 				case "login":
 					login_sequence.loggingcurrentgameid = bufferme.GetString ("current_gamecode");
@@ -318,7 +318,7 @@ public class GameDetailsManager : MonoBehaviour
         StaticHelper.isLoginToPlayActive = true;
 	}
 
-    public void GetGameStatus(string Id, string languagecode)
+    public void GetGameStatus(string Id, string languagecode = null)
     {
         currentgameId = new Guid(Id);
 		if (!String.IsNullOrEmpty (languagecode))
@@ -520,7 +520,7 @@ public class GameDetailsManager : MonoBehaviour
 		}
     }
 
-    public void UpdateJavascript(string type, string data)
+    public void UpdateJavascript(string type, string data = null)
     {
         string sendit;
         sendit = "MyFunc('" + type + "','" + EscapeForJavascript(data) + "')";

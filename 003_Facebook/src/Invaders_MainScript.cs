@@ -4,12 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 
-public struct AnimationHelper
-{
-    public string Name;
-    public int Frames;
-}
-
 public class Invaders_MainScript : MonoBehaviour {
 
     public GameObject Invader;

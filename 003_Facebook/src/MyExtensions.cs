@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 public static class MyExtensions
 {
-    public static string GetNamedItem_Value(this XmlAttributeCollection attributes, string name, string defaultValue)
+    public static string GetNamedItem_Value(this XmlAttributeCollection attributes, string name, string defaultValue = null)
     {
         if (attributes == null)
         {
@@ -24,7 +24,7 @@ public static class MyExtensions
         return defaultValue;
     }
 
-    public static string SelectSingleNode_InnterText(this XmlNode node, string xpath, string defaultValue)
+    public static string SelectSingleNode_InnterText(this XmlNode node, string xpath, string defaultValue = "")
     {
         XmlNode selectedNode = null;
         if(node == null)

@@ -224,7 +224,7 @@ public class ServerConnector : MonoBehaviour
 
 	private void ListRecovered(HTTPRequest request, HTTPResponse response)
 	{
-		HTTPHelper helper = overallinterface.TestInternetFailed(response, request, "[REQ_RI]");
+		HTTPHelper helper = (HTTPHelper)overallinterface.TestInternetFailed(response, request, "[REQ_RI]");
 
 		switch (helper)
 		{
@@ -316,7 +316,7 @@ public class ServerConnector : MonoBehaviour
 
 	private void OnRequestFinished(HTTPRequest request, HTTPResponse response)
 	{
-		HTTPHelper helper = overallinterface.TestInternetFailed(response, request);
+		HTTPHelper helper = (HTTPHelper)overallinterface.TestInternetFailed(response, request);
 
 		switch (helper)
 		{
@@ -632,7 +632,7 @@ public class ServerConnector : MonoBehaviour
 
 	private static void OnLeaderboardRequestFinished(HTTPRequest request, HTTPResponse response)
 	{
-		HTTPHelper helper = overallinterface.TestInternetFailed(response, request, "[LB_LE2]");
+		HTTPHelper helper = (HTTPHelper)overallinterface.TestInternetFailed(response, request, "[LB_LE2]");
 
 		switch (helper)
 		{

@@ -86,7 +86,7 @@ public class SwipingPanel : ChallengeStatus
 		for (int i = 0; i < swipingStrokes.Length; i++)
 		{
 			Rect rect;
-			if (game_challenge_SwipingPuzzle.dim == dimType._2x2)
+			if (game_challenge_SwipingPuzzle.dim == dimention.Portrait)
 				rect = new Rect(0f, (swipingStrokes.Length - i - 1) * (1f / swipingStrokes.Length), 1f, 1f / swipingStrokes.Length);
 			else
 				rect = new Rect(i * (1f / swipingStrokes.Length), 0f, 1f / swipingStrokes.Length, 1f);

@@ -102,10 +102,10 @@ public class bufferme : MonoBehaviour
         overallinterface.PlayerPrefsSave = true;
     }
 
-    public static float GetFloat(string key)
+    public static float GetFloat(string key, float defaultValue = 0f)
     {
         string str = Encrypt(key);
-        return PlayerPrefs.GetFloat(str);
+        return PlayerPrefs.GetFloat(str, defaultValue);
     }
 
     public static void SetFloat(string key, float value)

@@ -26,7 +26,7 @@ public class button_downloadgame : buttonswap
 		// Use this for initialization
 		new void Awake ()
 		{
-				base.Awake ();
+				base._Awake ();
 
 				snake = Helper.FindInChildren (gameObject, "loadersnake");
 				if (snake)
@@ -74,7 +74,7 @@ public class button_downloadgame : buttonswap
 				if (amdownloading == -1) {
 					if (game_loader.downloadsnake != null)
 						game_loader.downloadsnake.SetActive (false);
-					base.Update ();
+					base._Update ();
 						loctext.updateme = true;
 						downloadtext.text = localization.GetTextWithKey ("DOWNLOAD", false);
 						if (snake)

@@ -6,7 +6,7 @@ public class button_exitpopup : buttonswap {
 	// Update is called once per frame
 	void Update ()
 	{
-		base.Update ();
+		base._Update ();
 
 		if (Application.platform == RuntimePlatform.Android) {
 			if (Input.GetKeyUp (KeyCode.Escape)) {

@@ -44,7 +44,7 @@ public class button_facebooklogin : buttonswap {
 			NativeToolkit.FacebookInit (FacebookInited);
 
 		if (overallinterface.lastloadedlevelname != "startscreen") {
-			base.Awake ();
+			base._Awake ();
 		}
 		internet = overallinterface.GetOver ().GetComponent<checkinternet> ();
 		overall = overallinterface.GetOver ().GetComponent<overallinterface> ();

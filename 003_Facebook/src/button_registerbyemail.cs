@@ -84,7 +84,7 @@ public class button_registerbyemail : buttonswap{
 			return;
 		}
 		
-		if (ni_password.initialtext==ni_password.securetext) {
+		if (ni_password.initialtext==password.text) {
 			
 			NativeToolkit.ShowAlert(localization.GetTextWithKey("WARNINGTITLE_INPUT"), localization.GetTextWithKey("WARNINGTEXT_FILLPASSWORD"), this.DialogFinished, "Ok");
 			

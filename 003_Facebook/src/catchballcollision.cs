@@ -65,7 +65,7 @@ public class catchballcollision : MonoBehaviour {
 							alreadyhit=true;
 							CollisionHit();
 							catchenemy firedone=enemy.GetComponent<catchenemy>();
-							if(catchmainscript.gametype==catchmainscript.CatchGameType.normal)
+							if(catchmainscript.gametype==catchmainscript.CatchGameType.autoheal)
 							{
 								firedone.PersoTrigger(0.8f);
 							}

@@ -85,11 +85,11 @@ public class checkinternet : MonoBehaviour
         logger.LogText("ASKING HTML: " + checkinternet.lastrequestedindexuri, 0);
         if (debugwindow.stopdownloadhtm)
         {
-            if (!System.IO.Directory.Exists((Application.persistentDataPath + "/cacheMainLarge")))
+            if (!System.IO.Directory.Exists((Application.persistentDataPath + "/cacheWelberexLarge")))
             {
-                System.IO.Directory.CreateDirectory((Application.persistentDataPath + "/cacheMainLarge"));
+                System.IO.Directory.CreateDirectory((Application.persistentDataPath + "/cacheWelberexLarge"));
             }
-            System.IO.File.Copy(Application.persistentDataPath + "/brandfiles/dlgamelistv1.html", Application.persistentDataPath + "/cacheMainLarge/" + "dlgamelistv1.html", true);
+            System.IO.File.Copy(Application.persistentDataPath + "/brandfiles/dlgamelistv1.html", Application.persistentDataPath + "/cacheWelberexLarge/" + "dlgamelistv1.html", true);
         }
         else
         {
@@ -104,7 +104,7 @@ public class checkinternet : MonoBehaviour
             {
                 logger.LogTextWithTime("WWW HTML Received", 0);
                 var title = gamelistwebview.GetHTMLName();
-                System.IO.File.WriteAllText(Application.persistentDataPath + "/cacheMainLarge/" + title,
+                System.IO.File.WriteAllText(Application.persistentDataPath + "/cacheWelberexLarge/" + title,
                     downloadingwww.text);
                 logger.LogTextWithTime("WWW HTML Treated", 0);
             }
@@ -147,7 +147,7 @@ public class checkinternet : MonoBehaviour
             case SystemLanguage.French: language = "fr"; break;
             case SystemLanguage.German: language = "de"; break;
             case SystemLanguage.Italian: language = "it"; break;
-            case SystemLanguage.Spanish: language = "sp"; break;
+            case SystemLanguage.Spanish: language = "es"; break;
             case SystemLanguage.Russian: language = "ru"; break;
             default: language = "en"; break;
         }
@@ -323,9 +323,9 @@ public class checkinternet : MonoBehaviour
             case 0: //Received successfully
 
                 logger.LogTextWithTime("Index request positive answer", 0);
-                if (!System.IO.Directory.Exists((Application.persistentDataPath + "/cacheMainLarge")))
+                if (!System.IO.Directory.Exists((Application.persistentDataPath + "/cacheWelberexLarge")))
                 {
-                    System.IO.Directory.CreateDirectory((Application.persistentDataPath + "/cacheMainLarge"));
+                    System.IO.Directory.CreateDirectory((Application.persistentDataPath + "/cacheWelberexLarge"));
                 }
 
                 if (request.Uri.AbsoluteUri.Contains(checkinternet.prod_blob_link) || request.Uri.AbsoluteUri.Contains(checkinternet.test_blob_link))
@@ -335,7 +335,7 @@ public class checkinternet : MonoBehaviour
 
                     if (response.StatusCode == 200)
                     {
-                        System.IO.File.WriteAllText(Application.persistentDataPath + "/cacheMainLarge/" + title, response.DataAsText);
+                        System.IO.File.WriteAllText(Application.persistentDataPath + "/cacheWelberexLarge/" + title, response.DataAsText);
                         checkinternet.DownloadingHTML = false;
                         logger.LogTextWithTime("HTML Treated", 0);
                     }
@@ -345,14 +345,14 @@ public class checkinternet : MonoBehaviour
                     if (Loadfile)
                     {
                         logger.LogTextWithTime("Received Binary file:" + title, 0);
-                        System.IO.File.WriteAllBytes(Application.persistentDataPath + "/cacheMainLarge/" + title, response.Data);
+                        System.IO.File.WriteAllBytes(Application.persistentDataPath + "/cacheWelberexLarge/" + title, response.Data);
                     }
                     else
                     {
                         if (response.StatusCode == 200)
                         {
                             logger.LogTextWithTime("Received Text file:" + title, 0);
-                            System.IO.File.WriteAllText(Application.persistentDataPath + "/cacheMainLarge/" + title, response.DataAsText);
+                            System.IO.File.WriteAllText(Application.persistentDataPath + "/cacheWelberexLarge/" + title, response.DataAsText);
                         }
                     }
                 }

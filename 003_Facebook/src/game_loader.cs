@@ -621,7 +621,7 @@ public class game_loader : MonoBehaviour
 					bool flag4 = false;
 					if (StaticHelper.organizationIds != null)
 					{
-						Guid[] array = StaticHelper.organizationIds;
+						Guid[] array = StaticHelper.organizationIds.ToArray();
 						foreach (Guid guid in array)
 						{
 							if (guid.ToString().ToLower() == StaticHelper.GetGameDetailsAuthorId(bufferme.GetString("current_gamecode")).ToLower())

@@ -572,7 +572,6 @@ public class game_scrollchallengemap : MonoBehaviour
     }
     float minxlimit = -scrnwidth + this.scrnwidth;
     float maxxlimit = scrnwidth - this.scrnwidth;
-    float ylimit;
     if (minxlimit > scrollobject.transform.position.x)
     {
       minxlimit = scrollobject.transform.localPosition.x;
@@ -629,7 +628,7 @@ public class game_scrollchallengemap : MonoBehaviour
         {
           centerpointfromobj.x = maxxlimit;
         }
-        ylimit = (-scrnheightplus) * factor + scrnheight;
+        float ylimit = (-scrnheightplus) * factor + scrnheight;
         float ylimit2 = (scrnheightplus - scrnheight) * factor;
 
         if (ylimit2 < ylimit)
@@ -735,7 +734,7 @@ public class game_scrollchallengemap : MonoBehaviour
           {
             coords.x = maxxlimit;
           }
-          ylimit = (-scrnheightplus) * scale + scrnheight;
+          float ylimit = (-scrnheightplus) * scale + scrnheight;
           float ylimit2 = (scrnheightplus - scrnheight) * scale;
 
           if (ylimit2 < ylimit)

@@ -23,9 +23,11 @@ public class loadcorrespondingimage_endofgame : MonoBehaviour {
 
 		string path = Application.persistentDataPath+"/"+overallinterface._CURRENTGAME+"/"+overallinterface.currentgamerootdir+"/"+filenamegold+".png";
 		
-		path = Application.persistentDataPath+"/"+overallinterface._CURRENTGAME+"/"+overallinterface.currentgamerootdir+"/"+fallbacksilver+".png";
+		if(!File.Exists(path) && !File.Exists(path.Replace(".png",".jpg")))
+				path = Application.persistentDataPath+"/"+overallinterface._CURRENTGAME+"/"+overallinterface.currentgamerootdir+"/"+fallbacksilver+".png";
 
-		path = Application.persistentDataPath+"/"+overallinterface._CURRENTGAME+"/"+overallinterface.currentgamerootdir+"/"+fallbackbronze+".png";
+		if(!File.Exists(path) && !File.Exists(path.Replace(".png",".jpg")))
+				path = Application.persistentDataPath+"/"+overallinterface._CURRENTGAME+"/"+overallinterface.currentgamerootdir+"/"+fallbackbronze+".png";
 		
 		
 		if(!File.Exists(path)){

@@ -39,7 +39,7 @@ public class localization : MonoBehaviour {
 	{
 		RemoveExistingLanguage();
 
-		ReloadTexts(false);
+		ReloadTexts(false, Languagecode);
 	}
 
 
@@ -122,7 +122,7 @@ public class localization : MonoBehaviour {
 	private static IDictionary localizationdictionary = null;
 	private static IDictionary localizationdictionary_game = null;
 	
-	private static void ReloadTexts(bool game = false, string uselanguagecode = "en") {
+	private static void ReloadTexts(bool game = false, string uselanguagecode = null) {
 		long _indx = 0;
 		if (game) {
 			localizationdictionary_game = null;
@@ -136,8 +136,8 @@ public class localization : MonoBehaviour {
 				localizationdictionary = new Dictionary<string, string> ();
 			}
 		
-			if (StaticHelper.CurrentUserDetails != null && StaticHelper.CurrentUserDetails.LanguageCode != null) {
-					var p_languageCode = StaticHelper.CurrentUserDetails.LanguageCode;
+			if (uselanguagecode != null || (StaticHelper.CurrentUserDetails != null && StaticHelper.CurrentUserDetails.LanguageCode != null)) {
+					var p_languageCode = uselanguagecode ?? StaticHelper.CurrentUserDetails.LanguageCode;
 					switch (p_languageCode.ToLower ()) {
 					case "fr":
 						_indx = 1;

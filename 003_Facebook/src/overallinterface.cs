@@ -19,8 +19,11 @@ public class overallinterface : MonoBehaviour
     {
         fullwithborders,
         noborders,
-        fullscreen
+        fullscreen,
+        repeatinglight
     }
+
+    public enum INTERTNET { FILLED = 0, FAILED = 1, EMPTY = 2 }
 
     private static string brandstring = string.Empty;
     public static string _CURRENTGAME = "c";

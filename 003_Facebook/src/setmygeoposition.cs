@@ -14,8 +14,8 @@ public class setmygeoposition : MonoBehaviour {
 	void Update()
 	{
 		Vector3 p = WorldToTilePos(my_lon, my_lat, mnav.zoom);
-		p.x = p.x - mnav.xnullpos;
-		p.y = p.y - mnav.ynullpos;
+		p.x = (float)(p.x - mnav.xnullpos);
+		p.y = (float)(p.y - mnav.ynullpos);
 		p.x = p.x*5f;
 		p.y = p.y*5f;
 		p.z = 0;

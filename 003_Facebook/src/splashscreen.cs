@@ -67,7 +67,7 @@ public class splashscreen : MonoBehaviour
 	private void OnRequestFinished(BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response)
 	{
 		int num = (int)request.Tag;
-		switch (overallinterface.TestInternetFailed(response, request, "[INIT_GMDTL]"))
+		switch ((overallinterface.INTERTNET)overallinterface.TestInternetFailed(response, request, "[INIT_GMDTL]"))
 		{
 		case overallinterface.INTERTNET.FILLED:
 			if (response.StatusCode >= 200 && response.StatusCode < 300)
@@ -366,7 +366,7 @@ public class splashscreen : MonoBehaviour
 				localization.ChangeLanguage("it");
 				break;
 			case SystemLanguage.Spanish:
-				localization.ChangeLanguage("sp");
+				localization.ChangeLanguage("es");
 				break;
 			case SystemLanguage.Russian:
 				localization.ChangeLanguage("ru");
@@ -599,7 +599,7 @@ public class splashscreen : MonoBehaviour
 	private static void LocationOnRequestFinished(BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response)
 	{
 		locate_buffer.ForceLocalSettings();
-		switch (overallinterface.TestInternetFailed(response, request, "[LB_POS]"))
+		switch ((overallinterface.INTERTNET)overallinterface.TestInternetFailed(response, request, "[LB_POS]"))
 		{
 		case overallinterface.INTERTNET.FAILED:
 			break;

@@ -32,7 +32,7 @@ public class whackem_Spawner : MonoBehaviour {
 
 	private void Update () {
 
-		if ( !spawableObjectsCreated && gameState.GetCurrentGameState() >= whackem_GameState.GameState.Ready) {
+		if ( !spawableObjectsCreated && gameState.GetCurrentGameState() >= whackem_GameState.GameState.TapToStart) {
 			FillSpawnArrayWithSpawnableObjects ();
 			ShuffleObjectsInSpawnArray ();
 			CalculateTimeBetweenSpawns ();

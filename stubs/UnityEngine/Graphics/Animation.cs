@@ -5,17 +5,14 @@ namespace UnityEngine
 {
 	public struct AnimatorStateInfo
 	{
-		internal string stateName;
 		internal float stateLength;
 
-		public bool IsName(string name) { return stateName == name; }
 		public float length { get { return stateLength; } }
 	}
 
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
-		string state = "";
 
 		public float speed { get; set; } = 1f;
 
@@ -24,14 +21,14 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { bool v; return parameters.TryGetValue(name, out v) && v; }
 
-		public void Play(string stateName) { state = stateName ?? ""; }
+		public void Play(string stateName) { }
 
 		public void StopPlayback() { }
 
 		// No clips are known here, so every state reports a length of 1 second.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { stateName = state, stateLength = 1f };
+			return new AnimatorStateInfo { stateLength = 1f };
 		}
 	}
 

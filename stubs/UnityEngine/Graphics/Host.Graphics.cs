@@ -39,7 +39,7 @@ namespace UnityEngine
 		// The Collision that OnCollisionEnter and friends receive when the object hits `collider`.
 		public static Collision MakeCollision(Collider collider) { return new Collision(collider); }
 
-		// The Collision2D that OnCollisionEnter2D and friends receive when `otherCollider` hits `collider`.
-		public static Collision2D MakeCollision2D(Collider2D collider, Collider2D otherCollider = null) { return new Collision2D(collider, otherCollider); }
+		// The Collision2D that OnCollisionEnter2D and friends receive when the object hits `collider`.
+		public static Collision2D MakeCollision2D(Collider2D collider) { return new Collision2D(collider); }
 	}
 }

@@ -220,14 +220,9 @@ namespace UnityEngine
 
 	public class Collision2D
 	{
-		internal Collision2D(Collider2D collider, Collider2D otherCollider)
-		{
-			this.collider = collider;
-			this.otherCollider = otherCollider;
-		}
+		internal Collision2D(Collider2D collider) { this.collider = collider; }
 
 		public Collider2D collider { get; private set; }
-		public Collider2D otherCollider { get; private set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}

@@ -59,12 +59,6 @@ namespace UnityEngine
 			texture.DrawInto(rt.PixelData, w, h, px, py, (int)Math.Round(Math.Max(x0, x1)) - px, (int)Math.Round(Math.Max(y0, y1)) - py);
 		}
 
-		public static void Blit(Texture source, RenderTexture dest)
-		{
-			RenderTexture target = dest ?? RenderTexture.active;
-			if (source == null || target == null) return;
-			source.DrawInto(target.PixelData, target.width, target.height, 0, 0, target.width, target.height);
-		}
 	}
 
 	public static class GL

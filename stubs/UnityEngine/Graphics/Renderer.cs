@@ -9,7 +9,6 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 
 		// The renderer's material; like Unity, the first access gives this renderer its own copy of the shared one.
 		public Material material
@@ -18,18 +17,16 @@ namespace UnityEngine
 			{
 				if (shared == null || shared.owner != this)
 				{
-					shared = shared != null ? new Material(shared) : new Material(Shader.Find("Standard"));
+					shared = shared != null ? new Material(shared) { name = shared.name + " (Instance)" } : new Material(Shader.Find("Standard"));
 					shared.owner = this;
 				}
 				return shared;
 			}
-			set { shared = value; }
-		}
-
-		public Material sharedMaterial
-		{
-			get { return shared; }
-			set { shared = value; }
+			set
+			{
+				shared = value;
+				if (value != null) value.owner = this;
+			}
 		}
 
 		public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
@@ -59,7 +56,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
 		public bool flipY { get; set; }
 
 		internal override Bounds LocalBounds { get { return sprite != null ? sprite.bounds : new Bounds(Vector3.zero, Vector3.zero); } }

@@ -6,9 +6,9 @@ namespace UnityEngine
 {
 	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum FilterMode { Point = 0, Bilinear = 1 }
 
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Texture : Object
 	{
@@ -16,7 +16,6 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 		public Vector2 texelSize { get { return new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f); } }
 
 		// Pixels of the image, bottom row first as Unity orders them; null for textures holding no pixels.
@@ -71,7 +70,6 @@ namespace UnityEngine
 		Color32[] pixels;
 
 		public TextureFormat format { get; private set; }
-		public int mipmapCount { get; private set; }
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
@@ -80,7 +78,7 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
 		{
 			format = textureFormat;
-			Allocate(width, height, mipChain);
+			Allocate(width, height);
 		}
 
 		public override int width { get { return w; } set { throw new Exception("Texture2D width is read-only"); } }
@@ -96,17 +94,13 @@ namespace UnityEngine
 
 		bool HasAlpha { get { return format != TextureFormat.RGB24; } }
 
-		void Allocate(int width, int height, bool mipChain)
+		void Allocate(int width, int height)
 		{
 			w = Math.Max(0, width);
 			h = Math.Max(0, height);
 			pixels = new Color32[w * h];
 			if (!HasAlpha)
 				for (int i = 0; i < pixels.Length; i++) pixels[i].a = 255;
-			int m = 1;
-			if (mipChain)
-				for (int s = Math.Max(w, h); s > 1; s >>= 1) m++;
-			mipmapCount = m;
 		}
 
 		Color32 Store(Color32 c)
@@ -182,12 +176,12 @@ namespace UnityEngine
 		}
 
 		// Unity leaves the contents undefined after a resize; here they start cleared.
-		public bool Resize(int width, int height) { Allocate(width, height, mipmapCount > 1); return true; }
+		public bool Resize(int width, int height) { Allocate(width, height); return true; }
 
 		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
 		{
 			this.format = format;
-			Allocate(width, height, hasMipMap);
+			Allocate(width, height);
 			return true;
 		}
 
@@ -228,7 +222,7 @@ namespace UnityEngine
 			if (img == null || img.Data == null) return false;
 			bool png = data.Length > 3 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
 			format = png ? TextureFormat.ARGB32 : TextureFormat.RGB24;
-			Allocate(img.Width, img.Height, mipmapCount > 1);
+			Allocate(img.Width, img.Height);
 			for (int y = 0; y < h; y++)
 			{
 				int src = (h - 1 - y) * w * 4;

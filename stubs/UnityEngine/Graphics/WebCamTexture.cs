@@ -21,23 +21,16 @@ namespace UnityEngine
 
 		public static WebCamDevice[] devices { get { return hostDevices.ToArray(); } }
 
-		public WebCamTexture() : this("", 0, 0) { }
 		public WebCamTexture(string deviceName) : this(deviceName, 0, 0) { }
 
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight)
 		{
 			this.deviceName = string.IsNullOrEmpty(deviceName) && hostDevices.Count > 0 ? hostDevices[0].name : deviceName;
-			this.requestedWidth = requestedWidth;
-			this.requestedHeight = requestedHeight;
 		}
 
 		public string deviceName { get; set; }
-		public int requestedWidth { get; set; }
-		public int requestedHeight { get; set; }
 		public bool isPlaying { get { return playing; } }
 		public int videoRotationAngle { get { return 0; } }
-		public bool videoVerticallyMirrored { get { return false; } }
-		public bool didUpdateThisFrame { get { return playing && hostFrame != null; } }
 
 		// Unity reports 16x16 until the camera has delivered its first frame.
 		bool HasFrame { get { return started && hostFrame != null; } }
@@ -45,11 +38,16 @@ namespace UnityEngine
 		public override int height { get { return HasFrame ? hostFrame.height : 16; } set { } }
 		internal override Color32[] PixelData { get { return HasFrame ? hostFrame.PixelData : new Color32[16 * 16]; } }
 
+		// Plays when the host has that camera and the app holds the camera permission.
 		public void Play()
 		{
 			bool known = false;
 			foreach (WebCamDevice d in hostDevices) known |= d.name == deviceName;
-			if (!known) { Debug.LogError("Couldn't find a supported mediatype for the selected webcam"); return; }
+			if (!known || !DeviceState.cameraPermission)
+			{
+				Debug.LogError("WebCamTexture: cannot start camera '" + deviceName + "'");
+				return;
+			}
 			playing = true;
 			started = true;
 		}

@@ -1,0 +1,6 @@
+// Which default story board colour forcedefaultgametextcolor applies.
+public enum DefaultGameColors
+{
+	defaulttitlecolor,
+	defaulttextcolor
+}

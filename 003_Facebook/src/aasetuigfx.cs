@@ -1,0 +1,6 @@
+// Marks an explanation page: ExplainCanvasContentCounter counts the pages by this component.
+using UnityEngine;
+
+public class aasetuigfx : MonoBehaviour
+{
+}
