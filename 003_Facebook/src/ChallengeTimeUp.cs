@@ -44,7 +44,7 @@ public class ChallengeTimeUp:MonoBehaviour
 			overallinterface.loadedLevelname()=="game_Do" ||
 			overallinterface.loadedLevelname()=="game_challenge_Qr" ||
 			overallinterface.loadedLevelname()=="game_Question" ||
-			overallinterface.loadedLevelname()=="SwipingChallenge_JordanV3" ||
+			overallinterface.loadedLevelname()=="SwipingChallenge_MarcelV3" ||
 			overallinterface.loadedLevelname()=="game_webcamphoto"||
 			overallinterface.loadedLevelname()=="game_enteremail")
 		{

@@ -27,13 +27,13 @@ public class DetailsImageDownloaderManager : MonoBehaviour {
 		string imagePath = string.Empty;
 		// The name depends on ID, revision and the author flag, so a new revision gives a new
 		// file; for example, ID "7", revision "3" and an author image give thumb_7_3_author.jpg.
-		if (!File.Exists(Application.persistentDataPath + "/cacheBenoitLarge/thumb_" + ID + "_" + revision + (!IsAuthor ? "" : "_author") + ".jpg"))
+		if (!File.Exists(Application.persistentDataPath + "/cacheWelberexLarge/thumb_" + ID + "_" + revision + (!IsAuthor ? "" : "_author") + ".jpg"))
 		{
 			imagePath = null;
 		}
 		else
 		{
-			imagePath = Application.persistentDataPath + "/cacheBenoitLarge/thumb_" + ID + "_" + revision + (!IsAuthor ? "" : "_author") + ".jpg";
+			imagePath = Application.persistentDataPath + "/cacheWelberexLarge/thumb_" + ID + "_" + revision + (!IsAuthor ? "" : "_author") + ".jpg";
 		}
 
 		if (string.IsNullOrEmpty(imagePath))
@@ -72,7 +72,7 @@ public class DetailsImageDownloaderManager : MonoBehaviour {
 				Directory.CreateDirectory(Application.persistentDataPath + "/" + bufferme.GetString("cache"));
 				// The decoded texture is re-encoded with EncodeToJPG, so the file holds JPEG bytes
 				// whatever format the response used.
-				File.WriteAllBytes(Application.persistentDataPath + "/cacheBenoitLarge/thumb_" + ID + "_" + revision + (!IsAuthor ? "" : "_author") + ".jpg", texture.EncodeToJPG());
+				File.WriteAllBytes(Application.persistentDataPath + "/cacheWelberexLarge/thumb_" + ID + "_" + revision + (!IsAuthor ? "" : "_author") + ".jpg", texture.EncodeToJPG());
 
 				if (IsAuthor)
 					StaticHelper.SaveAuthorFileToJson(ID, revision);

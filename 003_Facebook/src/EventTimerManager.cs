@@ -137,7 +137,7 @@ public class EventTimerManager : MonoBehaviour {
 	}
 	public DateTime? GetChallengeLockTime(XmlNode challenge){
 		DateTime? returndata = null;
-		string temp = overallinterface.challenge.SelectSingleNode_InnterText("LockTime");
+		string temp = challenge.SelectSingleNode_InnterText("LockTime");
 		if (temp != string.Empty) {
 			returndata = Convert.ToDateTime(temp);
 			returndata = ((DateTime)returndata).ToLocalTime();
@@ -146,7 +146,7 @@ public class EventTimerManager : MonoBehaviour {
 	}
 	public DateTime? GetChallengeUnlockTime(XmlNode challenge){
 		DateTime? returndata = null;
-		string temp = overallinterface.challenge.SelectSingleNode_InnterText("UnlockTime");
+		string temp = challenge.SelectSingleNode_InnterText("UnlockTime");
 		if (temp != string.Empty) {
 			returndata = Convert.ToDateTime(temp);
 			returndata = ((DateTime)returndata).ToLocalTime();

@@ -468,11 +468,11 @@ public class FacebookScript : MonoBehaviour
             if(entry.Key == k2) IsLoggedInAlready = true;
             if(entry.Key == k4 )
             {
-                fbaccesstoken = entry.Value.ToString();
+                fbid = entry.Value.ToString();
             }
             if(entry.Key ==  k3  )
             {
-                fbid = entry.Value.ToString();
+                fbaccesstoken = entry.Value.ToString();
             }
         }
         bufferme.SetString("FaceBookLoginRequested", "yes");

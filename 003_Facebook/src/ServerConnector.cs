@@ -321,7 +321,7 @@ public class ServerConnector : MonoBehaviour
 		switch (helper)
 		{
 			case HTTPHelper.GOOD:
-				destroyvalidated = false;
+				destroyvalidated = true;
 				waitingforreturn = true;
 				break;
 			case HTTPHelper.WARNING:

@@ -56,6 +56,7 @@ public class cheatbuttons : MonoBehaviour {
             nsequence++;
             if (nsequence == sequence.Length)
             {
+                nsequence = 0;
                 Handheld.Vibrate();
                 if (this.tmap != null)
                 {

@@ -122,6 +122,7 @@ public class game_FillIn : MonoBehaviour
 
         if (bufferme.HasKey("button_answer"))
         {
+            bufferme.DeleteKey("button_answer");
             ButtonCheck.SetActive(false);
             Skip();
         }

@@ -55,7 +55,7 @@ public class game_challenge_Rating : ChallengeStatus
 			else
 			{
 				int.TryParse(Savedanswer, out savedAnswerInt);
-				panelStars.DisplayStars(savedAnswerInt-1);
+				panelStars.DisplayStars(savedAnswerInt);
 			}
 			StartCoroutine(EndSequence());
 		}

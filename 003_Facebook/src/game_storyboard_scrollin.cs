@@ -81,7 +81,7 @@ public class game_storyboard_scrollin : MonoBehaviour {
 			overallinterface.loadedLevelname () != "game_challenge_Qr" && 
 			overallinterface.loadedLevelname () != "game_challenge_SlidingPuzzle" && 
 			overallinterface.loadedLevelname () != "game_normalpuzzlechallenge" && 
-			overallinterface.loadedLevelname () != "SwipingChallenge_WelberexV3" &&
+			overallinterface.loadedLevelname () != "SwipingChallenge_MarcelV3" &&
 			overallinterface.loadedLevelname () == bufferme.GetString("timerscreendone_jumpto"))
 		{
 			bufferme.DeleteKey("timerscreendone_jumpto");

@@ -242,7 +242,7 @@ public class globalescenefader : MonoBehaviour
 			|| overallinterface.loadedLevelname () == "game_catchthemall"
 			|| overallinterface.loadedLevelname () == "game_multiplechoice"
 			|| overallinterface.loadedLevelname () == "game_normalpuzzlechallenge"
-			|| overallinterface.loadedLevelname () == "SwipingChallenge_WelberexV3"
+			|| overallinterface.loadedLevelname () == "SwipingChallenge_MarcelV3"
 			|| overallinterface.loadedLevelname () == "game_multiplechoiceimage"
 			|| overallinterface.loadedLevelname () == "game_webcamphoto"
 		) 
@@ -325,7 +325,7 @@ public class globalescenefader : MonoBehaviour
 			case "game_gps_targetmap": type_goaway = 1; break;
 			case "game_target_ebeacon": type_goaway = 1; break;
 
-			case "SwipingChallenge_WelberexV3": type_goaway = 6; break;
+			case "SwipingChallenge_MarcelV3": type_goaway = 6; break;
 			case "game_Do": type_goaway = 6; break; 
 			case "game_enteremail": type_goaway = 6; break;
 			case "game_Fillin": type_goaway = 6; break;

@@ -660,14 +660,14 @@ public class splashscreen : MonoBehaviour
 
 	public static void CreateEmptyHtmlFile()
 	{
-		if (!File.Exists(Application.persistentDataPath + "/cacheMainLarge/emptyhtml.html"))
+		if (!File.Exists(Application.persistentDataPath + "/cacheWelberexLarge/emptyhtml.html"))
 		{
-			if (!Directory.Exists(Application.persistentDataPath + "/cacheMainLarge"))
+			if (!Directory.Exists(Application.persistentDataPath + "/cacheWelberexLarge"))
 			{
-				Directory.CreateDirectory(Application.persistentDataPath + "/cacheMainLarge");
+				Directory.CreateDirectory(Application.persistentDataPath + "/cacheWelberexLarge");
 			}
 			string contents = "<html>\r\n</html>";
-			File.WriteAllText(Application.persistentDataPath + "/cacheMainLarge/emptyhtml.html", contents);
+			File.WriteAllText(Application.persistentDataPath + "/cacheWelberexLarge/emptyhtml.html", contents);
 		}
 	}
 

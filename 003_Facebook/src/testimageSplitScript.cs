@@ -602,7 +602,7 @@ public class testimageSplitScript : MonoBehaviour
 
             rewardScriptData dataToDisplay = new rewardScriptData(false, false);
             rewardScript.dataToDisplay = dataToDisplay;
-            playerstats.Game_EndOfChallengeStat(true);
+            playerstats.Game_EndOfChallengeStat(false);
 
             startTimedSceneDispatcher = true;
             

@@ -57,7 +57,7 @@ public class timer_display : MonoBehaviour
 		|| overallinterface.loadedLevelname() == "game_catchthemall"
 		|| overallinterface.loadedLevelname() == "game_challenge_Rating"
 		|| overallinterface.loadedLevelname() == "game_challenge_SlidingPuzzle"
-		|| overallinterface.loadedLevelname() == "SwipingChallenge_WelberexV3"
+		|| overallinterface.loadedLevelname() == "SwipingChallenge_MarcelV3"
 		|| overallinterface.loadedLevelname() == "game_multiplechoice"
 		|| overallinterface.loadedLevelname() == "game_multiplechoiceimage"
 		|| overallinterface.loadedLevelname() == "game_multiplechoicesound"

@@ -67,6 +67,7 @@ namespace LocalServer
 				{ "Location", located ? new Dictionary<string, object> { { "Latitude", lat }, { "Longitude", lon } } : null },
 				{ "PriceInfo", new Dictionary<string, object> { { "PriceLevel", "Free" } } },
 				{ "LatestRevision", 1L }, { "PublicRevision", 1L },
+				{ "Author", new Dictionary<string, object> { { "Id", "99999999-9999-9999-9999-999999999999" }, { "FirstName", "sample" }, { "LastName", "author" }, { "Description", string.Empty } } },
 			};
 		}
 

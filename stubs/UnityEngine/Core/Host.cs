@@ -180,9 +180,6 @@ namespace UnityEngine
             if (paused) PlayerPrefs.Save();
         }
 
-        /// <summary>Sends OnApplicationFocus(focus) to the scripts.</summary>
-        public static void Focus(bool focus) { Lifecycle.Broadcast("OnApplicationFocus", focus); }
-
         /// <summary>Sends OnApplicationQuit to the scripts and saves PlayerPrefs, as the player does on quitting.</summary>
         public static void Quit()
         {

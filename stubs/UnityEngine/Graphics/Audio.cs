@@ -55,8 +55,8 @@ namespace UnityEngine
 	{
 		static readonly List<AudioSource> all = new List<AudioSource>();
 
-		bool playing, paused, awoken, wasLive;
-		float oneShotLeft;
+		[NonSerialized] bool playing, paused, awoken, wasLive;
+		[NonSerialized] float oneShotLeft;
 
 		public AudioSource()
 		{
