@@ -1,13 +1,19 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using LocalServer;
 using UnityEngine;
 
 // Base of the tests that run the app's scripts: a fresh engine world and data folder per test,
-// the server stand-in started once for the run, and the app pointed at it (bufferme current_url 2).
+// the app's static fields back to their first values (as at a fresh start of the app), the server
+// stand-in started once for the run, and the app pointed at it (bufferme current_url 2).
 public abstract class AppTest : IDisposable
 {
 	static RunningServer server;
+	static List<KeyValuePair<FieldInfo, object>> appStatics;
 	protected readonly string DataFolder;
 
 	protected static RunningServer Server
@@ -25,9 +31,50 @@ public abstract class AppTest : IDisposable
 		Host.Reset();
 		DataFolder = Path.Combine(Path.GetTempPath(), "apptest_" + Guid.NewGuid().ToString("N"));
 		Host.SetDataFolder(DataFolder);
+		RestoreAppStatics();
 		Server.ToString();
 		bufferme.SetInt("current_url", 2);
 		trip_portal.AssureServer();
+	}
+
+	static void RestoreAppStatics()
+	{
+		if (appStatics == null)
+		{
+			appStatics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type type in typeof(bufferme).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!field.IsLiteral)
+						appStatics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+			return;
+		}
+		foreach (var pair in appStatics)
+		{
+			if (!pair.Key.IsInitOnly)
+				pair.Key.SetValue(null, Copy(pair.Value));
+			else if (pair.Value is IList && !(pair.Value is Array))
+			{
+				var list = (IList)pair.Key.GetValue(null);
+				list.Clear();
+				foreach (object item in (IList)pair.Value) list.Add(item);
+			}
+			else if (pair.Value is IDictionary)
+			{
+				var dictionary = (IDictionary)pair.Key.GetValue(null);
+				dictionary.Clear();
+				foreach (DictionaryEntry entry in (IDictionary)pair.Value) dictionary.Add(entry.Key, entry.Value);
+			}
+		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array) return ((Array)value).Clone();
+		if ((value is ICollection || value is IEnumerable) && !(value is string) && value.GetType().IsGenericType
+			&& value.GetType().GetConstructor(new[] { value.GetType() }) == null
+			&& value.GetType().GetConstructors().Any(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType.IsAssignableFrom(value.GetType())))
+			return Activator.CreateInstance(value.GetType(), value);
+		return value;
 	}
 
 	public virtual void Dispose()

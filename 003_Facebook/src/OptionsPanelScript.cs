@@ -7,7 +7,7 @@ public class OptionsPanelScript : MonoBehaviour {
 
     private TaltanoLinkScript script;
     public RectTransform OutsidePanel;
-    private Text ScoreText;
+    public Text ScoreText;
     public int BackgroundTextureNumber;
     public GameObject animation;
     public GameObject fixedImage;

@@ -871,7 +871,7 @@ public class ProfileEditScript : MonoBehaviour
             {
                 NOKPanel.GetComponent<showAndHide>().timer = 0;
                 NOKPanel.SetActive(true);
-                StaticHelper.LoadUserDetails();
+                StaticHelper.CurrentUserDetails = StaticHelper.LoadUserDetails();
                 PopulateProfile(false);
                 UnityEngine.Debug.Log(response.Message);
             }
@@ -880,7 +880,7 @@ public class ProfileEditScript : MonoBehaviour
         {
             NOKPanel.GetComponent<showAndHide>().timer = 0;
             NOKPanel.SetActive(true);
-            StaticHelper.LoadUserDetails();
+            StaticHelper.CurrentUserDetails = StaticHelper.LoadUserDetails();
             PopulateProfile(false);
         }
 

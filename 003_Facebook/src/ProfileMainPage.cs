@@ -58,6 +58,7 @@ public class ProfileMainPage : MonoBehaviour {
 		if (go != null) {
 			go.GetComponent<ServerConnector>().uploadAll();
 		}
+		overallinterface.RequestProfileBoards();
 
         inner_texture = new Texture2D(1, 1);
 

@@ -340,7 +340,7 @@ public class SearchOptionsScript : MonoBehaviour
                     searchgreyall.SetActive(false);
                 }
                 NativeToolkit.ShowAlert(localization.GetTextWithKey("WARNINGTITLE_INTERNET"), "Search lookup failed.", DialogFinished, "Ok");
-                gamelistwebview.webView.url = UniWebViewHelper.persistantPathURLForPath("cacheDemoLarge/index.html");
+                gamelistwebview.webView.url = UniWebViewHelper.persistantPathURLForPath("cacheWelberexLarge/index.html");
                 gamelistwebview.webView.Load();
                 gamelistwebview.webView.Show(false, UniWebViewTransitionEdge.None, 0.4f, null);
                 Helper.FindInChildren(gameObject, "Advanced Search Panel").SetActive(false);

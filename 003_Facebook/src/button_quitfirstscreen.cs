@@ -5,12 +5,12 @@ public class button_quitfirstscreen  : buttonswap{
 	public string scenetojump;
 	
 	void Awake() {
+		_Awake();
+		overall=overallinterface.GetOver().GetComponent<overallinterface>();
+		
 		if (bufferme.HasKey("newfrontend_skipstartscreen") && overall!=null) {
 			overall.OpenScene(scenetojump);
 		}
-		
-		_Awake();
-		overall=overallinterface.GetOver().GetComponent<overallinterface>();
 		
 	}
 	

@@ -2553,6 +2553,20 @@ public class overallinterface : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// Asks for the user's leaderboards (all games) and rewards list; the answers fill leaderjson and rewardsjson.
+    /// </summary>
+    public static void RequestProfileBoards()
+    {
+        string user = "?UserId=" + WWW.EscapeURL(bufferme.GetString("current_userid")) + "&BrandName=" + BrandData.BrandPreciseName;
+        HTTPRequest request = checkinternet.get(Helper.HTTP_Logger(trip_portal.BASEURL + "LeaderBoard" + user), OnLeaderboardRequestFinished);
+        checkinternet.BestHTTPHeader(request);
+        request.Send();
+        request = checkinternet.get(Helper.HTTP_Logger(trip_portal.BASEURL + "Reward/userrewardslist" + user), OnRewardRequestFinished);
+        checkinternet.BestHTTPHeader(request);
+        request.Send();
+    }
+
     private static void OnLeaderboardRequestFinished(HTTPRequest request, HTTPResponse response)
     {
         int result = overallinterface.TestInternetFailed(response, request, "[LB_LE]");

@@ -95,7 +95,7 @@ public class profilepic : MonoBehaviour
 
         pictexture = new Texture2D(width, height, TextureFormat.RGB24, false);
 
-        pictexture.ReadPixels(new Rect(a_lefttop.center.x, Screen.height - a_lefttop.center.y, height, width), 0, 0);
+        pictexture.ReadPixels(new Rect(a_lefttop.center.x, Screen.height - a_lefttop.center.y, width, height), 0, 0);
         pictexture.Apply();
 
         RenderTexture.active = prev;

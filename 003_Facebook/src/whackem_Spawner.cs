@@ -77,8 +77,11 @@ public class whackem_Spawner : MonoBehaviour {
 
 	private void SpawnObject () {
 
-		whackem_hole spawnHole = GetRandomUnusedHole ();
 		GameObject objectToSpawn = GetNextSpawnableObject ();
+		if (objectToSpawn == null) {
+			return; // spawn list used up
+		}
+		whackem_hole spawnHole = GetRandomUnusedHole ();
 
 		if (spawnHole != null) {
 			GameObject spawnedObject = (GameObject) Instantiate (spawnableObject);

@@ -184,6 +184,7 @@ namespace LocalServer
 				if (other != null && other != own)
 				{
 					conflict = true;
+					goto refused;
 				}
 				else if (!string.IsNullOrEmpty(email) && !Store.Same(email, own.Email))
 				{
@@ -200,6 +201,7 @@ namespace LocalServer
 				own.Country = V("Country") ?? own.Country;
 				if (DateTime.TryParse(V("birthdate"), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime birth)) own.Birthdate = birth;
 				store.Save();
+			refused:;
 			}
 			if (conflict)
 				await Reply.Fail(ctx, 409, "Conflict", "EmailAlreadyExists");

@@ -1,0 +1,177 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Issue 9: playing a trip (details screen, intro, storyboards, maps, targets, progress, treasure hunt).
+public class TripTests : AppTest
+{
+	static GameObject Make(string name, GameObject parent = null)
+	{
+		return GameSupport.Child(parent, name);
+	}
+
+	// The objects the game_intro scene holds for its scripts.
+	static game_intro MakeIntro()
+	{
+		bufferme.SetInt("explain_pages_displayed", 1);
+		Make("bgpicture").AddComponent<UnityEngine.UI.Image>();
+		GameObject bottom = Make("bottom_anchor");
+		GameObject play = Make("play_button", bottom);
+		play.AddComponent<button_setjumptoplayerpref>();
+		Make("quit_button", bottom);
+		Make("bluetoothroot");
+		GameObject no = Make("NoBluetoothShared");
+		Make("NoBluetoothIos", no);
+		Make("NoBluetoothAndroid", no);
+		Make("bluetooth").AddComponent<DisableWhenNoBluetooth>();
+		GameObject intro = Make("game_intro");
+		intro.SetActive(false);
+		game_intro script = intro.AddComponent<game_intro>();
+		script.playButton = play;
+		script.RedeemButton = Make("redeem");
+		intro.SetActive(true);
+		return script;
+	}
+
+	[Fact]
+	public void IntroOpensStoryboardOrMap()
+	{
+		GameSupport.MakeOverall();
+		GameSupport.Install(GameSupport.PictureGame);
+		GameSupport.Load(GameSupport.PictureGame);
+		game_intro intro = MakeIntro();
+		Assert.True(Host.RunUntil(() => File.Exists(Application.persistentDataPath + "/facebookimage.jpg"), 5));
+		Assert.Equal(GameSupport.PictureGame, bufferme.GetString("gamestarted_reboot"));
+		Assert.Equal(GameSupport.PictureGame, bufferme.GetString("crashpickupposition"));
+		intro.playButton.GetComponent<button_setjumptoplayerpref>().ButtonPressed();
+		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_storyboard", 5));
+	}
+
+	[Fact]
+	public void ProgressIsSavedAndReadBackAfterRestart()
+	{
+		GameSupport.Play(GameSupport.PictureGame);
+		Assert.Equal(1, trip_portal.ChallengeState(0));
+		Assert.Equal(1, trip_portal.ChallengeState(8));
+		bufferme.SetInt("current_challengenr", 0);
+		trip_portal.ChallengeSaveState(0);
+		trip_portal.ChallengeSetAnswer(0, "2");
+		trip_portal.ChallengeSetFlags(0, 4);
+		Assert.Equal(3, trip_portal.ChallengeState(0));
+		Assert.True(trip_portal.RetryAllowed());
+		Assert.True(trip_portal.RetryAllowed());
+		Assert.False(trip_portal.RetryAllowed());
+		Assert.True(trip_portal.Allowed2X());
+		trip_portal.Save2X(1);
+		for (int i = 1; i < 8; i++)
+		{
+			bufferme.SetInt("current_challengenr", i);
+			trip_portal.ChallengeSaveStateNotFinished(i);
+		}
+		Assert.True(GameSaver.data.RoutesFinnished[0]);
+		Assert.False(GameSaver.data.RoutesFinnished[1]);
+		Assert.True(File.Exists(GameSupport.GameFolder(GameSupport.PictureGame) + "/game.sav"));
+
+		// The next scene saves the game, a restart reads it all back.
+		SceneManager.LoadScene("game_challengemap");
+		Host.Frame();
+		Host.Reset();
+		Host.SetDataFolder(DataFolder);
+		GameSupport.Play(GameSupport.PictureGame);
+		Assert.Equal(3, trip_portal.ChallengeState(0));
+		Assert.Equal(2, trip_portal.ChallengeState(7));
+		Assert.Equal("2", trip_portal.ChallengeLoadAnswer(0));
+		Assert.Equal(4, trip_portal.ChallengeLoadFlags(0));
+		Assert.False(trip_portal.RetryAllowedTest());
+		Assert.False(trip_portal.Allowed2X());
+		Assert.True(GameSaver.data.RoutesFinnished[0]);
+		Assert.Equal(8, trip_portal.GiveFirstAvailableChallenge());
+	}
+
+	// The LocationIdentifierManualCode part: the code boxes pw1..pw4 and the edit field under the script's object.
+	static game_enterpoi MakeCodeEntry()
+	{
+		GameObject root = Make("LocationIdentifierManualCode");
+		Make("POI_Image", root).AddComponent<UnityEngine.UI.Image>();
+		Make("POI_banner", root).AddComponent<UnityEngine.UI.Image>();
+		Make("POI_background", root).AddComponent<UnityEngine.UI.Image>();
+		GameObject entry = Make("enterpoi", root);
+		entry.SetActive(false);
+		GameObject field = Make("editfield", entry);
+		field.AddComponent<TextMesh>();
+		field.AddComponent<ni_edittext>().numbersatstart = true;
+		for (int i = 1; i <= 4; i++)
+			Make("pw" + i, entry).AddComponent<tk2dSlicedSprite>();
+		game_enterpoi script = entry.AddComponent<game_enterpoi>();
+		entry.SetActive(true);
+		return script;
+	}
+
+	[Fact]
+	public void CodeEntryStartsTheChallengeOfTheCode()
+	{
+		GameSupport.Play(GameSupport.CodeGame);
+		game_enterpoi poi = MakeCodeEntry();
+		Host.Frame();
+		Host.KeyboardText = "1111";
+		Host.RunFor(0.5f);
+		tk2dSlicedSprite box = GameObject.Find("pw1").GetComponent<tk2dSlicedSprite>();
+		Assert.Equal(new Color(199f / 256f, 50f / 256f, 50f / 256f), box.color);
+		Assert.Equal(string.Empty, game_enterpoi.editfield.text);
+		Host.KeyboardText = "5678";
+		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_gps_targetmap", 3));
+		Assert.Equal(1, bufferme.GetInt("current_challengenr"));
+	}
+
+	static void Finish(int challengenr)
+	{
+		bufferme.SetInt("current_challengenr", challengenr);
+		trip_portal.ChallengeSaveState(challengenr);
+	}
+
+	[Fact]
+	public void TreasureHintsAreSpreadOverFinishedChallenges()
+	{
+		GameSupport.Play(GameSupport.GpsGame);
+		Assert.Equal(2, trip_portal.Hints_HowMany());
+		Finish(0);
+		Assert.Equal(0, trip_portal.Hints_HowManyFound());
+		Finish(1);
+		Assert.Equal(1, trip_portal.Hints_HowManyFound());
+		GameObject popup = Make("treasurepopup");
+		Make("treasureimage", popup).AddComponent<MeshRenderer>();
+		Make("treasuretitletext", popup).AddComponent<TextMesh>();
+		Assert.NotNull(trip_portal.PrepareTreasureHint(popup));
+		Assert.Equal("The treasure is close to water.", GameObject.Find("treasuretitletext").GetComponent<TextMesh>().text);
+		Finish(3);
+		Assert.Equal(1, trip_portal.Hints_HowManyFound());
+		Finish(2);
+		Assert.Equal(2, trip_portal.Hints_HowManyFound());
+		trip_portal.PrepareTreasureHint(popup);
+		Assert.Equal("Look under the oldest tree.", GameObject.Find("treasuretitletext").GetComponent<TextMesh>().text);
+	}
+
+	// A map button as game_scrollchallengemap places it: the challenge number is in its grandparent's name.
+	static game_button_selectchallenge MakeMapButton(int challengenr)
+	{
+		GameObject position = Make("challengeposition" + challengenr);
+		GameObject button = Make("button", Make("anchor", position));
+		button.AddComponent<MeshRenderer>();
+		button.AddComponent<BoxCollider>();
+		return button.AddComponent<game_button_selectchallenge>();
+	}
+
+	[Fact]
+	public void MapButtonStartsTheTappedChallenge()
+	{
+		GameSupport.Play(GameSupport.PictureGame);
+		SceneManager.LoadScene("game_challengemap");
+		Host.Frame();
+		game_button_selectchallenge button = MakeMapButton(3);
+		Host.Frame();
+		button.ButtonPressed();
+		Assert.Equal(3, bufferme.GetInt("current_challengenr"));
+		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_gps_targetmap", 3));
+	}
+}
