@@ -333,12 +333,144 @@ public class AccountProfileTests : AppTest
 		Assert.Contains(PluginHost.Dialogs, d => d.Contains(StaticHelper.GetLocText("PROFILE_FACEBOOKID_EMPTY")));
 	}
 
-	public AccountProfileTests() { Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) Console.WriteLine("STACK " + st); }; }
+	[Fact]
+	public void FriendsFromContactsAskConsentOnceAndSaveTheAddressBook()
+	{
+		Overall("profilepicture");
+		LoggedIn();
+		Contacts.AddressBook.Add(new Contact { FirstName = "Bo", LastName = "Vik", Emailes = { "bo@example.com" }, Phones = { "+3212345" } });
+		Contacts.AddressBook.Add(new Contact { FirstName = "Cy", Emailes = { "cy@example.com", "cy2@example.com" } });
+		var loaded = new System.Collections.Generic.List<string>();
+		Host.SceneBuilder = loaded.Add;
+		ProfileMainPage page = ProfilePage();
+		Host.Frame();
+
+		// Refused: nothing read, nothing opened.
+		PluginHost.DialogAnswer = (title, message, buttons) => 1;
+		page.ToFriendList();
+		Host.RunFor(0.5f);
+		Assert.Single(PluginHost.Dialogs);
+		Assert.Empty(loaded);
+		Assert.False(page.progress.activeSelf);
+		Assert.False(bufferme.HasKey("contactc_0") || bufferme.HasKey("FriendsInviteAccepted"));
+
+		PluginHost.DialogAnswer = null;
+		page.ToFriendList();
+		Assert.True(Host.RunUntil(() => loaded.Count == 1, 5));
+		Assert.Equal("Profile_Friend_List", Scene);
+		Assert.Equal(2, PluginHost.Dialogs.Count);
+		Assert.Equal(("Bo", "Vik", "bo@example.com", "+3212345"), (bufferme.GetString("FirstName_0"), bufferme.GetString("LastName_0"), bufferme.GetString("email1_0"), bufferme.GetString("Phone_0")));
+		Assert.Equal(("Cy", "cy2@example.com"), (bufferme.GetString("FirstName_1"), bufferme.GetString("email2_1")));
+		Assert.False(bufferme.HasKey("contactc_2"));
+
+		// Asked once: the next visit opens the list at once; cleared contacts are read again by the dispatcher.
+		page = ProfilePage();
+		Host.Frame();
+		page.ToFriendList();
+		Host.Frame();
+		Assert.Equal(2, loaded.Count);
+		Assert.Equal(2, PluginHost.Dialogs.Count);
+		page.ClearFriendsListLocal();
+		Assert.False(bufferme.HasKey("contactc_0") || bufferme.HasKey("FirstName_1"));
+		Contacts.AddressBook.RemoveAt(0);
+		GameObject go = new GameObject("dispatch");
+		go.SetActive(false);
+		go.AddComponent<ProfileDispatch>().progress = new GameObject("progress");
+		go.SetActive(true);
+		Assert.True(Host.RunUntil(() => loaded.Count == 3, 5));
+		Assert.Equal("Cy", bufferme.GetString("FirstName_0"));
+		Assert.False(bufferme.HasKey("contactc_1"));
+		Assert.Equal(2, PluginHost.Dialogs.Count);
+	}
+
+	const string Game = "11111111-1111-1111-1111-111111111111";
+
+	// The share screen: its waiting overlay, the message field and the Facebook script.
+	static FacebookScript ShareScreen(string message)
+	{
+		new GameObject("waitfacebookpost");
+		Add<InputField>(null, "InputField").text = message;
+		Add<Text>(null, "facebookMessagePost").text = message;
+		return new GameObject("facebook").AddComponent<FacebookScript>();
+	}
+
+	[Fact]
+	public void SharingPostsTheUploadedPictureLinkAndGoesBack()
+	{
+		overallinterface over = Overall("GameList");
+		over.OpenNextScene("facebookpost");
+		Host.Frame();
+		string id = LoggedIn();
+		// The picture a challenge took, waiting for its upload.
+		byte[] png = new Texture2D(6, 4).EncodeToPNG();
+		string folder = Path.Combine(Application.persistentDataPath, "UserPictures");
+		Directory.CreateDirectory(folder);
+		ServerConnector.lastTakenPicture = Application.persistentDataPath + "/UserPictures/" + Game + "_en_" + id + "_0.png";
+		File.WriteAllBytes(ServerConnector.lastTakenPicture, png);
+		ServerConnector.waitingForPictureUpload = true;
+		FacebookScript.data = new FacebookScriptData { SceneToJumpBackTo = "GameList" };
+		ShareScreen("Great trip");
+		button_facebookpost button = new GameObject("post").AddComponent<button_facebookpost>();
+		button.ImageToPost = new GameObject("image").AddComponent<Image>();
+		button.ImageToPost.sprite = Sprite.Create(new Texture2D(6, 4), new Rect(0, 0, 6, 4), Vector2.zero);
+
+		button.ButtonPressed();
+		Assert.True(Host.RunUntil(() => Scene == "GameList", 10));
+		PictureRecord picture;
+		lock (ServerStandIn.Store.Sync)
+			picture = ServerStandIn.Store.Data.Pictures.Last();
+		Assert.Equal(png, picture.Data);
+		Assert.Equal("Great trip #Taltano", picture.Description);
+		string post = Assert.Single(PluginHost.FacebookPosts);
+		Assert.EndsWith("https://localhost:2573/ImageView?pictureId=" + picture.Id, post);
+		Assert.Contains("Great trip #Taltano", post);
+		Assert.Empty(Directory.GetFiles(folder));
+	}
+
+	[Fact]
+	public void SharingFromARewardPopupUnlocksItsRewardUnlessCancelled()
+	{
+		overallinterface over = Overall("eog_lead");
+		LoggedIn();
+		ShareScreen("");
+		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, Game));
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "fgl.dat"), "[" + Get("GameDetails?id=" + Game) + "]");
+		bufferme.SetString("current_gamecode", Game);
+		string save = Path.Combine(Application.persistentDataPath, Game, "game.sav");
+
+		// The share-to-retry popup: a game link is posted, the retry saved, the popup closes.
+		GameObject popup = new GameObject("ShareToUnlock");
+		Add<Image>(popup, "ShareToUnlockSemi");
+		popup.AddComponent<ShareToUnlock>().PressedShare();
+		Assert.True(Host.RunUntil(() => popup == null, 10));
+		Assert.Contains("Sample Trip", Assert.Single(PluginHost.FacebookPosts));
+		Assert.EndsWith("gameid=" + Game, PluginHost.FacebookPosts[0]);
+		Assert.Contains("\"GameSaveRetry\" : \"99\"", File.ReadAllText(save));
+		ShareToUnlock.LaunchedFromPopup = false;
+		File.Delete(save);
+
+		// The double-score popup: a cancelled post changes nothing; a made one saves the 2X.
+		GameObject holder = new GameObject("eog");
+		holder.SetActive(false);
+		eog_lead eog = holder.AddComponent<eog_lead>();
+		PluginHost.FacebookUserCancels = true;
+		eog.PressedShare();
+		Host.RunFor(1f);
+		Assert.Single(PluginHost.FacebookPosts);
+		Assert.False(eog_lead.WasPosted || File.Exists(save));
+		PluginHost.FacebookUserCancels = false;
+		eog.PressedShare();
+		Assert.True(Host.RunUntil(() => eog_lead.WasPosted, 10));
+		Assert.Equal(2, PluginHost.FacebookPosts.Count);
+		Assert.Contains("\"GameSave2X\" : \"99\"", File.ReadAllText(save));
+		Assert.Equal("eog_lead", Scene);
+	}
 
 	public override void Dispose()
 	{
 		Host.RunUntil(() => Host.PendingWork == 0, 5);
 		localization.ChangeLanguage("en");
+		eog_lead.LaunchedFromPopup = eog_lead.WasPosted = ShareToUnlock.LaunchedFromPopup = ShareToUnlock.WasPosted = false;
 		base.Dispose();
 	}
 }

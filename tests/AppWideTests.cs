@@ -22,12 +22,6 @@ public class AppWideTests : AppTest
 		return Make(name, parent).AddComponent<T>();
 	}
 
-	public override void Dispose()
-	{
-		localization.ChangeLanguage("en");
-		base.Dispose();
-	}
-
 	[Fact]
 	public void ChosenLanguageChangesTheTextsShown()
 	{
@@ -80,7 +74,6 @@ public class AppWideTests : AppTest
 	[Fact]
 	public void BackStackGrowsAndUnwindsWithButtonsAndBackKey()
 	{
-		ServerConnector.requestLoadCurrentLeaderboard = false;
 		var over = AccountSupport.Overall("startscreen");
 		over.gameObject.AddComponent<ServerConnector>();
 		var jump = With<button_jumptoscene>("jump");
@@ -230,7 +223,6 @@ public class AppWideTests : AppTest
 	public void SliderStoresItsValueUnderTheChallengesKey()
 	{
 		OrthoCamera();
-		buttonswap.scrollingup = false;
 		bufferme.SetInt("current_challenge_nr", 3);
 		bufferme.SetFloat("speed3", 25f);
 		var go = Make("slider");
@@ -382,7 +374,6 @@ public class AppWideTests : AppTest
 			Assert.True(tmap.launchfader);
 		}
 		Assert.Equal(2, Host.Vibrations);
-		cheatbuttons.CheatActivation = false;
 	}
 
 	// NewStats requests received after the given one (the server keeps the last 5000 requests)
@@ -524,7 +515,6 @@ public class AppWideTests : AppTest
 	[Fact]
 	public void StartScreenSkipsAndStackRulesApply()
 	{
-		ServerConnector.requestLoadCurrentLeaderboard = false;
 		var over = AccountSupport.Overall("startscreen");
 		// once the first screen was left, it is skipped on the next start
 		Inactive<button_quitfirstscreen>("quit", b => b.scenetojump = "GameList");
@@ -537,13 +527,9 @@ public class AppWideTests : AppTest
 
 		// a brand that auto-starts a game opens its intro instead of the list
 		BrandData.AutoStartGame = "11111111-1111-1111-1111-111111111111";
-		try
-		{
-			over.OpenSceneQuick("GameList");
-			Host.Frame();
-			Assert.Equal("game_intro", SceneManager.GetActiveScene().name);
-		}
-		finally { BrandData.AutoStartGame = ""; }
+		over.OpenSceneQuick("GameList");
+		Host.Frame();
+		Assert.Equal("game_intro", SceneManager.GetActiveScene().name);
 
 		// going back "until" stops at the game list rather than passing it
 		over.StackClean();
@@ -578,7 +564,6 @@ public class AppWideTests : AppTest
 		Host.Frame();
 		Assert.Equal("login", SceneManager.GetActiveScene().name);
 		Assert.True(StaticHelper.BrandLogoutForced);
-		StaticHelper.BrandLogoutForced = false;
 
 		// the barcode sample shows a Code 128 image; the store sample opens the store page
 		var code = With<barcodeCreator>("barcode");

@@ -8,11 +8,6 @@ using static CatalogueSupport;
 // Issue 8: the game catalogue (list, page, details, download, play, delete, purchase, search, links, store).
 public class CatalogueTests : AppTest
 {
-	public CatalogueTests()
-	{
-		ResetStatics();
-	}
-
 	[Fact]
 	public void FetchCatalogue_WritesListAndAutocompleteNames_AtMostHourly()
 	{
@@ -429,5 +424,46 @@ public class CatalogueTests : AppTest
 		io_games.LoadGameAsJason(0);
 		Assert.Equal("50.8467", bufferme.GetString("current_startingpoint_latitude"));
 		Assert.Equal("4.3525", bufferme.GetString("current_startingpoint_longitude"));
+	}
+
+	[Fact]
+	public void PageCommands_RewardRedeemFetchesRewards_SearchRequestOpensPanel()
+	{
+		LogIn();
+		OpenGameList();
+		GameObject father = new GameObject("Advanced Search Panel Father");
+		GameObject panel = Child(father, "Advanced Search Panel");
+		panel.SetActive(false);
+		Send("uniwebview://searchrequest?gameId=null");
+		Assert.True(panel.activeSelf);
+		Assert.True(gamelistwebview.webView._IamHidden);
+
+		int before = Requests("Reward/userrewardslist").Count;
+		Send("uniwebview://rewardredeem?rewardId=none");
+		Assert.True(Host.RunUntil(() => ActiveScene() == "rewardredeem", 10));
+		Assert.Contains(Requests("Reward/userrewardslist").Skip(before), r => r.Contains(bufferme.GetString("current_userid")) && r.EndsWith(" 200"));
+		Assert.Equal("none", bufferme.GetString("current_rewardid"));
+	}
+
+	[Fact]
+	public void DownloadButton_SingleLanguageGameDownloadsInThatLanguage()
+	{
+		GameDetailsManager manager = OpenGameList();
+		ShowDetails(Game1);
+		bufferme.SetString("current_languagecode", string.Empty);
+		new GameObject("GameChoicePanel");
+		GameObject button = new GameObject("download");
+		button.SetActive(false);
+		GameObject text = Child(button, "text");
+		text.AddComponent<TextMesh>();
+		text.AddComponent<setloctext>().m_key = "DOWNLOAD";
+		button_downloadgame download = button.AddComponent<button_downloadgame>();
+		download.downloadItem = manager.downloadItem;
+		button.SetActive(true);
+		download.ButtonPressed();
+		Assert.Equal("en", bufferme.GetString("current_languagecode"));
+		Assert.True(Host.RunUntil(() => Directory.Exists(Path.Combine(GameFolder(Game1), Game1)), 30));
+		Assert.Contains(Game1, File.ReadAllText(Path.Combine(Application.persistentDataPath, "locallist.txt")));
+		Assert.False(GameObject.Find("GameChoicePanel"));
 	}
 }

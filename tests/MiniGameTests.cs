@@ -248,4 +248,144 @@ public class MiniGameTests : AppTest
 		Assert.Equal(whackem_GameState.GameState.End, whackem_GameState.instance.currentGameState);
 		ChallengeSupport.FinishCounter("minigame_whackem");
 		Assert.EndsWith(":15", ChallengeSupport.Saved(Whackem));
+	}
+
+	static Camera GameCamera()
+	{
+		GameObject cam = ChallengeSupport.Child(null, "Main Camera");
+		cam.tag = "MainCamera";
+		Camera c = cam.AddComponent<Camera>();
+		c.orthographic = true;
+		c.orthographicSize = 5;
+		cam.transform.position = new Vector3(0, 0, -10);
+		cam.AddComponent<AudioSource>();
+		return c;
+	}
+
+	static GameObject Sprite2D(string path, bool active, params System.Type[] components)
+	{
+		GameObject go = ChallengeSupport.Child(null, path);
+		go.AddComponent<SpriteRenderer>();
+		foreach (System.Type t in components) go.AddComponent(t);
+		go.SetActive(active);
+		return go;
+	}
+
+	static void Tap(GameObject go)
+	{
+		Host.Click(Camera.main.WorldToScreenPoint(go.transform.position));
+		Host.Frame();
+	}
+
+	// xbaill-mainscene: the ScriptContainer, the camera with its slap sound, the attacker, friendly, target and slap templates.
+	static void SlapScene()
+	{
+		Add<AudioSource>(GameCamera().name + "/SlapSound");
+		Add<Image>("Canvas/Background");
+		Add<Text>("Canvas/Score");
+		XbillMainScript main = Add<XbillMainScript>("ScriptContainer");
+		main.nastyOne = Sprite2D("nasty", false, typeof(BoxCollider2D), typeof(xbillmoveToTarget));
+		main.friendlyOne = Sprite2D("bobama", false, typeof(BoxCollider2D), typeof(xbillmoveToTarget), typeof(AudioSource));
+		main.target = Sprite2D("target", false, typeof(PolygonCollider2D), typeof(AudioSource), typeof(xbillendtrigger));
+		main.Slap = Sprite2D("SlapAnim", false, typeof(Animator));
+	}
+
+	static GameObject Attacker(string name)
+	{
+		GameObject found = null;
+		Host.RunUntil(() => (found = Object.FindObjectsOfType<xbillmoveToTarget>().Select(m => m.gameObject).FirstOrDefault(g => g.name.StartsWith(name) && g.name.Contains("Clone"))) != null, 20);
+		return found;
+	}
+
+	[Fact]
+	public void SlapScoresTappedAttackersAndWinsAt250()
+	{
+		Open(Slap, "xbaill-mainscene", SlapScene, "slap");
+		WaitLoaded();
+		Assert.Equal(2, Object.FindObjectsOfType<xbillendtrigger>().Count(t => t.name.StartsWith("target")));
+		Link.StartGame();
+		GameObject nasty = Attacker("nasty");
+		Assert.NotNull(nasty.GetComponent<xbillmoveToTarget>().target);
+		Vector3 from = nasty.transform.position;
+		Host.Frame();
+		Assert.NotEqual(from, nasty.transform.position);
+		Tap(nasty);
+		Assert.True(nasty == null);
+		Assert.Equal(4, Link.Score);
+		Host.Frame();
+		Assert.Equal("00004", GameObject.Find("Score").GetComponent<Text>().text);
+		Link.Score = 248;
+		Tap(Attacker("nasty"));
+		Assert.Equal(252, Link.Score);
+		ChallengeSupport.FinishCounter("xbaill-mainscene");
+		Assert.Equal("finished:252", ChallengeSupport.Saved(Slap));
+	}
+
+	// mavoid_main scene: the ScriptContainer with the ship "SS", the alien and friend templates, the background and the explosion.
+	static void AvoidScene()
+	{
+		GameCamera();
+		MainAvoidScript main = Add<MainAvoidScript>("ScriptContainer");
+		main.scoreText = Add<Text>("Canvas/Score");
+		main.backgrounds = new System.Collections.Generic.List<GameObject>();
+		main.spaceShip = Sprite2D("SS", true, typeof(Rigidbody2D));
+		main.spaceShip.tag = "avoid_spaceship";
+		main.spaceShip.transform.position = new Vector3(0, -3, 0);
+		main.alien = Sprite2D("alien", false, typeof(AudioSource), typeof(avoidalienscript));
+		main.Friend = Sprite2D("friend", false, typeof(AudioSource), typeof(avoidalienscript));
+		main.alien.GetComponent<avoidalienscript>().mainAvoidScript = main.Friend.GetComponent<avoidalienscript>().mainAvoidScript = main;
+		main.background = Sprite2D("background", true);
+		main.Kaboom = Sprite2D("Kaboom", false, typeof(kaboom));
+		ChallengeSupport.Child(main.Kaboom, "blast").AddComponent<SpriteRenderer>();
+	}
+
+	static void Drag(float fromX, float toX)
+	{
+		Host.SetTouches(Host.MakeTouch(0, new Vector2(fromX, 100), TouchPhase.Began));
+		Host.Frame();
+		foreach (float x in new[] { fromX, toX })
+		{
+			Host.SetTouches(Host.MakeTouch(0, new Vector2(x, 100), TouchPhase.Moved));
+			Host.Frame();
+		}
+		Host.ClearTouches();
+	}
+
+	[Fact]
+	public void AvoidScoresTimeAndFriendsUntilAnAlienHits()
+	{
+		Open(Avoid, "mavoid_main scene", AvoidScene, "avoid");
+		WaitLoaded();
+		Link.StartGame();
+		GameObject ship = GameObject.Find("SS");
+		Collider2D shipCollider = ship.GetComponent<PolygonCollider2D>();
+		Assert.False(shipCollider.isTrigger);
+		float x = ship.transform.position.x;
+		Drag(100, 300);
+		Assert.True(ship.transform.position.x > x + 0.5f, "the ship follows the finger");
+		Host.RunFor(3);
+		Assert.Equal(0, Link.Score);
+		Object.FindObjectOfType<MainAvoidScript>().SwipeToAvoidContainerTouched();
+		Host.RunFor(2.5f);
+		Assert.Equal(2, Link.Score);
+		GameObject friend = Attacker2("friend");
+		int before = Link.Score;
+		friend.SendMessage("OnTriggerEnter2D", shipCollider);
+		Assert.Equal(before + 10, Link.Score);
+		Assert.NotNull(GameObject.Find("Kaboom(Clone)"));
+		GameObject alien = Attacker2("alien");
+		Assert.True(alien.transform.position.y < 6);
+		int score = Link.Score;
+		alien.SendMessage("OnTriggerEnter2D", shipCollider);
+		Assert.True(Link.EndGameOptionsShown);
+		ChallengeSupport.FinishCounter("mavoid_main scene");
+		Assert.InRange(int.Parse(ChallengeSupport.Saved(Avoid).Split(':')[1]), score, score + 20);
+	}
+
+	static GameObject Attacker2(string name)
+	{
+		GameObject found = null;
+		Assert.True(Host.RunUntil(() => (found = Object.FindObjectsOfType<avoidalienscript>().Select(m => m.gameObject).FirstOrDefault(g => g.name.StartsWith(name) && g.name.Contains("Clone"))) != null, 90), name + " falls");
+		return found;
+	}
 }

@@ -166,12 +166,85 @@ public class TripTests : AppTest
 	public void MapButtonStartsTheTappedChallenge()
 	{
 		GameSupport.Play(GameSupport.PictureGame);
-		SceneManager.LoadScene("game_challengemap");
+		overallinterface.LoadLevel("game_challengemap");
 		Host.Frame();
 		game_button_selectchallenge button = MakeMapButton(3);
 		Host.Frame();
 		button.ButtonPressed();
 		Assert.Equal(3, bufferme.GetInt("current_challengenr"));
 		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_gps_targetmap", 3));
+	}
+
+	static void PlayEdited(string gameId, string from, string to)
+	{
+		GameSupport.MakeOverall();
+		GameSupport.Install(gameId);
+		string xml = GameSupport.GameFolder(gameId) + "/GameDefinition.xml";
+		File.WriteAllText(xml, File.ReadAllText(xml).Replace(from, to));
+		GameSupport.Load(gameId);
+	}
+
+	[Fact]
+	public void NextChallengeFollowsRouteAndGameRules()
+	{
+		PlayEdited(GameSupport.PictureGame, "AutoAdvanceToNextChallenge=\"false\"", "AutoAdvanceToNextChallenge=\"true\"");
+		Finish(0);
+		Assert.Equal(1, trip_portal.GiveMeTheNextChallenge());
+		Finish(2);
+		bufferme.SetInt("current_challengenr", 1);
+		Assert.Equal(3, trip_portal.GiveMeTheNextChallenge());
+		for (int i = 1; i < 8; i++)
+			Finish(i);
+		Assert.Equal(-1, trip_portal.GiveMeTheNextChallenge());
+		string xml = GameSupport.GameFolder(GameSupport.PictureGame) + "/GameDefinition.xml";
+		File.WriteAllText(xml, File.ReadAllText(xml).Replace("AutoAdvanceToNextRoute=\"false\"", "AutoAdvanceToNextRoute=\"true\""));
+		GameSupport.Load(GameSupport.PictureGame);
+		Assert.Equal(8, trip_portal.GiveMeTheNextChallenge());
+		bufferme.SetInt("current_challengenr", 23);
+		Assert.Equal(8, trip_portal.GiveMeTheNextChallenge());
+	}
+
+	// The objects of the game_gps_targetmap scene that game_targetmap and displaydistance look up.
+	static void MakeTargetMap()
+	{
+		GameObject anchorPrefab = Make("SpecialPanelAnchor");
+		Host.RegisterPrefab("Scene_Parts/targetmap/SpecialPanelAnchor", anchorPrefab);
+		Host.RegisterPrefab("Scene_Parts/GameBoardOverlay", new GameObject("GameBoardOverlay"));
+		Make("targetmap_canvas");
+		Make("selecticon");
+		Make("turnme", Make("GPSCamera"));
+		Make("overlayedtargetimage");
+		Make("DistanceBackground");
+		GameObject top = Make("top_anchor");
+		Make("targettext", top).AddComponent<TextMesh>();
+		GameObject textbackground = Make("textbackground", top);
+		Make("targettext", textbackground);
+		Make("textbackgroundinner", textbackground);
+		GameObject set = Make("overlay_set");
+		Make("bgpicture", set).AddComponent<MeshRenderer>();
+		Make("toplayer", set).AddComponent<MeshRenderer>();
+		Make("compass", set);
+		Make("Map").AddComponent<MapNav>();
+		Make("game_targetmap").AddComponent<game_targetmap>();
+		Make("distance").AddComponent<TextMesh>().gameObject.AddComponent<displaydistance>();
+	}
+
+	[Fact]
+	public void WalkingToTheChallengeArrives()
+	{
+		GameSupport.Play(GameSupport.GpsGame);
+		bufferme.SetInt("current_challengenr", 0);
+		overallinterface.FillInChallengeNodeFromChallengeNr(0);
+		overallinterface.LoadLevel("game_gps_targetmap");
+		Host.Frame();
+		Host.SetLocation(50.8567f, 4.3525f);
+		MakeTargetMap();
+		Host.RunFor(1f);
+		TextMesh distance = GameObject.Find("distance").GetComponent<TextMesh>();
+		Assert.Equal("1 Km", distance.text);
+		Host.SetLocation(50.8468f, 4.3525f);
+		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_storyboard", 10));
+		Assert.True(Host.Vibrations > 0);
+		Assert.Equal(1, trip_portal.ChallengeLoadFlags(0));
 	}
 }

@@ -188,6 +188,7 @@ public class ProfileDispatch : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
 
         Contacts.LoadContactList();
+        ContactsHelper.SaveContacts(Contacts.ContactsList);
         StartCoroutine(Loading());
     }
 

@@ -428,6 +428,7 @@ public class ProfileMainPage : MonoBehaviour {
 	{
         yield return new WaitForSeconds(0.01f);
 		Contacts.LoadContactList();
+		ContactsHelper.SaveContacts(Contacts.ContactsList);
 		StartCoroutine(Loading());
 	}
 

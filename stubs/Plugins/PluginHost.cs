@@ -26,7 +26,7 @@ public static class PluginHost
         set { s_GalleryFolder = value; }
     }
 
-    // NativeToolkit's Facebook sign-in: whether the user cancels, the name it reports, the posts made.
+    // NativeToolkit's Facebook sign-in: whether the user cancels (the sign-in or a post), the name it reports, the posts made.
     public static bool FacebookUserCancels;
     public static string FacebookUserName = "Test User";
     public static readonly List<string> FacebookPosts = new List<string>();

@@ -68,7 +68,7 @@ public class NativeToolkit : MonoBehaviour
         var result = new Dictionary<string, object>();
         if (PluginHost.FacebookUserCancels)
         {
-            result["cancelled"] = true;
+            result["cancelled"] = "true";
         }
         else
         {
@@ -96,6 +96,7 @@ public class NativeToolkit : MonoBehaviour
     {
         var result = new Dictionary<string, object>();
         if (s_UserId == null) result["error"] = "Not logged in";
+        else if (PluginHost.FacebookUserCancels) result["cancelled"] = "true";
         else
         {
             PluginHost.FacebookPosts.Add(caption + " | " + description + " | " + message + " | " + pictureUrl + " | " + link);
