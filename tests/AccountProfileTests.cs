@@ -470,7 +470,6 @@ public class AccountProfileTests : AppTest
 	{
 		Host.RunUntil(() => Host.PendingWork == 0, 5);
 		localization.ChangeLanguage("en");
-		eog_lead.LaunchedFromPopup = eog_lead.WasPosted = ShareToUnlock.LaunchedFromPopup = ShareToUnlock.WasPosted = false;
 		base.Dispose();
 	}
 }

@@ -530,6 +530,7 @@ public class AppWideTests : AppTest
 		over.OpenSceneQuick("GameList");
 		Host.Frame();
 		Assert.Equal("game_intro", SceneManager.GetActiveScene().name);
+		BrandData.AutoStartGame = "";
 
 		// going back "until" stops at the game list rather than passing it
 		over.StackClean();

@@ -32,9 +32,10 @@ public class BootTests : AppTest
 
 	static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
-	static bool RunUntilScene(string name, float seconds = 20f)
+	// Runs frames until the scene is showing; fails naming the scenes loaded so far.
+	void AssertReaches(string name, float seconds = 20f)
 	{
-		return Host.RunUntil(() => Scene == name, seconds);
+		Assert.True(Host.RunUntil(() => Scene == name, seconds), name + " not reached; in " + Scene + " after " + string.Join(", ", scenes));
 	}
 
 	static checkinternet Internet { get { return overallinterface.GetOver().GetComponent<checkinternet>(); } }
@@ -52,7 +53,7 @@ public class BootTests : AppTest
 	void BootTo(string firstScreen)
 	{
 		BootScenes.Boot();
-		Assert.True(RunUntilScene(firstScreen), "boot stopped in " + Scene + " (scenes: " + string.Join(", ", scenes) + ")");
+		AssertReaches(firstScreen);
 	}
 
 	// Quits and starts the app again on the same data folder (PlayerPrefs and files kept).
@@ -142,7 +143,7 @@ public class BootTests : AppTest
 			Assert.False(File.Exists(Data(Game1 + "/game.zip")));
 			Assert.Equal(1, bufferme.GetInt("explain_pages_displayed"));
 			Assert.Equal(downloads + 1, Received("CompiledGame"));
-			Assert.True(RunUntilScene("GameList"));
+			AssertReaches("GameList");
 		}
 		finally
 		{
@@ -212,7 +213,7 @@ public class BootTests : AppTest
 	{
 		BootTo("GameList");
 		overallinterface.Get_overall().OpenSceneQuick("startscreen");
-		Assert.True(RunUntilScene("startscreen"));
+		AssertReaches("startscreen");
 		Host.Frame();
 		Assert.True(GameObject.Find("registerlogin").activeSelf);
 		Assert.Null(GameObject.Find("continuelogout"));
@@ -229,9 +230,8 @@ public class BootTests : AppTest
 		Assert.False(File.Exists(Data("userdata")));
 		// Answered as reachable (the server stand-in's own answer), it fetches Account?userId and keeps it.
 		startscreen screen = UnityEngine.Object.FindObjectOfType<startscreen>();
-		BestHTTP.HTTPRequest check = null;
 		BestHTTP.HTTPResponse answer = null;
-		check = checkinternet.get(new Uri("http://localhost:2573/api/Check/Get"), (rq, rs) => answer = rs);
+		BestHTTP.HTTPRequest check = checkinternet.get(new Uri("http://localhost:2573/api/Check/Get"), (rq, rs) => answer = rs);
 		check.Send();
 		Assert.True(Host.RunUntil(() => answer != null, 5f));
 		typeof(startscreen).GetMethod("OnInternettestRequestFinished", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { check, answer });
@@ -248,6 +248,7 @@ public class BootTests : AppTest
 		// The player sends OnApplicationPause(false) just after Awake at start (Unity docs); the engine stand-in does not (see report).
 		Host.Pause(false);
 		Assert.True(Host.RunUntil(() => gamelistwebview.webView != null && gamelistwebview.webView._IamLoaded && File.Exists(Data("fgl.dat")), 15f));
+		Host.RunFor(2f); // the launch-time link check (checkinternet.CallFromXcode) finishes 1.1 s after the page loaded
 		overallinterface over = overallinterface.Get_overall();
 
 		// In a game: the crash pick-up position is saved while paused and put back on resume.
@@ -257,7 +258,7 @@ public class BootTests : AppTest
 		over.AddSceneToStack("GameList");
 		overallinterface.IamInAGame = true;
 		over.OpenSceneQuick("game_intro");
-		Assert.True(RunUntilScene("game_intro"));
+		AssertReaches("game_intro");
 		Host.Pause(true);
 		Assert.False(bufferme.HasKey("crashpickupposition"));
 		Assert.Equal(Game1, bufferme.GetString("savedcrashpickupposition"));
@@ -268,12 +269,12 @@ public class BootTests : AppTest
 		Host.Pause(false);
 		Assert.Equal(Game1, bufferme.GetString("crashpickupposition"));
 		Assert.Equal(link, Helper.Link_GetURL());
-		Assert.True(RunUntilScene("empty", 10f));
+		AssertReaches("empty", 10f);
 		Assert.Equal(1, over.n_scenenames);
 		Assert.Equal("startscreen", over.scenenames[0]);
 		Assert.Equal(1, PlayerPrefs.GetInt("universallinkurllaunch"));
 		Assert.False(bufferme.HasKey("current_gamecode"));
-		Assert.True(RunUntilScene("GameList", 10f));
+		AssertReaches("GameList", 10f);
 		// The game list handles the link: the linked game becomes the current one.
 		Assert.True(Host.RunUntil(() => bufferme.GetString("current_gamecode") == Game1, 10f));
 	}

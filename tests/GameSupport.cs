@@ -34,7 +34,6 @@ public static class GameSupport
 		over.AddComponent<checkinternet>().connected = connected;
 		over.AddComponent<bufferme>();
 		over.AddComponent<localization>();
-		over.AddComponent<EventTimerManager>();
 		overallinterface.myself = null;
 		overallinterface result = over.AddComponent<overallinterface>();
 		over.GetComponent<checkinternet>().connected = connected;

@@ -388,4 +388,331 @@ public class MiniGameTests : AppTest
 		Assert.True(Host.RunUntil(() => (found = Object.FindObjectsOfType<avoidalienscript>().Select(m => m.gameObject).FirstOrDefault(g => g.name.StartsWith(name) && g.name.Contains("Clone"))) != null, 90), name + " falls");
 		return found;
 	}
+
+	// mcollect_main scene: the ScriptContainer with the managers, ship "SS", alien/friend templates, items container and the friend-line spawner; "Boom" is the missed friend's effect.
+	static void CollectScene()
+	{
+		Camera cam = GameCamera();
+		GameObject sc = ChallengeSupport.Child(null, "ScriptContainer");
+		MainCollectScript main = sc.AddComponent<MainCollectScript>();
+		sc.AddComponent<collect_DifficultyManager>();
+		sc.AddComponent<collect_ScoreManager>();
+		sc.AddComponent<AudioSource>();
+		sc.AddComponent<Collect_Jukebox>();
+		Collect_EnemyHitEffectManager hit = sc.AddComponent<Collect_EnemyHitEffectManager>();
+		hit.enemyImageHitEffect = Add<Image>("Canvas/Hit");
+		hit.enemyHitEffectAnimator = Add<Animator>("Canvas/Hit");
+		hit.hitEnemyEffect = hit.enemyImageHitEffect.gameObject;
+		main.mainGameCamera = cam;
+		main.scoreText = Add<Text>("Canvas/Score");
+		main.backgrounds = new System.Collections.Generic.List<GameObject>();
+		main.itemsContainer = ChallengeSupport.Child(null, "Items").transform;
+		main.spaceShip = Sprite2D("SS", true, typeof(PolygonCollider2D));
+		main.background = Sprite2D("background", true, typeof(collect_fitScreen));
+		main.Kaboom = Sprite2D("Kaboom", false, typeof(collect_kaboom));
+		ChallengeSupport.Child(main.Kaboom, "blast").AddComponent<SpriteRenderer>();
+		GameObject boom = Sprite2D("Boom", false, typeof(collect_bouncebackBoomEffect));
+		collect_bouncebackBoomEffect effect = boom.GetComponent<collect_bouncebackBoomEffect>();
+		effect.mainCollectScript = main;
+		effect.explosion = Inactive("Explosion");
+		effect.explosionAnimator = effect.explosion.AddComponent<Animator>();
+		effect.cameraShake = cam.gameObject.AddComponent<collect_CameraShake>();
+		effect.cameraShake.mainGameCamera = cam;
+		effect.otherObjectsExploder = sc.AddComponent<collect_ExplodeAllObjectsInContainer>();
+		effect.otherObjectsExploder.itemsContainer = main.itemsContainer;
+		GameObject explosion = Prefab("ItemExplosion");
+		GameObject part = ChallengeSupport.Child(explosion, "Part");
+		part.AddComponent<Animator>();
+		part.AddComponent<AudioSource>();
+		part.AddComponent<collect_AnimatedExplosion_RandomExplode>();
+		effect.otherObjectsExploder.ExplosionPrefab = explosion;
+		foreach (string name in new[] { "alien", "friend" })
+		{
+			collect_alienscript item = Sprite2D(name, false, typeof(AudioSource), typeof(collect_alienscript)).GetComponent<collect_alienscript>();
+			item.mainCollectScript = main;
+			item.enemyHitEffect = hit;
+			item.specialEffectFriendExplosion = boom;
+			if (name == "alien") main.alien = item.gameObject; else main.Friend = item.gameObject;
+		}
+		main.friendLineSpawner = Add<collect_FriendLineSpawner>("FriendLine");
+		main.friendLineSpawner.mainCollect = main;
+		main.friendLineSpawner.mainCamera = cam;
+		main.friendLineSpawner.friendPrefab = main.Friend;
+		main.friendLineSpawner.itemsContainer = main.itemsContainer;
+	}
+
+	static GameObject Falling(string name)
+	{
+		GameObject found = null;
+		Assert.True(Host.RunUntil(() => (found = Object.FindObjectsOfType<collect_alienscript>().Select(m => m.gameObject).FirstOrDefault(g => g.name.StartsWith(name) && g.name.Contains("Clone") && g.GetComponent<SpriteRenderer>().enabled)) != null, 90), name + " falls");
+		Host.Frame();
+		return found;
+	}
+
+	[Fact]
+	public void CollectFriendsAddAliensSubtractAndAMissedFriendEndsIt()
+	{
+		Open(Collect, "mcollect_main scene", CollectScene, "collect");
+		WaitLoaded();
+		Link.StartGame();
+		Object.FindObjectOfType<MainCollectScript>().SwipeToAvoidContainerTouched();
+		Collider2D ship = GameObject.Find("SS").GetComponent<PolygonCollider2D>();
+		Falling("friend").SendMessage("OnTriggerEnter2D", ship);
+		Assert.Equal(3, Link.Score);
+		Falling("alien").SendMessage("OnTriggerEnter2D", ship);
+		Assert.Equal(0, Link.Score);
+		float speed = collect_DifficultyManager.instance.currentSpeedOfFallingItems;
+		Link.Score = 22;
+		Falling("friend").SendMessage("OnTriggerEnter2D", ship);
+		Host.Frame();
+		Assert.Equal("00025", GameObject.Find("Canvas/Score").GetComponent<Text>().text);
+		Assert.True(collect_DifficultyManager.instance.currentSpeedOfFallingItems > speed, "the game speeds up");
+		Assert.True(Host.RunUntil(() => GameObject.Find("Boom") != null, 60), "a missed friend explodes");
+		GameObject.Find("Boom").GetComponent<collect_bouncebackBoomEffect>().DoExplosionEffect();
+		Host.RunFor(2.2f);
+		Assert.True(Link.EndGameOptionsShown);
+		ChallengeSupport.FinishCounter("mcollect_main scene");
+		Assert.Equal("played:25", ChallengeSupport.Saved(Collect));
+	}
+
+	// FlappyTaltano_MainScene: the ScriptContainer (GlobalScript) with the bird (CollisionDetect, its BlastCircle), floors, background and obstacles.
+	static void FlapScene()
+	{
+		GlobalScript main = Add<GlobalScript>("ScriptContainer");
+		main.MyCamera = GameCamera().gameObject;
+		main.PlayItem = Sprite2D("Bird", true, typeof(Rigidbody2D), typeof(Animator), typeof(AudioSource), typeof(ParticleSystem), typeof(CollisionDetect));
+		Sprite frame = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+		frame.name = "reddragon_0";
+		main.PlayItem.GetComponent<SpriteRenderer>().sprite = frame;
+		main.PlayItem.GetComponent<CollisionDetect>().BlastCircle = ChallengeSupport.Child(main.PlayItem, "BlastCircle");
+		main.PlayItem.GetComponent<CollisionDetect>().BlastCircle.AddComponent<SpriteRenderer>();
+		main.PlayItem.GetComponent<CollisionDetect>().BlastCircle.AddComponent<AudioSource>();
+		main.TopFloor = Sprite2D("TopGround", true);
+		main.BottomFloor = Sprite2D("BottomGround", true, typeof(BoxCollider2D));
+		main.BackgroundImage = Sprite2D("Background", true);
+		main.BottomObstacle = Sprite2D("BottomObstacle", true);
+		main.TopObstacle = Sprite2D("TopObstacle", true);
+		main.CountdownText = Add<Text>("Canvas/Countdown");
+		main.ScoreText = Add<Text>("Canvas/Score");
+	}
+
+	[Fact]
+	public void FlapTapsStartTheFlightScoreGoesToTheHostAndACrashEndsIt()
+	{
+		Open(Flap, "FlappyTaltano_MainScene", FlapScene, "flap");
+		WaitLoaded();
+		Link.StartGame();
+		GameObject bird = GameObject.Find("Bird");
+		Host.Frame();
+		Assert.True(bird.GetComponent<Rigidbody2D>().isKinematic, "counts down first");
+		Assert.True(Host.RunUntil(() => !bird.GetComponent<Rigidbody2D>().isKinematic, 6), "the countdown starts the flight");
+		Assert.Equal(0, Link.Score);
+		Host.SetTouches(Host.MakeTouch(0, new Vector2(10, 10), TouchPhase.Began));
+		Host.Frame();
+		Host.ClearTouches();
+		Host.Frame();
+		Assert.False(bird.GetComponent<Rigidbody2D>().isKinematic);
+		Assert.True(bird.GetComponent<Rigidbody2D>().velocity.y > 0, "the tap flaps");
+		Host.RunFor(4.1f);
+		Assert.Equal(10, Link.Score);
+		Assert.Equal("00010", GameObject.Find("Canvas/Score").GetComponent<Text>().text);
+		Assert.NotNull(GameObject.Find("Obstacle"));
+		bird.SendMessage("OnCollisionEnter2D", Host.MakeCollision2D(GameObject.Find("BottomGround").GetComponent<BoxCollider2D>()));
+		Assert.True(bird.GetComponent<ParticleSystem>().isPlaying);
+		Assert.True(Link.IsOptionsPanelShown);
+		Host.RunFor(1.1f);
+		Assert.True(Link.EndGameOptionsShown);
+		ChallengeSupport.FinishCounter("FlappyTaltano_MainScene");
+		Assert.EndsWith(":10", ChallengeSupport.Saved(Flap));
+	}
+
+	[Fact]
+	public void OptionsPanelContinuesResetsAndSkips()
+	{
+		Open(Boxing, "minigame_Boxing", () => { });
+		WaitLoaded();
+		Link.StartGame();
+		TaltanoLinkScript first = Link;
+		first.ToggleOptions();
+		Host.Frame();
+		OptionsPanelScript options = GameObject.Find("OptionsChoicePanel").GetComponent<OptionsPanelScript>();
+		options.OnResetButtonPressed();
+		Assert.True(Host.RunUntil(() => first == null, 5), "reset reloads the scene");
+		Assert.Equal("minigame_Boxing", SceneManager.GetActiveScene().name);
+		Assert.True(Link.GameStarted, "the start screen is not shown again");
+		Link.Score = 120;
+		Link.ToggleOptions();
+		Assert.True(Link.IsOptionsPanelShown);
+		Host.Frame();
+		GameObject.Find("OptionsChoicePanel").GetComponent<OptionsPanelScript>().OnSkipButtonPressed();
+		Assert.Equal((120 + overallinterface.Score_OnFail).ToString(), ChallengeSupport.FinishCounter("minigame_Boxing"));
+		Assert.EndsWith(":120", ChallengeSupport.Saved(Boxing));
+		Assert.DoesNotContain("finished", ChallengeSupport.Saved(Boxing).Split(':')[0].Replace("notfinished", "x"));
+	}
+
+	[Fact]
+	public void SlapIsLostWhenAnAttackerReachesATarget()
+	{
+		Open(Slap, "xbaill-mainscene", SlapScene, "slap");
+		WaitLoaded();
+		Link.StartGame();
+		GameObject nasty = Attacker("nasty");
+		GameObject target = nasty.GetComponent<xbillmoveToTarget>().target;
+		Host.Frame();
+		target.SendMessage("OnTriggerEnter2D", nasty.GetComponent<BoxCollider2D>());
+		Host.Frame();
+		Assert.True(nasty == null);
+		Assert.False(Link.EndGameOptionsShown);
+		Assert.True(Host.RunUntil(() => Link.EndGameOptionsShown, 3), "the target blinks, then the game is lost");
+		ChallengeSupport.FinishCounter("xbaill-mainscene");
+		Assert.EndsWith(":0", ChallengeSupport.Saved(Slap));
+	}
+
+	// PlatformJumper54_Scene: the GameManager (start, pause) and the tagged Player with its controller, death, win and the points counter; the camera follows it.
+	static void JumperScene()
+	{
+		Camera cam = GameCamera();
+		cam.gameObject.AddComponent<AudioListener>();
+		GameObject player = Sprite2D("Player", false, typeof(Rigidbody2D), typeof(PolygonCollider2D), typeof(AudioSource));
+		player.tag = "Player";
+		PlatformJumper_PlayerController controller = player.AddComponent<PlatformJumper_PlayerController>();
+		controller.mobileControls = true;
+		controller.audioPlayer = player.GetComponent<AudioSource>();
+		PlatformJumper_PlayerDeath death = player.AddComponent<PlatformJumper_PlayerDeath>();
+		death.cam = cam;
+		death.audioPlayerOfPlayer = death.audioPlayerForGameOverSound = controller.audioPlayer;
+		death.explosionPrefab = Prefab("Explosion").transform;
+		PlatformJumper_FollowTarget follow = cam.gameObject.AddComponent<PlatformJumper_FollowTarget>();
+		follow.target = player.transform;
+		follow.y_positionOffset = 0;
+		PlatformJumper_PointsUpdater points = Add<PlatformJumper_PointsUpdater>("Canvas/Points");
+		points.player = player.transform;
+		points.txtPoints = Add<Text>("Canvas/Points");
+		PlatformJumper_PlayerWin win = player.AddComponent<PlatformJumper_PlayerWin>();
+		win.pointsUpdater = points;
+		win.audioPlayer = controller.audioPlayer;
+		win.cameraAnimation = cam.gameObject.AddComponent<Animator>();
+		GameObject gm = ChallengeSupport.Child(null, "GameManager");
+		gm.AddComponent<AudioSource>();
+		PlatformJumper_PauseGame pause = gm.AddComponent<PlatformJumper_PauseGame>();
+		pause.playerController = controller;
+		pause.platforms = ChallengeSupport.Child(null, "Platforms").transform;
+		gm.AddComponent<PlatformJumper_StartGameWhenResourcesAreLoaded>().gameObjectsToEnable = new[] { player };
+	}
+
+	[Fact]
+	public void PlatformJumperBouncesTiltsScoresHeightAndAnEnemyEndsIt()
+	{
+		Open(Jumper, "PlatformJumper54_Scene", JumperScene, "jumper");
+		WaitLoaded();
+		Link.StartGame();
+		Host.Frame();
+		GameObject player = GameObject.Find("Player");
+		Rigidbody2D body = player.GetComponent<Rigidbody2D>();
+		Host.Frame();
+		Assert.True(body.isKinematic, "waits paused");
+		GameObject.Find("GameManager").GetComponent<PlatformJumper_PauseGame>().TogglePause();
+		Host.Frame();
+		Assert.True(body.velocity.y > 0, "the first jump");
+		GameObject platform = Sprite2D("Platforms/P1", true, typeof(BoxCollider2D));
+		platform.tag = "Platform";
+		body.velocity = new Vector2(0, -3);
+		player.SendMessage("OnCollisionEnter2D", Host.MakeCollision2D(platform.GetComponent<BoxCollider2D>()));
+		Assert.True(body.velocity.y > 0, "bounces on a platform");
+		Host.SetAcceleration(new Vector3(0.5f, 0, 0));
+		Host.Frame();
+		Assert.True(body.velocity.x > 0, "tilt moves it sideways");
+		Host.SetAcceleration(Vector3.zero);
+		player.transform.position = new Vector3(0, 12.5f, 0);
+		Host.Frame();
+		Assert.Equal(48, Link.Score);
+		Assert.Equal("48", GameObject.Find("Canvas/Points").GetComponent<Text>().text);
+		Link.ToggleOptions();
+		Host.Frame();
+		Host.Frame();
+		Assert.True(body.isKinematic, "the options pause it");
+		Link.ToggleOptions();
+		Host.Frame();
+		Host.Frame();
+		Assert.False(body.isKinematic);
+		GameObject enemy = Sprite2D("Enemy", true, typeof(BoxCollider2D), typeof(PlatformJumper_KillPlayer));
+		enemy.SendMessage("OnTriggerEnter2D", player.GetComponent<PolygonCollider2D>());
+		Assert.True(Host.RunUntil(() => player == null, 2), "an enemy kills the player");
+		Assert.True(Link.EndGameOptionsShown);
+		ChallengeSupport.FinishCounter("PlatformJumper54_Scene");
+		Assert.EndsWith(":48", ChallengeSupport.Saved(Jumper));
+	}
+
+	// The find-items scene: the video player and the GameManager holding the find-item scripts, two items on the video and seven to-find slots.
+	static void FindItScene()
+	{
+		MediaPlayerCtrl video = Add<MediaPlayerCtrl>("Video");
+		video.m_bAutoPlay = false;
+		GameObject gm = ChallengeSupport.Child(null, "GameManager");
+		gm.AddComponent<ADS_FindItemInVideo_ImageDataManager>();
+		ADS_FindItemInVideo_ImageLinker linker = gm.AddComponent<ADS_FindItemInVideo_ImageLinker>();
+		linker.imageLinks = new ADS_FindItemInVideo_ImageLinker.ImageLink[2];
+		ADS_FindItemInVideo_ToSearchImagesList list = Add<ADS_FindItemInVideo_ToSearchImagesList>("Canvas/ToFind");
+		list.toSearchImages = new RectTransform[7];
+		for (int i = 0; i < 7; i++)
+			list.toSearchImages[i] = Add<Image>("Canvas/ToFind/Slot" + i).GetComponent<RectTransform>();
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject item = ChallengeSupport.Child(null, "Canvas/Items/Item" + i);
+			item.AddComponent<RectTransform>();
+			Inactive("Canvas/Items/Item" + i + "/Found");
+			linker.imageLinks[i] = new ADS_FindItemInVideo_ImageLinker.ImageLink(item, list.toSearchImages[i].gameObject);
+		}
+		ADS_FindItemInVideo_LoadDataFromTALTANO load = gm.AddComponent<ADS_FindItemInVideo_LoadDataFromTALTANO>();
+		load.mediaPlayer = video;
+		load.imageDataManager = gm.GetComponent<ADS_FindItemInVideo_ImageDataManager>();
+		load.companyLogo = Add<Image>("Canvas/Logo");
+		gm.AddComponent<ADS_FindItemInVideo_DisplayManager>().mediaPlayer = video;
+		load.contentSetup = gm.AddComponent<ADS_FindItemInVideo_SetupContent>();
+		load.contentSetup.mediaPlayer = video;
+		gm.AddComponent<ADS_FindItemInVideo_TapOnObject>().toSearchImagesList = list;
+		gm.AddComponent<ADS_FindItemInVideo_ImageHasNotBeenFound>();
+		gm.AddComponent<ADS_FindItemInVideo_PointsManager>().pointsText = Add<Text>("Canvas/Points");
+		gm.AddComponent<ADS_FindItemInVideo_TappedWrong>();
+		gm.AddComponent<ADS_FindItemInVideo_PauseManager>().mediaPlayer = video;
+		ADS_FindItemInVideo_Timer timer = gm.AddComponent<ADS_FindItemInVideo_Timer>();
+		timer.mediaPlayer = video;
+		timer.timerLine = Add<Image>("Canvas/TimerLine").GetComponent<RectTransform>();
+		ADS_FindItemInVideo_EndGame end = gm.AddComponent<ADS_FindItemInVideo_EndGame>();
+		end.mainPanel = ChallengeSupport.Child(null, "Canvas");
+		end.optionsPanelScript = Link.OptionsChoicePanel.GetComponent<OptionsPanelScript>();
+	}
+
+	[Fact]
+	public void FindItemsShowsItemsAlongTheVideoAndEndsWithIt()
+	{
+		Open(FindIt, "ADS_FindItemInVideo", FindItScene, "findit");
+		WaitLoaded();
+		Link.StartGame();
+		GameObject gm = GameObject.Find("GameManager");
+		Assert.True(Host.RunUntil(() => gm.GetComponent<ADS_FindItemInVideo_LoadDataFromTALTANO>().contentLoaded, 5));
+		MediaPlayerCtrl video = GameObject.Find("Video").GetComponent<MediaPlayerCtrl>();
+		Assert.EndsWith("MiniGames/Video.mp4", video.m_strFileName);
+		gm.GetComponent<ADS_FindItemInVideo_SetupContent>().StartCreatingContentAndStartVideo();
+		gm.GetComponent<ADS_FindItemInVideo_SetupContent>().SetTapToStartTappedToTrue();
+		gm.GetComponent<ADS_FindItemInVideo_EndGame>().TapToStartPanelTapped();
+		GameObject item = GameObject.Find("Canvas/Items").transform.GetChild(0).gameObject;
+		Host.Frame();
+		Host.Frame();
+		Assert.False(item.activeSelf, "hidden before its time");
+		Assert.True(Host.RunUntil(() => video.GetSeekPosition() >= 1100, 5));
+		Assert.True(item.activeSelf, "shown at its time");
+		gm.GetComponent<ADS_FindItemInVideo_TapOnObject>().UserTappedOnImageItem(0);
+		gm.GetComponent<ADS_FindItemInVideo_TapOnObject>().UserTappedOnImageItem(0);
+		Assert.Equal(250, Link.Score);
+		Assert.True(item.transform.GetChild(0).gameObject.activeSelf);
+		gm.GetComponent<ADS_FindItemInVideo_TappedWrong>().UserTappedWrong();
+		Assert.Equal(325, Link.Score);
+		Assert.Equal("325", GameObject.Find("Canvas/Points").GetComponent<Text>().text);
+		Assert.True(Host.RunUntil(() => video.GetSeekPosition() >= 3100, 5));
+		Assert.False(item.activeSelf, "hidden after its time");
+		Assert.True(Host.RunUntil(() => Link.EndGameOptionsShown, 15), "the end of the video ends the game");
+		ChallengeSupport.FinishCounter("ADS_FindItemInVideo");
+		Assert.EndsWith(":325", ChallengeSupport.Saved(FindIt));
+	}
 }

@@ -112,7 +112,7 @@ public class TripTests : AppTest
 	public void CodeEntryStartsTheChallengeOfTheCode()
 	{
 		GameSupport.Play(GameSupport.CodeGame);
-		game_enterpoi poi = MakeCodeEntry();
+		MakeCodeEntry();
 		Host.Frame();
 		Host.KeyboardText = "1111";
 		Host.RunFor(0.5f);
@@ -165,7 +165,7 @@ public class TripTests : AppTest
 	[Fact]
 	public void MapButtonStartsTheTappedChallenge()
 	{
-		GameSupport.Play(GameSupport.PictureGame);
+		GameSupport.Play(GameSupport.PictureGame).gameObject.AddComponent<EventTimerManager>();
 		overallinterface.LoadLevel("game_challengemap");
 		Host.Frame();
 		game_button_selectchallenge button = MakeMapButton(3);
@@ -211,8 +211,11 @@ public class TripTests : AppTest
 		Host.RegisterPrefab("Scene_Parts/targetmap/SpecialPanelAnchor", anchorPrefab);
 		Host.RegisterPrefab("Scene_Parts/GameBoardOverlay", new GameObject("GameBoardOverlay"));
 		Make("targetmap_canvas");
-		Make("selecticon");
-		Make("turnme", Make("GPSCamera"));
+		Make("smallgfx", Make("selecticon"));
+		GameObject gpsCamera = Make("GPSCamera");
+		gpsCamera.AddComponent<Camera>();
+		Make("turnme", gpsCamera);
+		Make("2D_Pointer");
 		Make("overlayedtargetimage");
 		Make("DistanceBackground");
 		GameObject top = Make("top_anchor");
@@ -235,16 +238,49 @@ public class TripTests : AppTest
 		GameSupport.Play(GameSupport.GpsGame);
 		bufferme.SetInt("current_challengenr", 0);
 		overallinterface.FillInChallengeNodeFromChallengeNr(0);
+		// What StaticHelper.PlayGame and the GPS map scene (game_globalmap) leave for the target map.
+		bufferme.SetInt("Location_requested", 1);
+		overallinterface.challengelocations[0] = new locWGS84 { Latitude = 50.8467, Longitude = 4.3525 };
 		overallinterface.LoadLevel("game_gps_targetmap");
 		Host.Frame();
 		Host.SetLocation(50.8567f, 4.3525f);
 		MakeTargetMap();
-		Host.RunFor(1f);
 		TextMesh distance = GameObject.Find("distance").GetComponent<TextMesh>();
-		Assert.Equal("1 Km", distance.text);
+		Assert.True(Host.RunUntil(() => distance.text == "1 Km", 5));
 		Host.SetLocation(50.8468f, 4.3525f);
-		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_storyboard", 10));
+		// Inside BrandData.DistanceTrigger (20 m): it vibrates, scores the location and sets the arrival flag;
+		// the storyboard opens once the score overlay (a prefab not built here) has counted up.
+		Assert.True(Host.RunUntil(() => trip_portal.ChallengeLoadFlags(0) == 1, 10));
 		Assert.True(Host.Vibrations > 0);
-		Assert.Equal(1, trip_portal.ChallengeLoadFlags(0));
+		Assert.True(bufferme.GetInt("score_" + GameSupport.GpsGame) > 0);
+		Assert.Equal("11 m", distance.text);
+	}
+
+	[Fact]
+	public void MapButtonOnDoneOrTimeLockedChallenge()
+	{
+		PlayEdited(GameSupport.PictureGame, "<UnlockTime>2020-01-01T00:00:00Z", "<UnlockTime>2098-01-01T00:00:00Z");
+		overallinterface.GetOver().AddComponent<EventTimerManager>();
+		Finish(2);
+		overallinterface.LoadLevel("game_challengemap");
+		Host.Frame();
+		game_button_selectchallenge done = MakeMapButton(2);
+		game_button_selectchallenge locked = MakeMapButton(14);
+		Host.Frame();
+		// A done challenge is reopened only by the second pass 0.2 s later.
+		bufferme.SetInt("current_challengenr", 0);
+		done.ButtonPressed();
+		Assert.Equal(0, bufferme.GetInt("current_challengenr"));
+		Assert.True(Host.RunUntil(() => bufferme.GetInt("current_challengenr") == 2, 1));
+		// One accepted press blocks every button until the next map scene.
+		locked.ButtonPressed();
+		Assert.Equal(2, bufferme.GetInt("current_challengenr"));
+		overallinterface.LoadLevel("game_challengemap");
+		Host.Frame();
+		locked = MakeMapButton(14);
+		Host.Frame();
+		locked.ButtonPressed();
+		Assert.Equal(14, bufferme.GetInt("current_challengenr"));
+		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "TimerTest", 3));
 	}
 }

@@ -154,6 +154,7 @@ public class GlobalScript : MonoBehaviour
         NextGatePosition = ObstacleDistance;
 
         StartCoroutine(LoadMusic());
+        StartCoroutine(Countdown());
 
         switch (Ojooscript.Difficulty)
         {

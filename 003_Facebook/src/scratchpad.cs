@@ -45,7 +45,7 @@ public class scratchpad : MonoBehaviour {
 			return;
 		}
 
-		if (overallinterface.loadedLevelname() != "reward_display" && !rewardScript.GameCouponTypeScratch) {
+		if (overallinterface.loadedLevelname() != "reward_display" && !rewardspopup.GameCouponTypeScratch) {
 			destroyed = true;
 			Destroy(gameObject);
 			return;

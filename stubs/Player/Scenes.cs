@@ -55,15 +55,17 @@ public static class BootScenes
 
 	static void BuildSplash()
 	{
-		// The persistent object: its children first (overallinterface.Awake looks them up).
+		// As in a loaded scene, Awake runs once all objects exist, in the order the scripts are made here:
+		// BrandData first, checkinternet before bufferme (which finds it), splashscreen before overallinterface.
+		// The persistent object's children come first (overallinterface.Awake looks them up).
 		GameObject over = new GameObject("overallinterface");
 		GameObject cam = Child(over, "Main Camera", false);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		GameObject timer = Child(over, "TimerCanvas", true);
 		timer.AddComponent<Canvas>();
-		Child(timer, "othertimer", true).AddComponent<Text>();
-		Child(timer, "TimerBG", true).AddComponent<Image>();
+		Child(timer, "othertimer", true);
+		Child(timer, "TimerBG", true);
 		over.AddComponent<AudioSource>();
 		over.AddComponent<BrandData>();
 		if (AfterBrandData != null) over.AddComponent<AfterBrandDataCall>();
@@ -96,8 +98,7 @@ public static class BootScenes
 		GameObject panel = Child(registerlogin, "Panel", true);
 		Child(panel, "register_button", true).AddComponent<Button>();
 		Child(panel, "login_button", true).AddComponent<Button>();
-		GameObject continuelogout = Child(canvas, "continuelogout", true);
-		Child(continuelogout, "continue_button", true).AddComponent<Button>();
+		Child(canvas, "continuelogout", true);
 		new GameObject("startscreen").AddComponent<startscreen>();
 	}
 

@@ -1,0 +1,314 @@
+using System.IO;
+using System.Linq;
+using LocalServer;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static ChallengeSupport;
+
+// Issue 11: the open question, QR code, photo and puzzle challenges played from their scenes' scripts,
+// and the lose/give-up/time-out paths of the challenges.
+public class ChallengeMoreTests : AppTest
+{
+	public ChallengeMoreTests()
+	{
+		Application.logMessageReceived += (c, s, t) => { if (t == LogType.Exception) System.IO.File.AppendAllText("/tmp/c2log.txt", c + "\n" + s + "\n"); };
+	}
+
+	static Image Img(GameObject parent, string path) { return Add<Image>(parent, path); }
+
+	// game_Question's canvas: question, counter text, check and quit buttons, an input field with its placeholder.
+	static void QuestionScene()
+	{
+		GameObject canvas = Child(null, "Canvas");
+		canvas.AddComponent<Canvas>();
+		Child(null, "EventSystem").AddComponent<EventSystem>();
+		Img(canvas, "ButtonCheck");
+		Img(canvas, "ButtonQuit");
+		InputField field = Add<InputField>(canvas, "InputField");
+		field.textComponent = Add<Text>(canvas, "InputField/Text");
+		field.placeholder = Add<Text>(canvas, "InputField/InputPlaceholder");
+		GameObject scripts = Child(null, "scripts");
+		scripts.SetActive(false);
+		game_Question q = scripts.AddComponent<game_Question>();
+		q.displayText = Add<Text>(canvas, "Count");
+		q.questionText = Add<Text>(canvas, "Question");
+		game_Question_loadData data = scripts.AddComponent<game_Question_loadData>();
+		data.ChallengeImage = Img(canvas, "ChallengeImage");
+		data.TreasureHintPageBackground = Img(canvas, "Background");
+		data.QuestionText = q.questionText;
+		data.ButtonBar = Img(canvas, "ButtonBar");
+		scripts.SetActive(true);
+	}
+
+	static GameObject Check() { return GameObject.Find("Canvas").transform.Find("ButtonCheck").gameObject; }
+
+	static AnswerRecord LastAnswer()
+	{
+		lock (ServerStandIn.Store.Sync)
+			return ServerStandIn.Store.Data.Answers.LastOrDefault();
+	}
+
+	[Fact]
+	public void OpenQuestionSavesAndSendsTheAnswerAndAlwaysWins()
+	{
+		Open(4, "game_Question", QuestionScene);
+		Host.RunFor(0.2f);
+		Assert.Equal("What did you like most on this trip?", GameObject.Find("Question").GetComponent<Text>().text);
+		Assert.False(Check().activeSelf);
+		int answers;
+		lock (ServerStandIn.Store.Sync) answers = ServerStandIn.Store.Data.Answers.Count;
+		Object.FindObjectOfType<InputField>().text = "The fountain";
+		Host.Frame();
+		Assert.True(Check().activeSelf);
+		Object.FindObjectOfType<game_Question>().ButtonCheckPressed();
+		Assert.Equal("1000", FinishCounter("game_Question"));
+		Assert.Equal("finished:The fountain", Saved(4));
+		Assert.True(Host.RunUntil(() => { lock (ServerStandIn.Store.Sync) return ServerStandIn.Store.Data.Answers.Count > answers; }, 10));
+		AnswerRecord sent = LastAnswer();
+		Assert.Equal("The fountain", sent.Answer);
+		Assert.Equal("u1", sent.AnsweringUserId);
+		Assert.Equal("11111111-0000-4000-8000-000000000005", sent.ChallengeId);
+		Assert.Equal("What did you like most on this trip?", sent.Question);
+	}
+
+	// The camera scenes' objects game_photo looks up: the camera picture, its copy, the warning canvas.
+	static game_photo CameraScene(bool readCode)
+	{
+		Host.AddWebCamDevice("back", false);
+		Host.CameraPermission = true;
+		GameObject warning = Child(null, "imagecanvastop/CanvasNoCameraWarning");
+		Add<RectTransform>(warning, "NoCameraIos");
+		Add<RectTransform>(warning, "NoCameraAndroid");
+		warning.AddComponent<RectTransform>();
+		Child(null, "interfacelayer");
+		Add<RawImage>(null, "copyrawimage");
+		Add<RawImage>(null, "RawImage");
+		Child(null, "smallpreview");
+		GameObject scripts = Child(null, "scripts");
+		scripts.SetActive(false);
+		game_photo photo = scripts.AddComponent<game_photo>();
+		photo.ReadCodeBar = readCode;
+		return photo;
+	}
+
+	static void QrScene()
+	{
+		GameObject scripts = CameraScene(true).gameObject;
+		game_Qr qr = scripts.AddComponent<game_Qr>();
+		qr.QuestionText = Add<Text>(null, "Canvas/Question");
+		scripts.SetActive(true);
+	}
+
+	static Texture2D Qr(string text)
+	{
+		return CielaSpike.Unity.Barcode.Barcode.GetEncoder(CielaSpike.Unity.Barcode.BarcodeType.QR_CODE).Encode(text).GetTexture();
+	}
+
+	[Fact]
+	public void QrCodeOfTheIdentifierInTheCameraWins()
+	{
+		Host.WebCamFrame = Qr("SAMPLE-QR-09");
+		Open(8, "game_challenge_Qr", QrScene);
+		Host.RunFor(0.1f);
+		Assert.Equal("Scan the QR code on the door of the museum.", GameObject.Find("Canvas/Question").GetComponent<Text>().text);
+		Assert.Equal("1000", FinishCounter("game_challenge_Qr"));
+		Assert.Equal("finished:SAMPLE-QR-09", Saved(8));
+	}
+
+	// game_webcamphoto's scene: the camera picture, the question on top, the photo button, the overlays pager.
+	static void PhotoScene()
+	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		GameObject scripts = CameraScene(false).gameObject;
+		GameObject top = Child(null, "top_anchor");
+		Add<TextMesh>(top, "midborder/text");
+		Add<MeshRenderer>(top, "topimage/stretchchild");
+		Add<tk2dSprite>(top, "topimage/stretchchild/mask");
+		Child(top, "inner_anchor");
+		Child(top, "botimage").transform.localPosition = new Vector3(0, -2, 0);
+		Child(null, "bottom_anchor_games/answers");
+		Child(null, "photoicon").AddComponent<button_jumptoscene>();
+		Add<RawImage>(null, "blackmask");
+		Add<MeshRenderer>(null, "mytransparent");
+		Child(null, "dots/pageindicator");
+		Child(null, "dots/pageselector");
+		GameObject page = Child(null, "overlays/overlay_page");
+		Add<MeshRenderer>(page, "fullstretch");
+		Add<MeshRenderer>(page, "horizontalstretch/adaptedS");
+		Child(null, "overlays").AddComponent<game_photo_overlays>();
+		Child(null, "takepicture").AddComponent<game_button_takepicture>();
+		scripts.AddComponent<game_webcamphoto>();
+		scripts.SetActive(true);
+	}
+
+	[Fact]
+	public void PhotoIsSavedWithTheOverlayAndTheChallengeWon()
+	{
+		Host.WebCamFrame = new Texture2D(64, 48);
+		bufferme.SetString("login_token", "t");
+		Open(9, "game_webcamphoto", PhotoScene);
+		Host.RunFor(0.5f);
+		Assert.Equal("Take a picture of the fountain.", GameObject.Find("top_anchor/midborder/text").GetComponent<TextMesh>().text);
+		Assert.NotNull(GameObject.Find("page1/fullstretch").GetComponent<Renderer>().material.mainTexture);
+		Assert.Equal(64, GameObject.Find("RawImage").GetComponent<RawImage>().texture.width);
+		Object.FindObjectOfType<game_button_takepicture>().PhotoButtonPressed();
+		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "facebookpost", 10));
+		Assert.True(File.Exists(Path.Combine(DataFolder, "myphotos", "myimage.png")));
+		Assert.True(File.Exists(Path.Combine(DataFolder, "UserPictures", Game1 + "_en_u1_0.png")));
+		Assert.Equal("game_webcamphoto", FacebookScript.data.SceneToJumpBackTo);
+		Assert.Equal("finished:1", Saved(9));
+		Assert.Equal("1000", Score);
+	}
+
+	// game_normalpuzzlechallenge's scene: the puzzle camera over the image support, the piece holders
+	// below it, a plane behind to drag over, and the piece and holder prefabs the script clones.
+	static void JigsawScene()
+	{
+		GameObject cam = new GameObject("puzzlecamera");
+		cam.tag = "MainCamera";
+		Camera camera = cam.AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 150;
+		cam.transform.position = new Vector3(0, 0, -1000);
+		Child(null, "EventSystem").AddComponent<EventSystem>();
+		Child(null, "greeninfront");
+		Add<RectTransform>(null, "puzzleBackground");
+		Child(null, "BarsAncor");
+		GameObject plane = Child(null, "dragplane");
+		plane.AddComponent<BoxCollider>();
+		plane.transform.position = new Vector3(0, 0, 10);
+		plane.transform.localScale = new Vector3(2000, 2000, 1);
+		GameObject piece = Child(null, "piece");
+		piece.transform.position = new Vector3(5000, 0, 0);
+		piece.AddComponent<MeshRenderer>();
+		piece.AddComponent<BoxCollider>();
+		piece.AddComponent<puzzlePieceScript>();
+		Add<MeshRenderer>(piece, "greenstuff");
+		GameObject canvas = Child(null, "Canvas");
+		GameObject scripts = Child(null, "scripts");
+		scripts.SetActive(false);
+		testimageSplitScript jig = scripts.AddComponent<testimageSplitScript>();
+		jig.prefab = piece;
+		jig.PieceHolderPrefab = Add<RectTransform>(null, "holderprefab").gameObject;
+		jig.Holder = Add<RectTransform>(null, "Holder").gameObject;
+		jig.Holder.transform.position = new Vector3(0, -100, 0);
+		jig.ImageSupport = Child(null, "ImageSupport");
+		jig.verticalbar = Child(null, "verticalbar");
+		jig.verticalbar.tag = "puzzlebar";
+		jig.verticalbar.AddComponent<MeshRenderer>();
+		jig.verticalbar.SetActive(false);
+		jig.testImage = Img(canvas, "TestImage");
+		jig.WrongImage = new Texture2D(2, 2);
+		jig.GreyPanel = Img(canvas, "GreyPanel").gameObject;
+		jig.HintPanel = Child(canvas, "HintPanel");
+		jig.HintPanel.AddComponent<showAndHide>();
+		Img(jig.HintPanel, "Image");
+		jig.backgroundColor = Img(canvas, "BackgroundColor").gameObject;
+		jig.bottomDock = Img(canvas, "Dock");
+		jig.Background = Img(canvas, "Background");
+		jig.Title = Add<Text>(canvas, "Title");
+		jig.Finishbutton = Img(canvas, "Finish").gameObject;
+		jig.ButtonHint = Img(canvas, "Hint").gameObject;
+		jig.ButtonQuit = Img(canvas, "Quit").gameObject;
+		scripts.SetActive(true);
+	}
+
+	static Vector3 OnScreen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
+
+	[Fact]
+	public void JigsawPiecesDroppedInPlaceWin()
+	{
+		Open(10, "game_normalpuzzlechallenge", JigsawScene);
+		Host.RunFor(2.5f);
+		Assert.Equal(9, Enumerable.Range(0, 9).Count(i => GameObject.Find("holder" + i / 3 + "," + i % 3) != null));
+		Assert.Equal(new Vector2(1f / 3, 1f / 3), GameObject.Find("1,2").GetComponent<Renderer>().material.mainTextureScale);
+		Assert.Equal(new Vector2(1f / 3, 2f / 3), GameObject.Find("1,2").GetComponent<Renderer>().material.mainTextureOffset);
+		for (int i = 0; i < 9; i++)
+		{
+			Host.MouseDown(OnScreen(new Vector3(0, -100, 0)));
+			Host.Frame();
+			puzzlePieceScript piece = Object.FindObjectsOfType<puzzlePieceScript>().Single(p => p.isBeingMoved && !p.isPlaced);
+			Vector3 home = OnScreen(GameObject.Find("ImageSupport").transform.TransformPoint(piece.OriginalLocalPosition));
+			Host.SetMousePosition(home);
+			Host.Frame();
+			Host.MouseUp(home);
+			Host.Frame();
+			Assert.True(piece.isPlaced);
+		}
+		Assert.Equal("1000", FinishCounter("game_normalpuzzlechallenge"));
+		Assert.Equal("finished:1", Saved(10));
+	}
+
+	// game_challenge_SlidingPuzzle's canvas: the grid panel with one tile to clone, two floaters, the hint panel.
+	static void SlidingScene()
+	{
+		GameObject canvas = Child(null, "Canvas");
+		canvas.AddComponent<Canvas>();
+		Child(null, "EventSystem").AddComponent<EventSystem>();
+		Child(null, "CanvasOverGui");
+		Img(canvas, "HintButton");
+		GameObject panel = Child(canvas, "Panel");
+		panel.AddComponent<RectTransform>();
+		panel.AddComponent<GridLayoutGroup>();
+		Child(canvas, "greenborder");
+		GameObject tile = Child(panel, "Tile");
+		tile.AddComponent<RectTransform>();
+		tile.AddComponent<Image>();
+		tile.AddComponent<Button>();
+		tile.AddComponent<SlidingPiece>();
+		SlidingPanel sliding = panel.AddComponent<SlidingPanel>();
+		sliding.floatingPieces = new SlidingFloater[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject f = Child(canvas, "Floater" + i);
+			f.AddComponent<RectTransform>();
+			Img(f, "ImagePiece").gameObject.AddComponent<Outline>();
+			f.AddComponent<FollowOtherUiSize>();
+			sliding.floatingPieces[i] = f.AddComponent<SlidingFloater>();
+		}
+		GameObject scripts = Child(null, "scripts");
+		scripts.SetActive(false);
+		game_challenge_SlidingPuzzle game = scripts.AddComponent<game_challenge_SlidingPuzzle>();
+		game.questionText = Add<Text>(canvas, "Question");
+		game.hintPanel = Child(canvas, "HintPanel");
+		Img(game.hintPanel, "HintImage");
+		game.greenPanelPrefab = Img(null, "GreenPanel").gameObject;
+		scripts.SetActive(true);
+	}
+
+	// Swaps the tiles home one by one, as drag and drop would, waiting for the floaters each time.
+	static void SolveSliding()
+	{
+		Transform panel = GameObject.Find("Canvas/Panel").transform;
+		for (int i = 0; i < panel.childCount; i++)
+		{
+			SlidingPiece home = panel.GetComponentsInChildren<SlidingPiece>().Single(p => ColRow.CrToIndex(p.colRow) == i);
+			SlidingPiece there = panel.GetChild(i).GetComponent<SlidingPiece>();
+			if (home == there) continue;
+			home.OnClick();
+			there.OnMouseEnter();
+			Host.Frame();
+			Assert.True(Host.RunUntil(() => Object.FindObjectOfType<SlidingPanel>().floatingPieces.All(f => f.target == null), 5));
+		}
+	}
+
+	[Fact]
+	public void SlidingPuzzleTilesSwappedHomeWin()
+	{
+		Open(11, "game_challenge_SlidingPuzzle", SlidingScene);
+		Host.RunFor(0.3f);
+		Assert.Equal("Slide the tiles back in order.", GameObject.Find("Canvas/Question").GetComponent<Text>().text);
+		SlidingPiece[] tiles = Object.FindObjectsOfType<SlidingPiece>();
+		Assert.Equal(9, tiles.Length);
+		Assert.Contains(tiles, t => !t.isCorrect);
+		Assert.Equal(new Vector2(4f / 3, 0), GameObject.Find("SlidingPiece(1,2)").GetComponent<Image>().sprite.rect.position);
+		SolveSliding();
+		Assert.Equal("1000", FinishCounter("game_challenge_SlidingPuzzle"));
+		Assert.Equal("finished:sliding_correct", Saved(11));
+	}
+}
