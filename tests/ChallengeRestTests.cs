@@ -240,9 +240,10 @@ public class ChallengeRestTests : AppTest
 		Host.RunFor(1.5f);
 		Assert.InRange(Mathf.DeltaAngle(Mathf.Atan2(target.x, target.z) * Mathf.Rad2Deg, GameObject.Find("camera360").transform.eulerAngles.y), -2f, 2f);
 		bool hurt = false;
-		for (int i = 0; i < 8 && catchmainscript.myscore < 1000; i++)
+		for (int i = 0; i < 12 && catchmainscript.myscore < 1000; i++)
 		{
 			Throw();
+			Host.RunUntil(() => GameObject.Find("myflyball") != null, 1);
 			Host.RunUntil(() => !GameObject.Find("myflyball") && !catchenemy.busy, 5);
 			Host.RunFor(0.2f);
 			GameObject bar = GameObject.Find("enemy/lifebar/bar");

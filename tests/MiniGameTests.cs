@@ -715,4 +715,105 @@ public class MiniGameTests : AppTest
 		ChallengeSupport.FinishCounter("ADS_FindItemInVideo");
 		Assert.EndsWith(":325", ChallengeSupport.Saved(FindIt));
 	}
+
+	static Sprite Named(string name)
+	{
+		Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+		sprite.name = name;
+		return sprite;
+	}
+
+	// Invade_mainscene: the ScriptContainer (Invaders_MainScript) with the invader, arrow, target and laser templates, the cannon and the life panel; the camera looks along +z.
+	static void InvadersScene()
+	{
+		GameCamera().transform.position = Vector3.zero;
+		Camera.main.orthographic = false;
+		Invaders_MainScript main = Add<Invaders_MainScript>("ScriptContainer");
+		GameObject invader = Prefab("Invader", typeof(BoxCollider));
+		invader.GetComponent<BoxCollider>().size = new Vector3(8, 8, 8);
+		GameObject image = ChallengeSupport.Child(invader, "invaderimage");
+		image.AddComponent<SpriteRenderer>().sprite = Named("reddragon_0");
+		image.AddComponent<lookatCamera>();
+		GameObject explosion = ChallengeSupport.Child(image, "Explosion");
+		explosion.AddComponent<SpriteRenderer>().sprite = Named("spritesheetExplosion_0");
+		explosion.AddComponent<AudioSource>();
+		explosion.AddComponent<Animator>();
+		main.Invader = main.AnimatedInvader = invader;
+		main.arrowImage = Prefab("Arrow");
+		ChallengeSupport.Child(main.arrowImage, "Image").AddComponent<Image>();
+		main.TargetImage = Prefab("Target", typeof(Image));
+		main.Laser = Prefab("Laser", typeof(laserScript));
+		main.canvas = Add<RectTransform>("Canvas").gameObject;
+		main.ArrowPivot = ChallengeSupport.Child(main.canvas, "ArrowPivot");
+		main.Cannon = Add<AudioSource>("Cannon").gameObject;
+		main.Explosion = Add<AudioSource>("ExplosionSound").gameObject;
+		main.music = Add<AudioSource>("Music");
+		main.Crosshair = Add<Image>("Canvas/Crosshair");
+		main.InvaderSprite = Add<SpriteRenderer>("InvaderSprite");
+		main.spheremat = new Material(Shader.Find("Standard"));
+		main.Sphere = ChallengeSupport.Child(null, "Sphere");
+		main.CameraTexture = ChallengeSupport.Child(null, "CameraTexture");
+		main.LaserShot = Inactive("LaserShot");
+		main.redPanel = Add<Image>("Canvas/Red").gameObject;
+		main.ItemsToHide = new[] { main.Crosshair.gameObject };
+		lifeManager lives = Add<lifeManager>("Canvas/LifePanel");
+		lives.lives = new GameObject[3];
+		lives.effects = new ParticleSystem[3];
+		for (int i = 0; i < 3; i++)
+		{
+			lives.lives[i] = Add<Image>("Canvas/LifePanel/L" + i).gameObject;
+			lives.effects[i] = lives.lives[i].AddComponent<ParticleSystem>();
+		}
+	}
+
+	[Fact]
+	public void InvadersHitsScoreAndTheFourthArrivalLoses()
+	{
+		Open(Invaders, "Invade_mainscene", InvadersScene, "invaders");
+		WaitLoaded();
+		Link.StartGame();
+		Invaders_MainScript main = Object.FindObjectOfType<Invaders_MainScript>();
+		main.TapToStartScreenIsPressed();
+		GameObject invader = null;
+		Assert.True(Host.RunUntil(() => (invader = GameObject.Find("invader0")) != null, 5));
+		invader.transform.position = new Vector3(0, 2, 30);
+		main.Fire();
+		Assert.True(Host.RunUntil(() => Link.Score > 0, 5), "the laser hits");
+		Assert.Equal(48, Link.Score);
+		Assert.True(Host.RunUntil(() => invader == null || !invader.activeSelf, 3));
+		for (int arrived = 0; arrived < 4; arrived++)
+		{
+			GameObject next = null;
+			Assert.True(Host.RunUntil(() => (next = Object.FindObjectsOfType<lookatCamera>().Select(l => l.transform.parent.gameObject).FirstOrDefault()) != null, 10), "invaders come");
+			next.transform.position = new Vector3(3, 0.5f, 3);
+			Host.Frame();
+			Host.Frame();
+		}
+		Assert.Equal(3, GameObject.Find("Canvas/LifePanel").GetComponent<lifeManager>().lives.Count(l => l.name == "removed"));
+		ChallengeSupport.FinishCounter("Invade_mainscene");
+		Assert.EndsWith(":48", ChallengeSupport.Saved(Invaders));
+	}
+
+	[Fact]
+	public void WhackemGoesOnAfterItsSpawnListIsUsedUpAndEndsAtTimeOut()
+	{
+		Open(Whackem, "minigame_whackem", WhackemScene, "whackem");
+		WaitLoaded();
+		whackem_DifficultyManager difficulty = Object.FindObjectOfType<whackem_DifficultyManager>();
+		difficulty.amountOfMolesToSpawn_Easy = 2;
+		difficulty.amountOfEnemiesToSpawn_Easy = difficulty.amountOfBonusItemsToSpawn_Easy = 0;
+		Object.FindObjectOfType<whackem_GameTimer>().timeToPlay = 10;
+		int errors = 0;
+		Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) errors++; };
+		Link.StartGame();
+		Assert.True(Host.RunUntil(() => whackem_GameState.instance.currentGameState == whackem_GameState.GameState.TapToStart, 5));
+		Object.FindObjectOfType<Whackem_TapToStart>().UserPressedTapToStartPanel();
+		Host.RunFor(7.5f);
+		Assert.Equal(0, errors);
+		Assert.All(Object.FindObjectsOfType<whackem_hole>(), h => Assert.False(h.isBeingUsed));
+		Assert.Equal(whackem_GameState.GameState.Playing, whackem_GameState.instance.currentGameState);
+		Assert.True(Host.RunUntil(() => whackem_GameState.instance.currentGameState == whackem_GameState.GameState.End, 5), "time out ends it");
+		ChallengeSupport.FinishCounter("minigame_whackem");
+		Assert.EndsWith(":0", ChallengeSupport.Saved(Whackem));
+	}
 }

@@ -437,7 +437,8 @@ public class TripExtrasTests : AppTest
 	public void PhotoIsUploadedAndItsIdPosted()
 	{
 		// The upload splits the file path on '_': a data folder as the device has, without one.
-		Host.SetDataFolder(Path.Combine(Path.GetTempPath(), "extras" + Guid.NewGuid().ToString("N")));
+		string data = Path.Combine(Path.GetTempPath(), "extras" + Guid.NewGuid().ToString("N"));
+		Host.SetDataFolder(data);
 		bufferme.SetInt("current_url", 2);
 		trip_portal.AssureServer();
 		Install();
@@ -463,6 +464,8 @@ public class TripExtrasTests : AppTest
 			Assert.Equal(picture.Id, FacebookScript.FaceBookPostUrl);
 			Assert.Contains("ImageView?pictureId=" + picture.Id, PluginHost.FacebookPosts[0]);
 		}
+		Host.Reset();
+		Directory.Delete(data, true);
 	}
 
 	// Refusals: stats the server turns away stay stacked for a later try; a rating it refuses shows the

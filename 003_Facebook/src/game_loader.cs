@@ -922,7 +922,7 @@ public class game_loader : MonoBehaviour
 				bannerPic.SetActive(true);
 				CalculateScrollSize();
 			}
-			Directory.CreateDirectory(Application.persistentDataPath + "/" + bufferme.GetString("cache"));
+			Directory.CreateDirectory(Application.persistentDataPath + "/cacheJordanLarge");
 			File.WriteAllBytes(Application.persistentDataPath + "/cacheJordanLarge/thumb_" + currentGamecode + "_" + StaticHelper.gameloaderrevision + ".jpg", texture2D.EncodeToJPG());
 			break;
 		}

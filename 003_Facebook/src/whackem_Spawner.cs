@@ -78,9 +78,6 @@ public class whackem_Spawner : MonoBehaviour {
 	private void SpawnObject () {
 
 		GameObject objectToSpawn = GetNextSpawnableObject ();
-		if (objectToSpawn == null) {
-			return; // spawn list used up
-		}
 		whackem_hole spawnHole = GetRandomUnusedHole ();
 
 		if (spawnHole != null) {
