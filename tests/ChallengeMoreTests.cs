@@ -1,7 +1,11 @@
+using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using LocalServer;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -14,7 +18,7 @@ public class ChallengeMoreTests : AppTest
 {
 	public ChallengeMoreTests()
 	{
-		Application.logMessageReceived += (c, s, t) => { if (t == LogType.Exception) System.IO.File.AppendAllText("/tmp/c2log.txt", c + "\n" + s + "\n"); };
+		Application.logMessageReceived += (c, s, t) => { if (t == LogType.Exception) Console.WriteLine(s); };
 	}
 
 	static Image Img(GameObject parent, string path) { return Add<Image>(parent, path); }
@@ -285,7 +289,7 @@ public class ChallengeMoreTests : AppTest
 	static void SolveSliding()
 	{
 		Transform panel = GameObject.Find("Canvas/Panel").transform;
-		for (int i = 0; i < panel.childCount; i++)
+		for (int i = 0; i < 9; i++)
 		{
 			SlidingPiece home = panel.GetComponentsInChildren<SlidingPiece>().Single(p => ColRow.CrToIndex(p.colRow) == i);
 			SlidingPiece there = panel.GetChild(i).GetComponent<SlidingPiece>();
@@ -310,5 +314,91 @@ public class ChallengeMoreTests : AppTest
 		SolveSliding();
 		Assert.Equal("1000", FinishCounter("game_challenge_SlidingPuzzle"));
 		Assert.Equal("finished:sliding_correct", Saved(11));
+	}
+
+	// A scene builder of the first challenge tests.
+	static Action Scene(string name)
+	{
+		return () => typeof(ChallengeTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+	}
+
+	// Whether the last challenge stat the app stacked tells of a win.
+	static bool LastStatWon()
+	{
+		object won = null;
+		foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*statfile.txt"))
+			foreach (IDictionary entry in (IList)MiniJSON.Json.Deserialize(File.ReadAllText(f)))
+			{
+				var stat = (IDictionary)MiniJSON.Json.Deserialize((string)entry["json"]);
+				if (stat.Contains("ChallengeId") && stat.Contains("Success")) won = stat["Success"];
+			}
+		return (bool)won;
+	}
+
+	// The challenge ends through its score counter as a loss: nothing scored, the loss saved and logged
+	// (the ranked answers log every end, a give-up too, as a success).
+	static void Lost(int nr, string scene, string saved, bool loggedAsLoss = true)
+	{
+		FinishCounter(scene);
+		Assert.Equal(saved, Saved(nr));
+		Assert.Equal("0", Score);
+		Assert.Equal(!loggedAsLoss, LastStatWon());
+		Assert.False(rewardScript.dataToDisplay.waswin, scene);
+	}
+
+	static void Quit()
+	{
+		new GameObject("quit").AddComponent<SimpleSceneCalls>().QuitChallengeButton();
+	}
+
+	[Fact]
+	public void WrongAnswersGivingUpAndTimeOutsLoseWithoutScore()
+	{
+		Open(0, "game_multiplechoice", Scene("MultipleChoiceScene"));
+		Host.RunFor(0.3f);
+		GameObject.Find("answer1").GetComponent<buttonswap>().ButtonPressed();
+		Lost(0, "game_multiplechoice", "played:0");
+
+		Open(2, "game_multiplechoicesound", Scene("SoundChoiceScene"));
+		Host.RunFor(0.2f);
+		Quit();
+		Lost(2, "game_multiplechoicesound", "played:9999");
+
+		Open(3, "game_weightedmultiplechoice", Scene("WeightedScene"));
+		Host.RunFor(0.2f);
+		Quit();
+		Lost(3, "game_weightedmultiplechoice", "played:9999", false);
+
+		// The open question given up sends an empty answer.
+		Open(4, "game_Question", QuestionScene);
+		Host.RunFor(0.2f);
+		Quit();
+		Assert.True(Host.RunUntil(() => LastAnswer() != null && LastAnswer().Answer == "" && LastAnswer().AnsweringUserId == "u1", 10));
+		FinishCounter("game_Question");
+		Assert.Equal("0", Score);
+
+		Open(8, "game_challenge_Qr", QrScene);
+		Host.RunFor(0.2f);
+		Object.FindObjectOfType<game_Qr>().OnSkipButtonPressed();
+		Lost(8, "game_challenge_Qr", "played:");
+
+		// Time-outs: the jigsaw ends at once, the sliding puzzle shows its picture first.
+		Open(10, "game_normalpuzzlechallenge", JigsawScene);
+		Host.RunFor(0.5f);
+		bufferme.SetInt("button_answer", 9999);
+		Lost(10, "game_normalpuzzlechallenge", "played:9999");
+
+		Open(11, "game_challenge_SlidingPuzzle", SlidingScene);
+		Host.RunFor(0.3f);
+		bufferme.SetInt("button_answer", 9999);
+		Host.Frame();
+		Assert.True(GameObject.Find("Canvas/HintPanel").activeSelf);
+		Lost(11, "game_challenge_SlidingPuzzle", "played:sliding_fail");
+
+		// The photo's end-of-challenge button.
+		Open(9, "game_webcamphoto", () => { PhotoScene(); Child(null, "giveup").AddComponent<game_button_endofchallenge>(); });
+		Host.RunFor(0.3f);
+		GameObject.Find("giveup").GetComponent<buttonswap>().ButtonPressed();
+		Lost(9, "game_webcamphoto", "played:9999");
 	}
 }

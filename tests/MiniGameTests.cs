@@ -468,6 +468,7 @@ public class MiniGameTests : AppTest
 		Assert.Equal("00025", GameObject.Find("Canvas/Score").GetComponent<Text>().text);
 		Assert.True(collect_DifficultyManager.instance.currentSpeedOfFallingItems > speed, "the game speeds up");
 		Assert.True(Host.RunUntil(() => GameObject.Find("Boom") != null, 60), "a missed friend explodes");
+		Host.Frame();
 		GameObject.Find("Boom").GetComponent<collect_bouncebackBoomEffect>().DoExplosionEffect();
 		Host.RunFor(2.2f);
 		Assert.True(Link.EndGameOptionsShown);

@@ -78,6 +78,9 @@ public class whackem_Spawner : MonoBehaviour {
 	private void SpawnObject () {
 
 		GameObject objectToSpawn = GetNextSpawnableObject ();
+		if (objectToSpawn == null) {
+			return; // spawn list used up
+		}
 		whackem_hole spawnHole = GetRandomUnusedHole ();
 
 		if (spawnHole != null) {
