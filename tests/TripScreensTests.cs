@@ -147,14 +147,17 @@ public class TripScreensTests : AppTest
 	{
 		Make("bgpicture").AddComponent<MeshRenderer>();
 		GameObject top = Make("top_anchor");
-		GameObject topInner = Make("inner_anchor", top);
-		topInner.AddComponent<game_storyboard_scrollin>();
+		// Each scroll moves its own child "inner_anchor".
+		GameObject topScroll = Make("inner_anchor", top);
+		GameObject topInner = Make("inner_anchor", topScroll);
+		topScroll.AddComponent<game_storyboard_scrollin>();
 		Text("text", topInner);
 		Make("avatar", topInner);
 		Make("avatar2", topInner);
 		Make("toppaneldisplay", top);
-		GameObject inner = Make("inner_anchor", Make("center_anchor"));
-		inner.AddComponent<game_storyboard_scrollin>();
+		GameObject scroll = Make("inner_anchor", Make("center_anchor"));
+		GameObject inner = Make("inner_anchor", scroll);
+		scroll.AddComponent<game_storyboard_scrollin>();
 		inner.AddComponent<BoxCollider>();
 		Make("stretchchild", inner).AddComponent<MeshRenderer>();
 		Make("stretchchild2", inner);
@@ -164,6 +167,7 @@ public class TripScreensTests : AppTest
 		foreach (string name in new[] { "textdetect", "textdetect2", "textdetect3" })
 			Text("text", Make(name, types));
 		Make("bottompoint", father);
+		Make("audionext_button", inner);
 		inner.AddComponent<game_scrollstoryboardtext>();
 		GameObject buttons = Make("small_button");
 		Make("back_button", buttons);
@@ -174,7 +178,7 @@ public class TripScreensTests : AppTest
 
 	static string Title()
 	{
-		return GameObject.Find("top_anchor/inner_anchor/text").GetComponent<TextMesh>().text;
+		return GameObject.Find("top_anchor/inner_anchor/inner_anchor/text").GetComponent<TextMesh>().text;
 	}
 
 	static string Scene()
@@ -183,12 +187,14 @@ public class TripScreensTests : AppTest
 	}
 
 	// Opens the storyboard scene after from, as the intro or a map does, and builds its objects.
-	static void OpenStoryboard(string from = "game_intro")
+	static void OpenStoryboard(string from = "game_intro", System.Action more = null)
 	{
 		overallinterface.LoadLevel(from);
 		Host.Frame();
 		overallinterface.LoadLevel("game_storyboard");
 		Host.Frame();
+		if (more != null)
+			more();
 		MakeStoryboard();
 		Host.Frame();
 	}
@@ -197,15 +203,144 @@ public class TripScreensTests : AppTest
 	[Fact]
 	public void GameStoryboardPagesThenMap()
 	{
-		Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) System.Console.WriteLine("STACK " + c + st); };
 		GameSupport.Play(GameSupport.PictureGame);
 		OpenStoryboard();
 		Assert.Equal("Welcome", Title());
 		Assert.Equal(2, bufferme.GetInt("current_storyboard_pagescount"));
+		Host.RunFor(1.5f);
 		GameObject.Find("small_button/play_button").GetComponent<game_button_storyboardplay>().ButtonPressed();
 		Assert.True(Host.RunUntil(() => Title() == "How to play", 3));
 		Assert.Equal(1, bufferme.GetInt("current_storyboard_page"));
+		// A page is skipped once it has faded in (a second fade started meanwhile would wait on it for ever).
+		Host.RunFor(1.5f);
 		game_storyboard.StoryBoardSkipCurrentPage();
 		Assert.True(Host.RunUntil(() => Scene() == "game_challengemap", 3));
+	}
+
+	// A page is skipped once it has faded in (a skip during the fade-in leaves two fades waiting on each other).
+	static void SkipPage()
+	{
+		Host.RunFor(1.5f);
+		game_storyboard.StoryBoardSkipCurrentPage();
+	}
+
+	static void EditGame(string gameId, string from, string to)
+	{
+		string xml = GameSupport.GameFolder(gameId) + "/GameDefinition.xml";
+		File.WriteAllText(xml, File.ReadAllText(xml).Replace(from, to));
+	}
+
+	// Job 3: before a challenge, its route's storyboard, then its preview page, then the target map; on arrival
+	// the pages after the preview, then the challenge scene of its xsi:type.
+	[Fact]
+	public void ChallengeStoryboardsLeadToTargetMapThenChallenge()
+	{
+		GameSupport.Play(GameSupport.PictureGame);
+		bufferme.SetInt("current_challengenr", 0);
+		bufferme.SetString("current_route_json", "route");
+		OpenStoryboard("game_challengemap");
+		Assert.Equal("Questions", Title());
+		SkipPage();
+		Assert.True(Host.RunUntil(() => Title() == "The square", 3));
+		Assert.True(game_storyboard.isPreviewPage);
+		SkipPage();
+		Assert.True(Host.RunUntil(() => Scene() == "game_gps_targetmap", 3));
+		Assert.False(bufferme.HasKey("current_route_json"));
+		Assert.True(bufferme.HasKey("current_challenge_json"));
+
+		overallinterface.LoadLevel("game_storyboard");
+		Host.Frame();
+		MakeStoryboard();
+		Host.Frame();
+		Assert.Equal("You are there", Title());
+		SkipPage();
+		Assert.True(Host.RunUntil(() => Scene() == "game_multiplechoice", 3));
+	}
+
+	// Job 3: the end-of-game storyboard asks for the e-mail once when the game has an e-mail entry, then goes
+	// to the leaderboard; a ShowOnlyOnce storyboard is passed by the second time.
+	[Fact]
+	public void EndOfGameAndShowOnlyOnceStoryboards()
+	{
+		GameSupport.MakeOverall();
+		GameSupport.Install(GameSupport.PictureGame);
+		EditGame(GameSupport.PictureGame, "<ChallengeRoutes>", "<EmailEntry Id=\"e1\"><Question>Your e-mail?</Question></EmailEntry><ChallengeRoutes>");
+		EditGame(GameSupport.PictureGame, "<GameStoryBoard ShowOnlyOnce=\"false\"", "<GameStoryBoard ShowOnlyOnce=\"true\"");
+		GameSupport.Load(GameSupport.PictureGame);
+		for (int i = 0; i < 2; i++)
+		{
+			game_storyboard.EOGameStoryboard = true;
+			OpenStoryboard("game_challengemap");
+			Assert.Equal("The end", Title());
+			SkipPage();
+			Assert.True(Host.RunUntil(() => Scene() == (i == 0 ? "game_enteremail" : "eog_leaderboard"), 3));
+		}
+		Assert.Equal(1, bufferme.GetInt("game_entermail_special"));
+
+		OpenStoryboard();
+		Assert.Equal("Welcome", Title());
+		OpenStoryboard();
+		Assert.True(Host.RunUntil(() => Scene() == "game_challengemap", 3));
+	}
+
+	// Job 3: the treasure hunt's storyboard shows the search message and leads to the treasure's target map.
+	[Fact]
+	public void TreasureStoryboardLeadsToTreasureTargetMap()
+	{
+		GameSupport.Play(GameSupport.GpsGame);
+		bufferme.SetInt("treasure_hunt", 1);
+		OpenStoryboard("game_treasuremenu");
+		Assert.Equal("The treasure", Title());
+		Assert.Equal("Use your hints to find the treasure.", GameObject.Find("textdetect/text").GetComponent<TextMesh>().text);
+		SkipPage();
+		Assert.True(Host.RunUntil(() => Scene() == "game_gps_targetmap", 3));
+		// A hint's storyboard goes back to the treasure menu.
+		bufferme.DeleteKey("treasure_hunt");
+		bufferme.SetInt("treasurehint", 1);
+		OpenStoryboard("game_gps_globalmap");
+		Assert.Equal("A hint", Title());
+		SkipPage();
+		Assert.True(Host.RunUntil(() => Scene() == "game_treasuremenu", 3));
+	}
+
+	// Job 3: an information challenge's arrival pages: the audio guide of a page plays and pauses with its buttons;
+	// after the last page the challenge is done and scored.
+	[Fact]
+	public void AudioGuidePageAndInformationChallengeEnd()
+	{
+		GameSupport.Play(GameSupport.PictureGame);
+		int info = 0;
+		while (overallinterface.FillInNodeFromChallengeNr(info).Attributes["Name"].Value != "Information")
+			info++;
+		bufferme.SetInt("current_challengenr", info);
+		bufferme.SetString("current_challenge_json", "we are in a challenge");
+		GameObject guide = null;
+		game_button_playaudioguide play = null;
+		game_button_pauseaudioguide pause = null;
+		// The audio guide's panel as the scene holds it.
+		OpenStoryboard("game_challengemap", () =>
+		{
+			guide = Make("audioguide_bg");
+			foreach (string name in new[] { "audioguide_place", "audioguide_midplace", "audioguideback_button" })
+				Make(name, guide);
+			Text("audiotext", guide);
+			Make("audioguide_ball", guide).AddComponent<horizontalslider>();
+			play = Make("audioguide_play", guide).AddComponent<game_button_playaudioguide>();
+			pause = Make("audioguide_pause", guide).AddComponent<game_button_pauseaudioguide>();
+		});
+		Assert.Equal("The town hall", Title());
+		SkipPage();
+		Assert.True(Host.RunUntil(() => Title() == "Listen" && game_storyboard.audioguideclip != null, 3));
+		Assert.True(guide.activeSelf);
+		play.ButtonPressed();
+		Assert.True(game_storyboard.audioguideSource.isPlaying);
+		Assert.True(pause.gameObject.activeSelf);
+		pause.ButtonPressed();
+		Assert.False(game_storyboard.audioguideSource.isPlaying);
+		Assert.True(play.gameObject.activeSelf);
+		int score = bufferme.GetInt("score_" + GameSupport.PictureGame);
+		SkipPage();
+		Assert.True(Host.RunUntil(() => trip_portal.ChallengeState(info) == 3, 3));
+		Assert.True(bufferme.GetInt("score_" + GameSupport.PictureGame) > score);
 	}
 }
