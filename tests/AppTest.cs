@@ -9,7 +9,8 @@ using UnityEngine;
 
 // Base of the tests that run the app's scripts: a fresh engine world and data folder per test,
 // the app's static fields back to their first values (as at a fresh start of the app), the server
-// stand-in started once for the run, and the app pointed at it (bufferme current_url 2).
+// stand-in started once for the run with an empty store per test, and the app pointed at it
+// (bufferme current_url 2).
 public abstract class AppTest : IDisposable
 {
 	static RunningServer server;
@@ -33,6 +34,11 @@ public abstract class AppTest : IDisposable
 		Host.SetDataFolder(DataFolder);
 		RestoreAppStatics();
 		Server.ToString();
+		lock (ServerStandIn.Store.Sync)
+		{
+			ServerStandIn.Store.Data = new StoreData();
+			ServerStandIn.Store.Requests.Clear();
+		}
 		bufferme.SetInt("current_url", 2);
 		trip_portal.AssureServer();
 	}
