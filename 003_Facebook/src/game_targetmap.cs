@@ -498,7 +498,7 @@ public class game_targetmap : MonoBehaviour
 						Blinkthis bt = ScorePlace.GetComponent<Blinkthis>();
 						bt.StartBlinking(true);
 					}
-					ScoresHelper.OnLocationScore(1);
+					ScoresHelper.OnLocationScore(bufferme.HasKey("treasure_hunt") ? 2 : 1);
 					trip_portal.ChallengeSetFlags(bufferme.GetInt("current_challengenr",0), 1); // 1 = location found
 					if (scoreobj)
 					{
