@@ -118,6 +118,8 @@ public class ChallengeMoreTests : AppTest
 		Open(8, "game_challenge_Qr", QrScene);
 		Host.RunFor(0.1f);
 		Assert.Equal("Scan the QR code on the door of the museum.", GameObject.Find("Canvas/Question").GetComponent<Text>().text);
+		// game_photo decodes on a pool thread that sleeps real time between scans: let frames keep pace with it.
+		Host.RunUntil(() => { System.Threading.Thread.Sleep(10); return GameObject.Find("scorecounter_text") != null; }, 20);
 		Assert.Equal("1000", FinishCounter("game_challenge_Qr"));
 		Assert.Equal("finished:SAMPLE-QR-09", Saved(8));
 	}
