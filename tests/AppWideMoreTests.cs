@@ -328,6 +328,30 @@ public class AppWideMoreTests : AppTest
 		Assert.Equal(-600f, panel.anchoredPosition.x, 1);
 		Assert.Equal(900f, images[0].transform.localPosition.x, 1);
 		Assert.True(carousel.touched);
+
+		// the second version also runs upright: a downward swipe brings the image above into view
+		var vpanel = Make("vpanel", view.transform).AddComponent<RectTransform>();
+		var rows = Enumerable.Range(0, 3).Select(i =>
+		{
+			var img = Make("row" + i, vpanel.transform);
+			img.AddComponent<RectTransform>().anchoredPosition = new Vector2(0, 300 * i);
+			return img;
+		}).ToArray();
+		var upright = Inactive<scrollcontrollerV2>("upright", c => { c.panel = vpanel; c.images = rows; c.center = Make("vcenter").AddComponent<RectTransform>(); c.Vertical = true; });
+		Host.Frame();
+		Assert.Same(rows[0], upright.currentImage);
+		for (int i = 1; i < 3; i++)
+		{
+			Host.SetMousePosition(new Vector3(100, 500, 0));
+			upright.StartDragging();
+			Host.SetMousePosition(new Vector3(100, 400, 0));
+			Host.Frame();
+			upright.StopDrag();
+			Host.Frame();
+			Assert.Same(rows[i], upright.currentImage);
+			Assert.Equal(-300f * i, vpanel.anchoredPosition.y, 1);
+		}
+		Assert.Equal(900f, rows[0].transform.localPosition.y, 1);
 	}
 
 	[Fact]
@@ -354,6 +378,13 @@ public class AppWideMoreTests : AppTest
 		Host.Frame();
 		Assert.Equal(3, list.transform.childCount);
 		Assert.Equal(new Vector3(5, 0, 0), list.transform.GetChild(2).GetChild(0).localPosition);
+
+		// the beacon server sample joins its regions as uuid:name, separated by semicolons
+		With<iBeaconServerExample>("beacon server");
+		Host.Frame();
+		var regions = new[] { new iBeaconRegion { UUID = "u1", regionName = "gate" }, new iBeaconRegion { UUID = "u2", regionName = "tower" } };
+		Assert.Equal("u1:gate;u2:tower", iBeaconRegion.regionsToString(regions));
+		Assert.Equal("", iBeaconRegion.regionsToString(new iBeaconRegion[0]));
 	}
 
 	[Fact]
