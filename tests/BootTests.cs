@@ -245,8 +245,6 @@ public class BootTests : AppTest
 	public void ResumeKeepsCrashPosition_AndLaunchLinkReopensThroughStartScreen()
 	{
 		BootTo("GameList");
-		// The player sends OnApplicationPause(false) just after Awake at start (Unity docs); the engine stand-in does not (see report).
-		Host.Pause(false);
 		Assert.True(Host.RunUntil(() => gamelistwebview.webView != null && gamelistwebview.webView._IamLoaded && File.Exists(Data("fgl.dat")), 15f));
 		Host.RunFor(2f); // the launch-time link check (checkinternet.CallFromXcode) finishes 1.1 s after the page loaded
 		overallinterface over = overallinterface.Get_overall();

@@ -293,7 +293,6 @@ public class CatalogueMoreTests : AppTest
 		File.WriteAllText(Path.Combine(Application.persistentDataPath, "searchlist.txt"), "[]");
 		gamelistwebview.mergegameid = Game1;
 		checkinternet internet = overallinterface.GetOver().GetComponent<checkinternet>();
-		overallinterface.GetOver().AddComponent<ServerConnector>();
 		internet.StartInternetLoop(); // as the splash screen does
 		Assert.True(Host.RunUntil(() => internet.connected, 10));
 		int pages = Requests("appwebpages/frontpage_").Count;

@@ -49,6 +49,7 @@ public static class CatalogueSupport
 		over.AddComponent<AudioSource>();
 		over.AddComponent<BrandData>();
 		over.AddComponent<checkinternet>();
+		over.AddComponent<ServerConnector>();
 		over.AddComponent<overallinterface>();
 		over.AddComponent<gamelists>();
 		return over;

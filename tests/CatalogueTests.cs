@@ -268,7 +268,6 @@ public class CatalogueTests : AppTest
 		Assert.True(Host.RunUntil(() => File.Exists(list) && File.Exists(CachePath("thumb_" + Game2 + "_1.jpg")), 10));
 		Assert.True(File.Exists(Path.Combine(GameFolder(Game2), "gamedetails.txt")));
 
-		overallinterface.GetOver().AddComponent<ServerConnector>();
 		GameObject page = new GameObject("suggestions");
 		page.SetActive(false);
 		SuggestionMainScript main = page.AddComponent<SuggestionMainScript>();
@@ -338,17 +337,26 @@ public class CatalogueTests : AppTest
 		File.WriteAllText(CachePath("dlgamelistv1.txt"), "0.9");
 		File.WriteAllText(CachePath("index.html"), "<html>old</html>");
 		File.WriteAllText(CachePath("appInitData.js"), "old");
-		GameObject over = MakeOverall();
-		Assert.False(File.Exists(CachePath("index.html")));
-		Assert.False(File.Exists(CachePath("appInitData.js")));
+		// Offline: the server is unreachable (checkinternet's watch starts with the app, as on a device, and would find it).
+		ServerFixture.Stop(Server);
+		try
+		{
+			GameObject over = MakeOverall();
+			Assert.False(File.Exists(CachePath("index.html")));
+			Assert.False(File.Exists(CachePath("appInitData.js")));
 
-		checkinternet.prod_blob_link = "http://frontpages.example/frontpage_";
-		checkinternet internet = over.GetComponent<checkinternet>();
-		internet.connectiontestedonce = true;
-		internet.connected = false;
-		MakeGameListScene();
-		Assert.True(Host.RunUntil(() => ActiveScene() == "needinternet", 5));
-		Assert.False(File.Exists(CachePath("dlgamelistv1.html")));
+			checkinternet.prod_blob_link = "http://frontpages.example/frontpage_";
+			checkinternet internet = over.GetComponent<checkinternet>();
+			internet.connectiontestedonce = true;
+			internet.connected = false;
+			MakeGameListScene();
+			Assert.True(Host.RunUntil(() => ActiveScene() == "needinternet", 5));
+			Assert.False(File.Exists(CachePath("dlgamelistv1.html")));
+		}
+		finally
+		{
+			ServerFixture.Start();
+		}
 	}
 
 	[Fact]

@@ -328,12 +328,11 @@ public class ChallengeMoreTests : AppTest
 	static bool LastStatWon()
 	{
 		object won = null;
-		foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*statfile.txt"))
-			foreach (IDictionary entry in (IList)MiniJSON.Json.Deserialize(File.ReadAllText(f)))
-			{
-				var stat = (IDictionary)MiniJSON.Json.Deserialize((string)entry["json"]);
-				if (stat.Contains("ChallengeId") && stat.Contains("Success")) won = stat["Success"];
-			}
+		foreach (string json in StatJsons())
+		{
+			var stat = (IDictionary)MiniJSON.Json.Deserialize(json);
+			if (stat.Contains("ChallengeId") && stat.Contains("Success")) won = stat["Success"];
+		}
 		return (bool)won;
 	}
 

@@ -379,11 +379,11 @@ public class ChallengeRestTests : AppTest
 		// Swiping puzzle: cancel saves the fail, logs the stat, adds no score; reopened, it ends at once.
 		Open(12, "SwipingChallenge_MarcelV3", SwipingScene);
 		Host.RunFor(0.2f);
-		int stats = Stats();
+		int stats = LoggedStats();
 		Object.FindObjectOfType<SwipingChallenge_welberexV3>().OnCancelButtonPressed();
 		Assert.Null(FinishCounter("SwipingChallenge_MarcelV3"));
 		Assert.EndsWith(":swiping_fail", Saved(12));
-		Assert.True(Stats() > stats);
+		Assert.True(LoggedStats() > stats);
 		Open(12, "SwipingChallenge_MarcelV3", SwipingScene, true);
 		FinishCounter("SwipingChallenge_MarcelV3");
 		Assert.Equal("0", Score);

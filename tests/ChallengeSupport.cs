@@ -25,7 +25,6 @@ public static class ChallengeSupport
 		bufferme.SetInt("current_challengenr", challengenr);
 		overallinterface._CURRENTGAME = game;
 		GameObject over = CatalogueSupport.MakeOverall();
-		over.AddComponent<ServerConnector>();
 		overallinterface.GetOver().GetComponent<overallinterface>().AddSceneToStack("game_challengemap");
 		overallinterface.LoadRealGameDetails();
 		overallinterface.FillInChallengeNodeFromChallengeNr(-1);
@@ -91,6 +90,26 @@ public static class ChallengeSupport
 		foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*statfile.txt"))
 			n += ((System.Collections.IList)MiniJSON.Json.Deserialize(File.ReadAllText(f))).Count;
 		return n;
+	}
+
+	// How many stats the app has logged: stacked to send, being sent, or already received by the server
+	// (checkinternet goes online at start, as on a device, so ServerConnector uploads the stack).
+	public static int LoggedStats()
+	{
+		return StatJsons().Count;
+	}
+
+	// The JSON of each stat the app logged, oldest first: those the server received, then those being sent, then those stacked.
+	public static System.Collections.Generic.List<string> StatJsons()
+	{
+		var all = new System.Collections.Generic.List<string>();
+		lock (LocalServer.ServerStandIn.Store.Sync)
+			foreach (var r in LocalServer.ServerStandIn.Store.Data.Stats) all.Add(r.Json);
+		foreach (string pattern in new[] { "*statfile_sending.txt", "*statfile.txt" })
+			foreach (string f in Directory.GetFiles(Application.persistentDataPath, pattern))
+				foreach (System.Collections.IDictionary entry in (System.Collections.IList)MiniJSON.Json.Deserialize(File.ReadAllText(f)))
+					all.Add((string)entry["json"]);
+		return all;
 	}
 
 	static void CopyDir(string from, string to)

@@ -249,12 +249,12 @@ public class ChallengeTests : AppTest
 
 		Open(6, "game_Do", DoScene);
 		Host.RunFor(0.2f);
-		int stats = Stats();
+		int stats = LoggedStats();
 		Object.FindObjectOfType<game_Do>().ButtonFalse();
 		FinishCounter("game_Do");
 		Assert.EndsWith(":result_false", Saved(6));
 		Assert.Equal("1000", Score);
-		Assert.True(Stats() > stats);
+		Assert.True(LoggedStats() > stats);
 	}
 
 	static void RatingScene()
@@ -313,12 +313,12 @@ public class ChallengeTests : AppTest
 		Open(0, "game_multiplechoice", MultipleChoiceScene);
 		Host.RunFor(0.3f);
 		Assert.Contains("?", GameObject.Find("midborder/text").GetComponent<TextMesh>().text);
-		int stats = Stats();
+		int stats = LoggedStats();
 		Press("answer2");
 		Assert.Equal("1000", FinishCounter("game_multiplechoice"));
 		Assert.Equal("1000", Score);
 		Assert.Equal("finished:1", Saved(0));
-		Assert.True(Stats() > stats);
+		Assert.True(LoggedStats() > stats);
 		Assert.NotEqual("game_multiplechoice", overallinterface.loadedLevelname());
 
 		// Opened again: the saved answer replays, no score is added.

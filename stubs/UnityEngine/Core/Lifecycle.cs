@@ -29,17 +29,22 @@ namespace UnityEngine
             GameObject go = mb.m_GameObject;
             if (go == null) return;
             bool active = !mb.m_Destroying && go.activeInHierarchy;
+            bool awoke = false;
             if (active && !mb.m_Awoken)
             {
-                mb.m_Awoken = true;
+                mb.m_Awoken = awoke = true;
                 Messages.Send(mb, "Awake", null);
                 if (mb.m_Destroyed) return;
                 active = !mb.m_Destroying && go.activeInHierarchy;
             }
             bool want = active && mb.m_Enabled && mb.m_Awoken;
-            if (want == mb.m_Live) return;
-            mb.m_Live = want;
-            Messages.Send(mb, want ? "OnEnable" : "OnDisable", null);
+            if (want != mb.m_Live)
+            {
+                mb.m_Live = want;
+                Messages.Send(mb, want ? "OnEnable" : "OnDisable", null);
+            }
+            // As the player does, each script gets OnApplicationPause(false) once after its Awake.
+            if (awoke && !mb.m_Destroyed) Messages.Send(mb, "OnApplicationPause", false);
         }
 
         internal static void SyncObject(GameObject go)
