@@ -5,32 +5,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static AppWideTests;
 
 // Issue 13, more of the app-wide parts: navigation widgets, language list, brand loaders, carousels, debug tools.
 public class AppWideMoreTests : AppTest
 {
-	static GameObject Make(string name, Transform parent = null)
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go;
-	}
-
-	static T With<T>(string name, Transform parent = null) where T : Component
-	{
-		return Make(name, parent).AddComponent<T>();
-	}
-
-	static T Inactive<T>(string name, Action<T> setup) where T : Component
-	{
-		var go = Make(name);
-		go.SetActive(false);
-		var c = go.AddComponent<T>();
-		setup(c);
-		go.SetActive(true);
-		return c;
-	}
-
 	static string Scene => SceneManager.GetActiveScene().name;
 
 	[Fact]
@@ -227,12 +206,6 @@ public class AppWideMoreTests : AppTest
 		Host.Frame();
 		Assert.True(scroll.enabled);
 		Assert.True(bar.activeSelf);
-	}
-
-	static void WritePng(string path, int size)
-	{
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllBytes(path, new Texture2D(size, size).EncodeToPNG());
 	}
 
 	[Fact]

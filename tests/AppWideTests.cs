@@ -10,14 +10,14 @@ using Xunit;
 // Issue 13: the app-wide parts (language, navigation, brand, helpers, samples, debug tools).
 public class AppWideTests : AppTest
 {
-	static GameObject Make(string name, Transform parent = null)
+	internal static GameObject Make(string name, Transform parent = null)
 	{
 		var go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent, false);
 		return go;
 	}
 
-	static T With<T>(string name, Transform parent = null) where T : Component
+	internal static T With<T>(string name, Transform parent = null) where T : Component
 	{
 		return Make(name, parent).AddComponent<T>();
 	}
@@ -101,7 +101,7 @@ public class AppWideTests : AppTest
 		Assert.Equal("GameList", SceneManager.GetActiveScene().name);
 	}
 
-	static void WritePng(string path, int size)
+	internal static void WritePng(string path, int size)
 	{
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
 		var t = new Texture2D(size, size);
@@ -502,7 +502,7 @@ public class AppWideTests : AppTest
 		Assert.StartsWith("Error Response:", last);
 	}
 
-	static T Inactive<T>(string name, Action<T> setup) where T : Component
+	internal static T Inactive<T>(string name, Action<T> setup) where T : Component
 	{
 		var go = Make(name);
 		go.SetActive(false);
