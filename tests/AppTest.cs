@@ -73,13 +73,14 @@ public abstract class AppTest : IDisposable
 		}
 	}
 
+	// A fresh copy of an array or generic collection, so that what a test adds never reaches the saved value.
 	static object Copy(object value)
 	{
 		if (value is Array) return ((Array)value).Clone();
-		if ((value is ICollection || value is IEnumerable) && !(value is string) && value.GetType().IsGenericType
-			&& value.GetType().GetConstructor(new[] { value.GetType() }) == null
-			&& value.GetType().GetConstructors().Any(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType.IsAssignableFrom(value.GetType())))
-			return Activator.CreateInstance(value.GetType(), value);
+		Type type = value == null ? null : value.GetType();
+		if (value is IEnumerable && type.IsGenericType
+			&& type.GetConstructors().Any(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType.IsAssignableFrom(type)))
+			return Activator.CreateInstance(type, value);
 		return value;
 	}
 
