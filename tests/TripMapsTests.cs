@@ -2,15 +2,11 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TripTests;
 
 // Issue 9: the GPS map, the Bluetooth beacon, the picture map's button states and the treasure hunt.
 public class TripMapsTests : AppTest
 {
-	static GameObject Make(string name, GameObject parent = null)
-	{
-		return GameSupport.Child(parent, name);
-	}
-
 	// A GPS map marker as the scene holds it: selecticon*/smalliconroot/smallicon (the button) placed by SetGeolocation and setmygeoposition.
 	static void MakeMarker(string name)
 	{

@@ -5,16 +5,12 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TripTests;
 
 // Issue 9: arrival at the target (storyboard, skips), the end of the treasure hunt, the branch from the intro
 // and the picture map's button states.
 public class TripMoreTests : AppTest
 {
-	static GameObject Make(string name, GameObject parent = null)
-	{
-		return GameSupport.Child(parent, name);
-	}
-
 	static string Scene()
 	{
 		return SceneManager.GetActiveScene().name;

@@ -5,17 +5,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TripTests;
 
 // Issue 9, jobs 1 and 3: the game details screen (game_loader) and the storyboards (game_storyboard).
 public class TripScreensTests : AppTest
 {
 	const string PricedGame = "44444444-4444-4444-4444-444444444444";
 	static readonly string[] Buttons = { "login_button", "buy_button", "download_button", "play_button", "continue_delete_button", "login_toplay" };
-
-	static GameObject Make(string name, GameObject parent = null)
-	{
-		return GameSupport.Child(parent, name);
-	}
 
 	static GameObject Text(string name, GameObject parent)
 	{

@@ -6,7 +6,7 @@ using Xunit;
 // Issue 9: playing a trip (details screen, intro, storyboards, maps, targets, progress, treasure hunt).
 public class TripTests : AppTest
 {
-	static GameObject Make(string name, GameObject parent = null)
+	internal static GameObject Make(string name, GameObject parent = null)
 	{
 		return GameSupport.Child(parent, name);
 	}
