@@ -188,7 +188,7 @@ public class AccountFacebookTests : AppTest
 		Assert.Contains(id, File.ReadAllText(Path.Combine(Application.persistentDataPath, "userdata")));
 		Assert.NotEmpty(Requests("Account?userId=" + id));
 
-		// The uGUI register screen's Facebook button takes the same server route (Account base).
+		// The uGUI register screen's Facebook button takes the same server route (Account base) to the same account.
 		bufferme.DeleteKey("login_token");
 		over.OpenNextScene("register");
 		Host.Frame();
@@ -203,7 +203,7 @@ public class AccountFacebookTests : AppTest
 		Host.Frame();
 		reg.OnFaceBookButtonPressed();
 		Assert.True(Host.RunUntil(() => Scene == "GameList", 10));
-		Assert.NotEqual(id, bufferme.GetString("userId"));
+		Assert.Equal(id, bufferme.GetString("userId"));
 		Assert.True(bufferme.HasKey("login_token"));
 	}
 

@@ -349,6 +349,16 @@ public class ChallengeRestTests : AppTest
 		scripts.SetActive(true);
 	}
 
+	// Holds the record button for a real time (the recorder times the hold with a stopwatch), running frames, then releases it.
+	static void HoldRecordButton(double seconds)
+	{
+		Host.MouseDown(Vector3.zero);
+		Object.FindObjectOfType<game_videoRecord>().OnRecordButtonPressed();
+		Assert.True(GameObject.Find("Canvas/RecordingPanel") != null);
+		for (var held = System.Diagnostics.Stopwatch.StartNew(); held.Elapsed.TotalSeconds < seconds; System.Threading.Thread.Sleep(30)) Host.Frame();
+		Host.MouseUp(Vector3.zero);
+	}
+
 	[Fact]
 	public void VideoChallengeOpensTheRecorderWhichAsksForALongerTake()
 	{
@@ -360,14 +370,16 @@ public class ChallengeRestTests : AppTest
 		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_videoRecord", 10));
 		Host.RunFor(0.1f);
 		Assert.True(GameObject.Find("Canvas/InitPanel") != null);
-		Host.MouseDown(Vector3.zero);
-		Object.FindObjectOfType<game_videoRecord>().OnRecordButtonPressed();
-		Host.Frame();
-		Assert.True(GameObject.Find("Canvas/RecordingPanel") != null);
-		Host.MouseUp(Vector3.zero);
+		HoldRecordButton(1);
 		Assert.True(Host.RunUntil(() => GameObject.Find("Canvas/MinMessage") != null, 2));
 		Assert.True(Host.RunUntil(() => GameObject.Find("Canvas/InitPanel") != null, 10));
 		Assert.Null(GameObject.Find("Canvas/RecordingPanel"));
+
+		// Held 6 s: the take is kept and the playback panel's check button wins.
+		HoldRecordButton(6);
+		Host.Frame();
+		Assert.True(GameObject.Find("Canvas/PlayBackPanel") != null);
+		Assert.Null(GameObject.Find("Canvas/MinMessage"));
 		Object.FindObjectOfType<game_videoRecord>().OnFinalCheckButtonPressed();
 		Assert.True(rewardScript.dataToDisplay.waswin);
 		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name != "game_videoRecord", 10));

@@ -58,7 +58,7 @@ public class game_videoRecord : MonoBehaviour {
 
 		if (panelState == PanelState.RecordingPanel)
 		{
-			float time = stopWatch.ElapsedTicks % 600000000 / 10000000F;
+			float time = stopWatch.Elapsed.Ticks % 600000000 / 10000000F;
 			progressSlider.value = time / maxTime;
 			if (time > maxTime)
 			{

@@ -213,7 +213,7 @@ namespace LocalServer
 			}
 		}
 
-		/// <summary>AccountImage?userId=: GET → the stored picture (404 when none); POST/PUT with the image as body → stored (token of that user).</summary>
+		/// <summary>AccountImage?userId=: GET → the stored picture (a blank placeholder PNG for a catalogue author without one, else 404 when none); POST/PUT with the image as body → stored (token of that user).</summary>
 		async Task AccountImage(HttpContext ctx)
 		{
 			var f = await Fields.Read(ctx);
@@ -222,8 +222,9 @@ namespace LocalServer
 			{
 				byte[] picture;
 				lock (store.Sync) store.Data.ProfilePictures.TryGetValue((userId ?? string.Empty).ToLowerInvariant(), out picture);
-				if (picture == null) await Reply.NotFound(ctx, "Picture");
-				else await Reply.Bytes(ctx, picture, "image/jpeg");
+				if (picture != null) await Reply.Bytes(ctx, picture, "image/jpeg");
+				else if (catalogue.IsAuthor(userId)) await Reply.Bytes(ctx, Png.Blank(100, 100), "image/png");
+				else await Reply.NotFound(ctx, "Picture");
 				return;
 			}
 			var own = await Own(ctx, userId);

@@ -167,6 +167,12 @@ namespace LocalServer
 			return portrait ? Png.Blank(90, 160) : Png.Blank(160, 90);
 		}
 
+		/// <summary>Whether the user is the author of a catalogue entry (an author without a stored picture is shown a blank placeholder).</summary>
+		public bool IsAuthor(string userId)
+		{
+			return Entries.Any(e => e.TryGetValue("Author", out object a) && a is Dictionary<string, object> author && Store.Same(Str(author, "Id"), userId));
+		}
+
 		/// <summary>The entry as GameList and GameDetails answer it.</summary>
 		public Dictionary<string, object> Describe(Dictionary<string, object> e, Store store, string apiBase)
 		{

@@ -14,7 +14,6 @@ public class NativeToolkit : MonoBehaviour
 {
     public static event Action<string> OnImageSaved;
 
-    static readonly System.Random s_Random = new System.Random();
     static string s_UserId, s_AccessToken;
 
     static NativeToolkit()
@@ -62,7 +61,7 @@ public class NativeToolkit : MonoBehaviour
         if (callback != null) Host.RunOnMainThread(callback);
     }
 
-    // Each login hands out a new made-up user id and token, which the server stand-in accepts.
+    // The device's Facebook user (PluginHost.FacebookUserName) keeps one made-up id, taken from the name; each login hands out a new token, which the server stand-in accepts.
     public static void FacebookLogin(Action<Dictionary<string, object>> callback)
     {
         var result = new Dictionary<string, object>();
@@ -72,11 +71,9 @@ public class NativeToolkit : MonoBehaviour
         }
         else
         {
-            lock (s_Random)
-            {
-                s_UserId = (100000000000000L + (long)(s_Random.NextDouble() * 899999999999999L)).ToString();
-                s_AccessToken = "EAA" + Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N");
-            }
+            byte[] hash = System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(PluginHost.FacebookUserName));
+            s_UserId = (100000000000000UL + BitConverter.ToUInt64(hash, 0) % 900000000000000UL).ToString();
+            s_AccessToken = "EAA" + Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N");
             Facebook.Unity.FB.SetLoggedIn(true);
             result["access_token"] = s_AccessToken;
             result["user_id"] = s_UserId;
