@@ -241,8 +241,10 @@ public class AccountPasswordAndContactTests : AppTest
 		Assert.Equal(sent, Requests("RecoverPassword").Length);
 
 		// The keyboard's Done sends the address.
-		Type(mail, email);
-		ni_edittext.validated = true;
+		mail.StartEditing();
+		Host.Frame();
+		Host.KeyboardText = email;
+		Host.KeyboardDone();
 		Assert.True(Host.RunUntil(() => Scene == "login", 10));
 		Assert.True(Shown("MESSAGETEXT_PASSWORDEMAIL"));
 		Assert.Contains(Requests("RecoverPassword?email="), r => r.Status == 200);
@@ -284,8 +286,9 @@ public class AccountPasswordAndContactTests : AppTest
 		Child(Child(canvas, "fullpage"), "title").AddComponent<Text>();
 		GameObject without = Child(canvas, "donthaveemail"), with = Child(canvas, "haveemail");
 		Child(Child(without, "InputEmail"), "Text").AddComponent<Text>().text = email;
-		Child(Child(without, "InputField"), "Text").AddComponent<Text>().text = "";
-		Child(Child(with, "InputField"), "Text").AddComponent<Text>().text = message;
+		bool known = contactmaker.existingemail != string.Empty; // the message goes into the panel the user sees
+		Child(Child(without, "InputField"), "Text").AddComponent<Text>().text = known ? "" : message;
+		Child(Child(with, "InputField"), "Text").AddComponent<Text>().text = known ? message : "";
 		return canvas.AddComponent<contactmaker>();
 	}
 
@@ -414,18 +417,19 @@ public class AccountProfileEditTests : AppTest
 		Assert.False(bufferme.HasKey("Profile_Id"));
 		Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "myprofilepic.jpg")));
 
-		// The brand password panel: a wrong password only closes it, the brand's one forces a logout.
+		// The brand password panel (the brand's password from BrandConfig): an empty one only closes it, the brand's one forces a logout.
 		StaticHelper.BrandLogoutForced = false;
-		StaticHelper.ConfigurationItems = new System.Collections.Generic.List<string> { BrandData.BrandPreciseName + "_Password = 4321" };
+		new GameObject("brand").AddComponent<BrandData>(); // the sample brand, as the boot object holds it
+		Assert.True(Host.RunUntil(() => StaticHelper.ConfigurationItems != null, 30));
 		GameObject go = new GameObject("passwordpanel");
 		go.SetActive(false);
 		PasswordPanel panel = go.AddComponent<PasswordPanel>();
 		panel.inputfieeld = new GameObject("in").AddComponent<InputField>();
 		panel.Text = new GameObject("txt").AddComponent<Text>();
 		go.SetActive(true);
-		panel.inputfieeld.text = "1111";
 		panel.OnValidateClicked();
 		Assert.False(go.activeSelf);
+		Assert.False(StaticHelper.BrandLogoutForced);
 		go.SetActive(true);
 		panel.inputfieeld.text = StaticHelper.GetConfigData("Password", BrandData.BrandPreciseName);
 		panel.OnValidateClicked();

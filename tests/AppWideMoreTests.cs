@@ -162,8 +162,7 @@ public class AppWideMoreTests : AppTest
 	[Fact]
 	public void LanguageFilterMarksChosenLanguagesAndBuildsTheSearch()
 	{
-		populatelanguages.langnames = new[] { "English en", "Español es", "x" };
-		populatelanguages.languagesettings = new[] { false, true, true };
+		Lang(Make("picker").transform, 0, "es").GetComponent<searchTourTypeScript>().OnButtonPressed(); // ticked on another panel
 		var list = Make("languages");
 		list.SetActive(false);
 		var en = Lang(list.transform, 0, "en");
@@ -181,7 +180,7 @@ public class AppWideMoreTests : AppTest
 		Choice(types, "bike", false);
 		Choice(types, "boat", true);
 		Choice(Make("tour guides", search).transform, "history", true);
-		populatelanguages.languagesettings[0] = true;
+		en.GetComponent<searchTourTypeScript>().OnButtonPressed();
 		Assert.Equal("&gameType=walk,boat&gameCategory=history&languageFilter=en,es", populatelanguages.GetSearchFilterString());
 
 		// the language list scrolls only when it is taller than its popup

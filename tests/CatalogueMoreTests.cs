@@ -156,8 +156,6 @@ public class CatalogueMoreTests : AppTest
 		searchTourTypeScript tour = FilterButton(types, "Tour");
 		FilterButton(types, "Game");
 		searchTourTypeScript fun = FilterButton(Child(Child(panel, "tour guides"), "Panel"), "Fun");
-		populatelanguages.langnames = new[] { "English en", "Spanish es" };
-		populatelanguages.languagesettings = new bool[2];
 		GameObject spanish = Child(panel, "langel_es");
 		GameObject circle = Child(spanish, "circle");
 		searchTourTypeScript es = spanish.AddComponent<searchTourTypeScript>();
@@ -178,7 +176,6 @@ public class CatalogueMoreTests : AppTest
 		es.OnButtonPressed();
 		Assert.Equal(BrandData.gamelisttextcolor, tour.GetComponent<Image>().color);
 		Assert.True(circle.activeSelf);
-		Assert.Equal(new[] { false, true }, populatelanguages.languagesettings);
 		input.text = "old town";
 		search.OnSearchButtonClicked();
 		Assert.Equal("&gameType=Tour&gameCategory=Fun&languageFilter=es&search=old town", bufferme.GetString("savedquery"));
@@ -186,7 +183,7 @@ public class CatalogueMoreTests : AppTest
 		Assert.False(panel.activeSelf);
 		es.OnButtonPressed();
 		Assert.False(circle.activeSelf);
-		Assert.Equal(new[] { false, false }, populatelanguages.languagesettings);
+		Assert.DoesNotContain(true, populatelanguages.languagesettings);
 
 		GameObject single = new GameObject("types");
 		single.SetActive(false);

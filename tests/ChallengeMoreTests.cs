@@ -64,15 +64,15 @@ public class ChallengeMoreTests : AppTest
 		Assert.False(Check().activeSelf);
 		int answers;
 		lock (ServerStandIn.Store.Sync) answers = ServerStandIn.Store.Data.Answers.Count;
-		Object.FindObjectOfType<InputField>().text = "The fountain";
+		Object.FindObjectOfType<InputField>().text = "The fountain & the gallery";
 		Host.Frame();
 		Assert.True(Check().activeSelf);
 		Object.FindObjectOfType<game_Question>().ButtonCheckPressed();
 		Assert.Equal("1000", FinishCounter("game_Question"));
-		Assert.Equal("finished:The fountain", Saved(4));
+		Assert.Equal("finished:The fountain & the gallery", Saved(4));
 		Assert.True(Host.RunUntil(() => { lock (ServerStandIn.Store.Sync) return ServerStandIn.Store.Data.Answers.Count > answers; }, 10));
 		AnswerRecord sent = LastAnswer();
-		Assert.Equal("The fountain", sent.Answer);
+		Assert.Equal("The fountain & the gallery", sent.Answer);
 		Assert.Equal("u1", sent.AnsweringUserId);
 		Assert.Equal("11111111-0000-4000-8000-000000000005", sent.ChallengeId);
 		Assert.Equal("What did you like most on this trip?", sent.Question);

@@ -78,7 +78,7 @@ public class button_backto_fromtimergameover : buttonswap
 			overall.OpenLastScenesUntil("game_intro", "" , "" , "" , "", "");
 		}
 		
-		if(overallinterface.TimerType == 1)//Non minigame challenge that counts as time instead of the gametimer???
+		else if(overallinterface.TimerType == 1)//Non minigame challenge that counts as time instead of the gametimer???
 		{
 			bufferme.SetInt("Scoredivide_"+bufferme.GetString("current_gamecode"),1);
 			

@@ -69,7 +69,7 @@ public class contactmaker : MonoBehaviour
 
 				return;
 			}
-			SendMessageToContact(textmessage, emailaddr);
+			SendMessageToContact(yesemail, emailaddr);
 		}
 	}
 	

@@ -114,7 +114,7 @@ public class game_Question : ChallengeStatus
         string myString = trip_portal.BASEURL + "Answer?AnsweringUserId=" + bufferme.GetString("current_userid")
                     + "&QuestioningUserId=" + StaticHelper.GetGameDetailsAuthorId(bufferme.GetString("current_gamecode"))
                     + "&ChallengeId=" + MyExtensions.GetNamedItem_Value(overallinterface.challenge.Attributes, "Id", "challenge id not found in xml")
-                    + "&Question=" + _questionText
+                    + "&Question=" + WWW.EscapeURL(_questionText)
                     + "&Answer="
                     + "&dateTime=" + System.DateTime.UtcNow;
 
@@ -192,8 +192,8 @@ public class game_Question : ChallengeStatus
         var myString = trip_portal.BASEURL + "Answer?AnsweringUserId=" + bufferme.GetString("current_userid")
             + "&QuestioningUserId=" + StaticHelper.GetGameDetailsAuthorId(bufferme.GetString("current_gamecode"))
             + "&ChallengeId=" + MyExtensions.GetNamedItem_Value(overallinterface.challenge.Attributes, "Id", "challenge id not found in xml")
-            + "&Question=" + questionText.text
-            + "&Answer=" + input.text
+            + "&Question=" + WWW.EscapeURL(questionText.text)
+            + "&Answer=" + WWW.EscapeURL(input.text)
             + "&dateTime=" + System.DateTime.UtcNow;
 
 

@@ -312,15 +312,15 @@ public class ni_edittext : buttonswap {
         {
             SetTMValue(keyboard.text);
         }
-        if (keyboard != null && keyboard.active == false)
-        {
-            InputCanceledNext();
-        }
 		if (keyboard != null && keyboard.done==true)
 		{
 			validated = true;
 			InputCanceledNext();
 		}
+        if (keyboard != null && keyboard.active == false)
+        {
+            InputCanceledNext();
+        }
         currentediting = null;
 		
     }

@@ -7,7 +7,9 @@ public class populatelanguages : MonoBehaviour
 {
 	public static List<string> mycompletelist;
 	public static GameObject languageitem;
-	public static string[] langnames;
+	static string[] names;
+	// filled once, at the first read, from the Languages text resource ("English en"), none selected
+	public static string[] langnames { get { if (names == null) { names = (Resources.Load ("Languages") as TextAsset).text.Split ('\n'); languagesettings = new bool[names.Length]; } return names; } }
 	public static bool[] languagesettings;
 
 	public static string GetSearchFilterString()
