@@ -10,7 +10,7 @@ using UnityEngine;
 // Base of the tests that run the app's scripts: a fresh engine world and data folder per test,
 // the app's static fields back to their first values (as at a fresh start of the app), the server
 // stand-in started once for the run with an empty store per test, and the app pointed at it
-// (bufferme current_url 2).
+// (bufferme current_url 2, and the outside hosts the start maps to it).
 public abstract class AppTest : IDisposable
 {
 	static RunningServer server;
@@ -39,7 +39,7 @@ public abstract class AppTest : IDisposable
 			ServerStandIn.Store.Data = new StoreData();
 			ServerStandIn.Store.Requests.Clear();
 		}
-		bufferme.SetInt("current_url", 2);
+		Program.UseLocalServer();
 		trip_portal.AssureServer();
 	}
 

@@ -62,6 +62,7 @@ public class BootTests : AppTest
 		Host.Quit();
 		Host.Reset();
 		Host.SetDataFolder(DataFolder);
+		Program.UseLocalServer();
 		ResetBootStatics();
 		scenes.Clear();
 		BootScenes.SceneMade = name => scenes.Add(name);
@@ -155,7 +156,7 @@ public class BootTests : AppTest
 	public void ConnectionWatch_ServerDown_RaisesOfflineAlertAndBanner_BackOnlineRefreshesLeaderboard()
 	{
 		BootTo("GameList");
-		// The boot's IP look-up finds no outside host and counts as a lost connection: let that pass and the watch reconnect.
+		// The launch-time link check (checkinternet.CallFromXcode) clears the current game once the page has loaded: let it pass.
 		Host.RunFor(4f);
 		Assert.True(Host.RunUntil(() => Internet.connected, 10f));
 		PluginHost.Dialogs.Clear();
@@ -225,17 +226,11 @@ public class BootTests : AppTest
 		Assert.True(Host.RunUntil(() => Scene == "startscreen" && GameObject.Find("continuelogout") != null, 5f));
 		Assert.Null(GameObject.Find("registerlogin"));
 
-		// Its reachability check asks www.google.com, which is not on this machine: the code's offline path runs and nothing is fetched.
-		Host.RunFor(1f);
-		Assert.False(File.Exists(Data("userdata")));
-		// Answered as reachable (the server stand-in's own answer), it fetches Account?userId and keeps it.
-		startscreen screen = UnityEngine.Object.FindObjectOfType<startscreen>();
-		BestHTTP.HTTPResponse answer = null;
-		BestHTTP.HTTPRequest check = checkinternet.get(new Uri("http://localhost:2573/api/Check/Get"), (rq, rs) => answer = rs);
-		check.Send();
-		Assert.True(Host.RunUntil(() => answer != null, 5f));
-		typeof(startscreen).GetMethod("OnInternettestRequestFinished", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { check, answer });
+		// Its reachability check (HEAD www.google.com, answered by the server stand-in) passes: it fetches Account?userId and keeps it.
 		Assert.True(Host.RunUntil(() => File.Exists(Data("userdata")), 10f));
+		Assert.Contains("HEAD / 200", CatalogueSupport.Requests("/"));
+		Assert.True(Received("Account?userId=" + id) > 0);
+		Assert.DoesNotContain(PluginHost.Dialogs, d => d.StartsWith(localization.GetTextWithKey("WARNINGTITLE_INTERNET")));
 		Assert.Contains(id, File.ReadAllText(Data("userdata")));
 		Assert.Equal(id, (string)overallinterface.userinformation["Id"]);
 		Assert.True(GameObject.Find("continuelogout").activeSelf);
@@ -278,7 +273,7 @@ public class BootTests : AppTest
 	}
 
 	// The scripts' static state a boot sets, back to what a fresh start has.
-	static void ResetBootStatics()
+	internal static void ResetBootStatics()
 	{
 		CatalogueSupport.ResetStatics();
 		BrandData.EmbeddedGames = null;

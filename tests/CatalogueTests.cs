@@ -299,7 +299,7 @@ public class CatalogueTests : AppTest
 	}
 
 	[Fact]
-	public void Search_QuerySentAndResultMergedIntoPage_PlaceLookupFailsOffline()
+	public void Search_QuerySentAndResultMergedIntoPage_UnknownPlaceStartsNoSearch()
 	{
 		OpenGameList();
 		GameObject father = new GameObject("Advanced Search Panel Father");
@@ -322,12 +322,14 @@ public class CatalogueTests : AppTest
 		Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "searchlist.txt")));
 		Assert.DoesNotContain("\"searchList\": []", File.ReadAllText(CachePath("appInitData.js")));
 
-		// A place picked from the autocomplete is looked up at an outside service: offline, no search starts.
+		// A place the place service does not know (no reference picked): its look-up is refused, no search starts.
 		father.GetComponent<AutocompletScript>().savedvalue = "Brussels";
 		input.text = "Brussels";
+		int searches = Requests("GameList/applist?").Count;
 		father.GetComponent<SearchOptionsScript>().OnSearchButtonClicked();
-		Host.RunFor(2f);
-		Assert.Equal(before + 1, Requests("GameList/applist?search=").Count);
+		Assert.True(Host.RunUntil(() => Requests("place/details/json").Count == 1, 5));
+		Host.RunFor(1f);
+		Assert.Equal(searches, Requests("GameList/applist?").Count);
 	}
 
 	[Fact]

@@ -99,6 +99,7 @@ public class TripScreensTests : AppTest
 		string thumb = Application.persistentDataPath + "/cacheJordanLarge/thumb_" + PricedGame + "_0.jpg";
 		Assert.True(Host.RunUntil(() => File.Exists(thumb), 5));
 		Assert.True(GameObject.Find("anchorleft/bannerPic").activeSelf);
+		Assert.True(Host.RunUntil(() => File.Exists(Application.persistentDataPath + "/" + PricedGame + "/map50.8449,4.3572.jpg"), 5));
 
 		GameObject.Find("buy_button").AddComponent<button_buygame>().ButtonPressed();
 		Assert.False(Unibill_Taltano.WasIPurchased(PricedGame));

@@ -579,6 +579,7 @@ public class GameDetailsManager : MonoBehaviour
 				imageToSave = AddTaltanoLogo(imageToSave, icon);
 
 				byte[] imageInBytes = imageToSave.EncodeToJPG();
+				Directory.CreateDirectory(Application.persistentDataPath + "/cacheMapLarge");
 				File.WriteAllBytes(mapPath, imageInBytes);
 				SendMapLink(mapPath);
 				imageInBytes = null;

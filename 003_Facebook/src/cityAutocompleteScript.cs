@@ -144,9 +144,9 @@ public class cityAutocompleteScript : MonoBehaviour {
 			
 			
 			json = JsonMapper.ToObject( response.DataAsText);
-			// Each prediction handled here becomes a button labelled with its first term, and its
+			// Each prediction becomes a button labelled with its first term, and its
 			// reference is stored at the same index.
-			for(int i=0;i<json["predictions"].Count-1;i++){
+			for(int i=0;i<json["predictions"].Count;i++){
 				GameObject autocompleteObject =(GameObject) Instantiate(autocompletePrefab);
 				autocompleteObject.SetActive (true);
 				autocompleteList.Add(autocompleteObject);

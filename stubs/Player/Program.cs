@@ -11,6 +11,9 @@ public static class Program
 	public const int HttpPort = 2573;
 	public const int AccountPort = 44300;
 
+	/// <summary>Hosts outside this machine that the scripts name and the server stand-in answers: the connection test, the IP look-ups, maps and places.</summary>
+	public static readonly string[] OutsideHosts = { "www.google.com", "ipinfo.io", "ip-api.com", "maps.googleapis.com" };
+
 	/// <summary>dotnet run --project stubs/Player [-- dataFolder [timeoutSeconds]]; the data folder defaults to playerdata beside the program.</summary>
 	public static int Main(string[] args)
 	{
@@ -52,11 +55,12 @@ public static class Program
 		}
 	}
 
-	/// <summary>Points the app at the local server: bufferme's current_url 2 is the code's own http://localhost:2573/api/.</summary>
+	/// <summary>Points the app at the local server: bufferme's current_url 2 is the code's own http://localhost:2573/api/; the outside hosts go to it too.</summary>
 	public static void UseLocalServer()
 	{
 		bufferme.SetInt("current_url", 2);
 		bufferme.Save();
+		foreach (string host in OutsideHosts) Host.OutsideHosts[host] = HttpPort;
 	}
 
 	/// <summary>The boot is over when the start screen or the game list is showing.</summary>

@@ -36,6 +36,7 @@ namespace LocalServer
 			app.MapMethods("/api/Organization", any, e.Organization);
 			e.MapGames(app, any);
 			e.MapPlay(app, any);
+			e.MapOutsideHosts(app);
 		}
 
 		static UserRecord Caller(HttpContext ctx)

@@ -137,8 +137,8 @@ namespace BestHTTP
                 if (m_Abort.IsCancellationRequested) m_Abort = new CancellationTokenSource();
                 s_Running.Add(this);
             }
-            // Only this machine is reachable: other hosts fail at once, as when offline.
-            if (!CurrentUri.IsAbsoluteUri || !CurrentUri.IsLoopback)
+            // Only this machine is reachable (and the outside hosts Host.OutsideHosts maps to it): other hosts fail at once, as when offline.
+            if (!CurrentUri.IsAbsoluteUri || !Host.ToLocal(CurrentUri).IsLoopback)
             {
                 Finish(generation, HTTPRequestStates.Error, null, new SocketException((int)SocketError.HostNotFound));
                 return this;
@@ -208,7 +208,7 @@ namespace BestHTTP
             // The plug-in accepted any server certificate.
             handler.SslOptions.RemoteCertificateValidationCallback = delegate { return true; };
             using (var client = new HttpClient(handler) { Timeout = System.Threading.Timeout.InfiniteTimeSpan })
-            using (var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), CurrentUri))
+            using (var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Host.ToLocal(CurrentUri)))
             {
                 string formType;
                 byte[] body = GetEntityBody(out formType);

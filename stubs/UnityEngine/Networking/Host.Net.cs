@@ -1,4 +1,4 @@
-// The host's part for the network and UI stand-ins (not a Unity API): which hosts are this machine, the request log, pointer taps.
+// The host's part for the network and UI stand-ins (not a Unity API): which hosts are this machine, outside hosts answered here, the request log, pointer taps.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -25,6 +25,9 @@ namespace UnityEngine
 		// Host names answered on this machine; requests to any other host fail as offline.
 		public static readonly HashSet<string> LocalHosts = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "localhost", "127.0.0.1" };
 
+		// Outside host names answered by this machine's server stand-in: name -> its port on 127.0.0.1 (the start and tests set them).
+		public static readonly Dictionary<string, int> OutsideHosts = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+
 		// What EventSystem.IsPointerOverGameObject answers.
 		public static bool PointerOverGameObject;
 
@@ -35,6 +38,14 @@ namespace UnityEngine
 		}
 
 		internal static bool IsLocalHost(string host) { return LocalHosts.Contains(host); }
+
+		// Where a request goes: to a mapped outside host, 127.0.0.1 on its port with the same scheme, path and query; else as it is.
+		public static Uri ToLocal(Uri uri)
+		{
+			int port;
+			if (uri == null || !uri.IsAbsoluteUri || !OutsideHosts.TryGetValue(uri.Host, out port)) return uri;
+			return new Uri(uri.Scheme + "://127.0.0.1:" + port + uri.PathAndQuery);
+		}
 
 		internal static void LogNetRequest(string url, string method, byte[] body, Dictionary<string, string> headers)
 		{
@@ -52,6 +63,7 @@ namespace UnityEngine
 			LocalHosts.Clear();
 			LocalHosts.Add("localhost");
 			LocalHosts.Add("127.0.0.1");
+			OutsideHosts.Clear();
 			PointerOverGameObject = false;
 			EventSystem.ResetAll();
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the engine's web transfer behind WWW and UnityWebRequest (Unity engine is not available here): real HTTP to this machine, files from disk.
+// Stand-in for the engine's web transfer behind WWW and UnityWebRequest (Unity engine is not available here): real HTTP to this machine (and to the outside hosts Host.OutsideHosts maps to it), files from disk.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,7 +75,7 @@ namespace UnityEngine
 				m_Task = Task.Run(() => ReadFile(path));
 				return;
 			}
-			Uri uri = ParseUrl(Url);
+			Uri uri = Host.ToLocal(ParseUrl(Url));
 			if (uri == null)
 				Finish(null, "<url> malformed", 0);
 			else if (!Host.IsLocalHost(uri.Host))
@@ -156,7 +156,7 @@ namespace UnityEngine
 						Uri location = response.Headers.Location;
 						if (code >= 300 && code < 400 && location != null && hop < 8)
 						{
-							uri = location.IsAbsoluteUri ? location : new Uri(uri, location);
+							uri = Host.ToLocal(location.IsAbsoluteUri ? location : new Uri(uri, location));
 							if (!Host.IsLocalHost(uri.Host)) { Finish(null, "Cannot resolve destination host", 0); return; }
 							if (code == 303 || ((code == 301 || code == 302) && method == "POST")) { method = "GET"; body = null; }
 							continue;
