@@ -326,4 +326,15 @@ public class CatalogueMoreTests : AppTest
 			Assert.False(user.IsEmailConfirmed);
 		}
 	}
+
+	// The sample author's picture, which no one stored, is fetched once per game.
+	[Fact]
+	public void GameListAsksForTheAuthorPictureOncePerGame()
+	{
+		OpenGameList();
+		ShowDetails(Game1);
+		Host.RunFor(3);
+		Assert.Single(Requests("AccountImage"));
+		Assert.True(File.Exists(CachePath("thumb_" + Game1 + "_2_author.jpg")));
+	}
 }
