@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 17 item 5: a device in another language boots to the first screen with that language's texts.
+// Language: a device in another language boots to the first screen with that language's texts.
 public class LanguageTests : AppTest
 {
 	const string Key = "WARNINGTITLE_INTERNET";

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static CatalogueSupport;
 
-// Issue 16: the outside hosts the scripts name (connection test, IP look-ups, static maps, places) are answered by the server stand-in.
+// The outside hosts the scripts name (connection test, IP look-ups, static maps, places) are answered by the server stand-in.
 public class OutsideHostsTests : AppTest
 {
 	[Fact]
