@@ -232,26 +232,9 @@ public class CatalogueMoreTests : AppTest
 	public void SavedSearch_OfferedBackWhenSearchingAgain_ClickRunsItOnThePage()
 	{
 		OpenGameList();
-		Sprite refresh = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-		GameObject element = Child(GameObject.Find("Main Canvas"), "AutocompleteElement");
-		Child(element, "Text").AddComponent<Text>().gameObject.AddComponent<autocompletechoiceScript>().refreshimage = refresh;
-		Child(element, "Image").AddComponent<Image>();
-		Child(element, "fullover").AddComponent<Image>();
-		element.SetActive(false);
-		GameObject father = new GameObject("Advanced Search Panel Father");
-		father.SetActive(false);
-		Child(father, "Advanced Search Panel");
-		InputField input = Child(father, "input").AddComponent<InputField>();
-		AutocompletScript autocomplete = father.AddComponent<AutocompletScript>();
-		autocomplete.inputfield = input;
-		autocomplete.grey = Child(father, "grey");
-		autocomplete.AutoCompleteListContianer = Child(father, "list");
-		autocomplete.scrollcontainer = autocomplete.AutoCompleteListContianer.transform;
-		autocomplete.refreshimage = refresh;
-		SearchOptionsScript search = father.AddComponent<SearchOptionsScript>();
-		search.searchinput = input;
-		father.SetActive(true);
-		Host.Frame();
+		AutocompletScript autocomplete = SearchPanel();
+		InputField input = autocomplete.inputfield;
+		SearchOptionsScript search = autocomplete.GetComponent<SearchOptionsScript>();
 		input.text = "City";
 		search.OnSearchButtonClicked();
 		Assert.True(Host.RunUntil(() => File.ReadAllText(CachePath("appInitData.js")).Contains("Sample City Hunt"), 10));
@@ -261,7 +244,7 @@ public class CatalogueMoreTests : AppTest
 		autocomplete.OnSearchStarted();
 		GameObject row = GameObject.Find("AutoComplete_line");
 		Assert.Equal("City", row.transform.Find("Text").GetComponent<Text>().text);
-		Assert.Same(refresh, row.transform.Find("Image").GetComponent<Image>().sprite);
+		Assert.Same(autocomplete.refreshimage, row.transform.Find("Image").GetComponent<Image>().sprite);
 		Host.RunFor(0.5f);
 		row.transform.Find("Text").GetComponent<autocompletechoiceScript>().OnClick();
 		Assert.True(Host.RunUntil(() => Requests("GameList/applist?search=City").Count == before + 1, 10));

@@ -171,4 +171,30 @@ public static class CatalogueSupport
 		child.transform.SetParent(parent.transform, false);
 		return child;
 	}
+
+	// The game list's search panel as its scene holds it: the autocomplete row template under Main Canvas and the
+	// "Advanced Search Panel Father" with its input, AutocompletScript and SearchOptionsScript, active after one frame.
+	public static AutocompletScript SearchPanel()
+	{
+		Sprite refresh = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+		GameObject element = Child(GameObject.Find("Main Canvas"), "AutocompleteElement");
+		Child(element, "Text").AddComponent<UnityEngine.UI.Text>().gameObject.AddComponent<autocompletechoiceScript>().refreshimage = refresh;
+		Child(element, "Image").AddComponent<UnityEngine.UI.Image>();
+		Child(element, "fullover").AddComponent<UnityEngine.UI.Image>();
+		element.SetActive(false);
+		GameObject father = new GameObject("Advanced Search Panel Father");
+		father.SetActive(false);
+		Child(father, "Advanced Search Panel");
+		UnityEngine.UI.InputField input = Child(father, "input").AddComponent<UnityEngine.UI.InputField>();
+		AutocompletScript autocomplete = father.AddComponent<AutocompletScript>();
+		autocomplete.inputfield = input;
+		autocomplete.grey = Child(father, "grey");
+		autocomplete.AutoCompleteListContianer = Child(father, "list");
+		autocomplete.scrollcontainer = autocomplete.AutoCompleteListContianer.transform;
+		autocomplete.refreshimage = refresh;
+		father.AddComponent<SearchOptionsScript>().searchinput = input;
+		father.SetActive(true);
+		Host.Frame();
+		return autocomplete;
+	}
 }

@@ -302,18 +302,9 @@ public class CatalogueTests : AppTest
 	public void Search_QuerySentAndResultMergedIntoPage_UnknownPlaceStartsNoSearch()
 	{
 		OpenGameList();
-		GameObject father = new GameObject("Advanced Search Panel Father");
-		father.SetActive(false);
-		Child(father, "Advanced Search Panel");
-		InputField input = Child(father, "input").AddComponent<InputField>();
+		AutocompletScript autocomplete = SearchPanel();
+		InputField input = autocomplete.inputfield;
 		input.text = "City";
-		AutocompletScript autocomplete = father.AddComponent<AutocompletScript>();
-		autocomplete.inputfield = input;
-		autocomplete.grey = Child(father, "grey");
-		autocomplete.AutoCompleteListContianer = Child(father, "list");
-		father.AddComponent<SearchOptionsScript>().searchinput = input;
-		father.SetActive(true);
-		Host.Frame();
 		int before = Requests("GameList/applist?search=").Count;
 		UnityEngine.Object.FindObjectOfType<gamelistwebview>().ButtonSearch();
 		Assert.True(Host.RunUntil(() => File.ReadAllText(CachePath("appInitData.js")).Contains("Sample City Hunt"), 10));
@@ -323,10 +314,10 @@ public class CatalogueTests : AppTest
 		Assert.DoesNotContain("\"searchList\": []", File.ReadAllText(CachePath("appInitData.js")));
 
 		// A place the place service does not know (no reference picked): its look-up is refused, no search starts.
-		father.GetComponent<AutocompletScript>().savedvalue = "Brussels";
+		autocomplete.savedvalue = "Brussels";
 		input.text = "Brussels";
 		int searches = Requests("GameList/applist?").Count;
-		father.GetComponent<SearchOptionsScript>().OnSearchButtonClicked();
+		autocomplete.GetComponent<SearchOptionsScript>().OnSearchButtonClicked();
 		Assert.True(Host.RunUntil(() => Requests("place/details/json").Count == 1, 5));
 		Host.RunFor(1f);
 		Assert.Equal(searches, Requests("GameList/applist?").Count);

@@ -39,23 +39,9 @@ public class OutsideHostsTests : AppTest
 	public void SearchPlaceField_ListsStoredCities_PickedCitySearchesItsViewport()
 	{
 		OpenGameList();
-		GameObject element = Child(GameObject.Find("Main Canvas"), "AutocompleteElement");
-		Child(element, "Text").AddComponent<Text>();
-		Child(element, "fullover").AddComponent<Image>();
-		element.SetActive(false);
-		GameObject father = new GameObject("Advanced Search Panel Father");
-		father.SetActive(false);
-		Child(father, "Advanced Search Panel");
-		InputField input = Child(father, "input").AddComponent<InputField>();
-		AutocompletScript autocomplete = father.AddComponent<AutocompletScript>();
-		autocomplete.inputfield = input;
-		autocomplete.grey = Child(father, "grey");
-		autocomplete.AutoCompleteListContianer = Child(father, "list");
-		autocomplete.scrollcontainer = autocomplete.AutoCompleteListContianer.transform;
-		father.AddComponent<SearchOptionsScript>().searchinput = input;
+		AutocompletScript autocomplete = SearchPanel();
+		InputField input = autocomplete.inputfield;
 		input.onValueChanged.AddListener(autocomplete.OnInputBoxValueChanged);
-		father.SetActive(true);
-		Host.Frame();
 
 		input.text = "bru";
 		Text[] rows = null;
