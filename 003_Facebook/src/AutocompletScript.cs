@@ -119,7 +119,7 @@ public class AutocompletScript : MonoBehaviour
 			{
 				Destroy(autocompleteList[completelistCount - 1 - i]);
 				autocompleteList.RemoveAt(completelistCount - 1 - i);
-				references.RemoveAt(completelistCount - 1 - i);
+				if (completelistCount - 1 - i < references.Count) references.RemoveAt(completelistCount - 1 - i);
 			}
 
 			AddToAutocomplete();
@@ -234,9 +234,10 @@ public class AutocompletScript : MonoBehaviour
 		{
 
 			this.lastValue = myvalue;
+			keyRetries = 0;
 			// The key comes from the shared rotation index, and types=(cities) limits predictions
 			// to cities. AnswerReceived handles the reply.
-			var requestString = "https://maps.googleapis.com/maps/api/place/autocomplete/json?key=" + apikeys[currentapikey] + "&input=" + myvalue + "&types=(cities)";
+			var requestString = "https://maps.googleapis.com/maps/api/place/autocomplete/json?key=" + apikeys[currentapikey] + "&input=" + Uri.EscapeDataString(myvalue) + "&types=(cities)";
 			var request = checkinternet.get(Helper.HTTP_Logger(requestString), AnswerReceived);
 			request.SetHeader("Content-Type", "application/json; charset=UTF-8");
 			request.Send();
@@ -292,6 +293,7 @@ public class AutocompletScript : MonoBehaviour
     /// </summary>
     public static string[] apikeys = { "YOUR_GOOGLE_API_KEY_1", "YOUR_GOOGLE_API_KEY_2" };
 	public static int currentapikey = 0;
+	private int keyRetries = 0;
 
     /// <summary>
     /// Handler for the field's value-change event, with checks in this order. The automatic-entry
@@ -356,14 +358,21 @@ public class AutocompletScript : MonoBehaviour
 					// A reply containing "error_message" is treated as a key problem. The index
 					// moves to the next key (with two keys it wraps from 1 back to 0) and
 					// lastValue is sent again with this same callback. The current rows stay until
-					// a usable reply arrives.
+					// a usable reply arrives. Once every key has been tried for this query, the
+					// unreachable notice is shown instead.
+					if (keyRetries >= apikeys.Length - 1)
+					{
+						AddEmptyText(1);
+						return;
+					}
+					keyRetries++;
 					currentapikey++;
 					if (currentapikey >= apikeys.Length)
 					{
 						currentapikey = 0;
 					}
 
-					var requestString = "https://maps.googleapis.com/maps/api/place/autocomplete/json?key=" + apikeys[currentapikey] + "&input=" + lastValue + "&types=(cities)";
+					var requestString = "https://maps.googleapis.com/maps/api/place/autocomplete/json?key=" + apikeys[currentapikey] + "&input=" + Uri.EscapeDataString(lastValue) + "&types=(cities)";
 					var request2 = checkinternet.get(Helper.HTTP_Logger(requestString), AnswerReceived);
 					request2.SetHeader("Content-Type", "application/json; charset=UTF-8");
 					request2.Send();
@@ -556,6 +565,7 @@ public class AutocompletScript : MonoBehaviour
 			Destroy(autocompleteList[completelistCount - 1 - i]);
 			autocompleteList.RemoveAt(completelistCount - 1 - i);
 		}
+		references.Clear();
 
 		grey.SetActive(false);
 		AutoCompleteListContianer.SetActive(false);
@@ -601,12 +611,12 @@ public class AutocompletScript : MonoBehaviour
 	/// </summary>
 	public void OnAutocompleteChoiceSelected(string value, bool isCalledBySpace)
 	{
-		var completelistCount = this.autocompleteList.Count;
+		var completelistCount = json["predictions"].Count;
 		for (var i = 0; i < completelistCount; i++)
 		{
 			if (json["predictions"][i]["description"].ToString().ToLower() == value.ToLower())
 			{
-				Debug.Log("Ref:" + i + ":" + this.references[i]);
+				Debug.Log("Ref:" + i + ":" + json["predictions"][i]["reference"].ToString());
 				DontTrigger = true;
 				if (isCalledBySpace == false)
 				{
@@ -640,12 +650,12 @@ public class AutocompletScript : MonoBehaviour
 		}
 
 		var completelistCount = this.references.Count;
-		for (var i = 0; i < completelistCount; i++)
+		for (var i = 0; i < completelistCount && i < autocompleteList.Count; i++)
 		{
 			if (references[i] != " ")
 			{
 				this.SavedReference = references[i];
-				this.savedvalue = Helper.FindInChildren(GameObject.FindGameObjectsWithTag("cityautocompleteelement")[i], "Text").GetComponent<Text>().text;
+				this.savedvalue = Helper.FindInChildren(autocompleteList[i], "Text").GetComponent<Text>().text;
 				StaticHelper.searchinputfieldAutomaticEntry = true;
 				inputfield.text = this.savedvalue;
 				OnCloseSearch2();
