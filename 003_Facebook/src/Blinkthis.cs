@@ -2,7 +2,7 @@
  * Pulses an object's scale on a timed cycle, and its transparency as well when the alpha step is
  * nonzero. The autotrigger coroutine waits waitbefore, then repeats this cycle: Blink, wait
  * Duration, Stopblink, ease the scale back to originalscale in 16 steps, wait WaitBetween. While a
- * pulse flag is set, Update grows or shrinks the object by a fixed factor each frame and turns
+ * pulse flag is set, Update grows or shrinks the object by a factor scaled by the frame time and turns
  * around at the intensity bound and at the original scale. ForceSettings runs in Start, OnEnable
  * and every Update, and the whole effect is off in game_intro unless
  * BrandData.BlinkStartButtonAllowed is true.
@@ -46,6 +46,7 @@ public class Blinkthis : MonoBehaviour
     float WaitBetween = 15f;
     float Duration = 3f;
     public Vector3 originalscale;
+    bool originalscaleRead = false;
 
 	/// <summary>
 	/// Restarts the pulse cycle. With startdirect the first wait is zero, because the coroutine
@@ -88,9 +89,13 @@ public class Blinkthis : MonoBehaviour
         }
 
         ForceSettings();
-        // The scale at this moment becomes the base that pulses are measured from and eased back
-        // to.
-        originalscale = this.gameObject.transform.localScale;
+        // The scale the first time this runs becomes the base that pulses are measured from and
+        // eased back to.
+        if (!originalscaleRead)
+        {
+            originalscale = this.gameObject.transform.localScale;
+            originalscaleRead = true;
+        }
         if (GetComponent<Image>() != null)
         {
             this.image = GetComponent<Image>();
@@ -152,7 +157,7 @@ public class Blinkthis : MonoBehaviour
         ForceSettings();
 
         //check for the speed
-        var speedm = 1 + (speed * Time.fixedDeltaTime * 60f);
+        var speedm = 1 + (speed * Time.deltaTime * 60f);
 
         if (blink == true)
         {
@@ -265,8 +270,8 @@ public class Blinkthis : MonoBehaviour
             return;
         }
 
-        // Start runs again so that originalscale and imageColor are read from the current state
-        // before the pulse begins.
+        // Start runs again so that imageColor is read from the current state before the pulse
+        // begins.
         Start();
 
         this.speed = speed;
