@@ -147,7 +147,7 @@ public class Blinkthis_preview : MonoBehaviour
         ForceSettings();
 
         //check for the speed
-        var speedm = 1 + (speed * Time.fixedDeltaTime * 60f);
+        var speedm = 1 + (speed * Time.deltaTime * 60f);
 
         if (blink == true)
         {
@@ -284,7 +284,7 @@ public class Blinkthis_preview : MonoBehaviour
 
         MaxAlpha = maxAplha;
 
-        incrementalTransparencyValue = (1.0f - maxAplha) / iterations;
+        incrementalTransparencyValue = iterations != 0f ? (1.0f - maxAplha) / iterations : 0f;
     }
 
     public void Stopblink()
