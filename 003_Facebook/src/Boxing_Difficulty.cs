@@ -33,7 +33,6 @@ public class Boxing_Difficulty : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		difficulty = TaltanoScript.DifficultyLevel.Easy;
 		gameTimer = GetComponent<Boxing_GameTimer> ();
 		gameScore = GetComponent<Boxing_Score> ();
 		
