@@ -24,6 +24,7 @@ public class DetailsImageDownloaderManager : MonoBehaviour {
 		IsAuthor = IsAuthorImage;
 
 		Texture2D tempTexture = new Texture2D(0, 0, TextureFormat.RGB24, false);
+		Destroy(tempTexture);
 		string imagePath = string.Empty;
 		// The name depends on ID, revision and the author flag, so a new revision gives a new
 		// file; for example, ID "7", revision "3" and an author image give thumb_7_3_author.jpg.
@@ -83,7 +84,7 @@ public class DetailsImageDownloaderManager : MonoBehaviour {
 				string requestLink = link;
 				HTTPRequest client = checkinternet.get(Helper.HTTP_Logger(requestLink), new OnRequestFinishedDelegate(OnImageDownloaded));
 				client.Send();
-				break;
+				return;
 
 			case 2:
 				break;
