@@ -322,7 +322,8 @@ public class DownloadAndDecompress : MonoBehaviour
 
 
 
-		immovableLanguageCode = bufferme.GetString ("current_languagecode");
+		if (string.IsNullOrEmpty (immovableLanguageCode))
+			immovableLanguageCode = bufferme.GetString ("current_languagecode");
 		playerstats.LogDownloadDate (immovablegameId, immovableLanguageCode);
 
 		inper=0;
@@ -574,14 +575,22 @@ public class DownloadAndDecompress : MonoBehaviour
 					{
 						if (unzipfailed)
 						{
+							androidzip.Dispose();
 							File.Delete(zipfilePath);
 							logger.LogText("During unzipping failed:" + UnzipException);
 							yield break;
 						}
 						yield return new WaitForSeconds(0.3f);
 					}
+				}
 
-					androidzip.Dispose();
+				androidzip.Dispose();
+
+				if (unzipfailed)
+				{
+					File.Delete(zipfilePath);
+					logger.LogText("During unzipping failed:" + UnzipException);
+					yield break;
 				}
 
 				yield return new WaitForSeconds(0.05f);
@@ -818,9 +827,9 @@ public class DownloadAndDecompress : MonoBehaviour
                 overallinterface.LoadLocalGameList();
             }
         }
-        catch
+        catch (Exception exc)
         {
-
+            logger.LogText("Adding game to local list failed: " + exc.Message);
         }
 
 
