@@ -92,7 +92,9 @@ public class DownloadSingleImage : MonoBehaviour {
 			UrlFailed = uri + "&orientation=Landscape";
 			HTTPRequest newrequest = checkinternet.get(Helper.HTTP_Logger(uri + "&orientation=Landscape"), ImageDownloaded);
 			checkinternet.BestHTTPHeader(newrequest);
+			request = newrequest;
 			newrequest.Send();
+			return;
 			}
 			else{
 				if(!Helper.IsDestroyed(gameObject)){
