@@ -259,6 +259,7 @@ public class GameBoardOverlay : MonoBehaviour
 				WWW localwww = new WWW("file://" + overallinterface.GetAudioFileName("ScoreBeep").Replace(" ", "%20"));
 				yield return localwww;
 				ScoreBeep = localwww.GetAudioClip(false);
+				localwww.Dispose();
 				if (audioSource == null) {
 					audioSource = this.gameObject.AddComponent<AudioSource>();
 				 }
