@@ -128,9 +128,10 @@ public class GameSaver : MonoBehaviour
         }
 
         XmlSerializer serializer = new XmlSerializer(typeof(GameSaverData));
-        FileStream stream = new FileStream(pathOfSaveFile, FileMode.Create);
-        serializer.Serialize(stream, data);
-        stream.Close();
+        using (FileStream stream = new FileStream(pathOfSaveFile, FileMode.Create))
+        {
+            serializer.Serialize(stream, data);
+        }
     }
 
     private static bool Load()
@@ -161,9 +162,17 @@ public class GameSaver : MonoBehaviour
         else
         {
             XmlSerializer serializer = new XmlSerializer(typeof(GameSaverData));
-            FileStream stream = new FileStream(pathOfSaveFile, FileMode.Open);
-            data = (GameSaverData)serializer.Deserialize(stream);
-            stream.Close();
+            try
+            {
+                using (FileStream stream = new FileStream(pathOfSaveFile, FileMode.Open))
+                {
+                    data = (GameSaverData)serializer.Deserialize(stream);
+                }
+            }
+            catch (System.InvalidOperationException)
+            {
+                data = null;
+            }
         }
         
 
