@@ -112,6 +112,8 @@ public class IndividualSoundSystemScript : MonoBehaviour {
 
             if (clip.isPlaying == false)
             {
+                timerstart = false;
+                timer = 0;
                 clip.spatialBlend = 0;
                 clip.Play();
                 // If the clip stands in its last tenth (from 108 s on a 120 s clip), playback
