@@ -106,7 +106,7 @@ public class MainAvoidScript : MonoBehaviour {
 	}
 
 	private IEnumerator WaitforAndStartSounds(){
-		if (TaltanoScript.CustomSounds[0] == null || script.IsLoading()) {
+		while (TaltanoScript.CustomSounds[0] == null || script.IsLoading()) {
 			Debug.Log("waitin'..");
 			yield return new WaitForSeconds(0.5f);
 		}
