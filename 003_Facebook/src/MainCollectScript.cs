@@ -80,8 +80,8 @@ public class MainCollectScript : MonoBehaviour {
     private void DoMainGameSetupAfterImagesAreLoaded()
     {
         CalculateCameraWidth();
-        PlaceSpaceShipOnTheBottomOfTheScreen();
         GenerateSpriteColliders();
+        PlaceSpaceShipOnTheBottomOfTheScreen();
         CalculateWidthOfFriendAndAlien();
         SetDifficultySettings();
         SetupScoreManager();
@@ -95,7 +95,7 @@ public class MainCollectScript : MonoBehaviour {
 
     IEnumerator WaitforAndStartSounds()
     {
-        if (TaltanoScript.CustomSounds [0] == null || script.IsLoading()) {
+        while (TaltanoScript.CustomSounds [0] == null || script.IsLoading()) {
             yield return new WaitForSeconds (0.5f);
         }
 
@@ -157,6 +157,12 @@ public class MainCollectScript : MonoBehaviour {
                 FriendPopRate = difficultyManager.currentAmountOfFriendsPercentage;
 
                 currentNumberOfScoreIncrease = script.Score / scoreBetweenIncreasingDifficulty;
+
+                if (IsInvoking("PopRandom"))
+                {
+                    CancelInvoke("PopRandom");
+                    InvokeRepeating("PopRandom", popFrequency, popFrequency);
+                }
             }
 
             #region MovementOfTheShip
