@@ -399,6 +399,7 @@ public class MapNav : MonoBehaviour
 	
 	private void AccuracyAltitude()
 	{
+		loc = Input.location.lastData;
 		if (gpsFix)
 		{	
 			altitude = loc.altitude;
@@ -1456,7 +1457,7 @@ public class MapNav : MonoBehaviour
 				AutoZoomState = 1;
 				
 				
-				if (screenpos.x > gx && screenpos.x < Screen.width - gx || screenpos.y > gy && screenpos.y > Screen.height - gy)
+				if (screenpos.x > gx && screenpos.x < Screen.width - gx && screenpos.y > gy && screenpos.y < Screen.height - gy)
 				AutoZoomState = 2;
 				
 				
@@ -1465,7 +1466,7 @@ public class MapNav : MonoBehaviour
 				
 				case 1:
 				{
-				if (screenpos.x > kx && screenpos.x < Screen.width - kx || screenpos.y > ky && screenpos.y > Screen.height - ky)
+				if (screenpos.x > kx && screenpos.x < Screen.width - kx && screenpos.y > ky && screenpos.y < Screen.height - ky)
 				{
 				AutoZoomState = 0;
 				}
