@@ -72,10 +72,14 @@ public class NonMiniGameStartScreen : MonoBehaviour {
 
 			screenRatio -= 0.56f;
 			screenRatio *= -200f;
-			RectTransform rect = Image0.gameObject.GetComponent<RectTransform>();
-			Vector2 p = rect.anchoredPosition;
-			p.y += screenRatio;
-			rect.anchoredPosition = p;
+			RectTransform rect;
+			Vector2 p;
+			if (Image0 != null) {
+				rect = Image0.gameObject.GetComponent<RectTransform>();
+				p = rect.anchoredPosition;
+				p.y += screenRatio;
+				rect.anchoredPosition = p;
+			}
 			if (Image1 != null) {
 				rect = Image1.gameObject.GetComponent<RectTransform>();
 				p = rect.anchoredPosition;
