@@ -127,6 +127,9 @@ public static class PictureSendingHelper
                         }
 
                         timer = Time.time + 50;
+
+                        sendingcall.Dispose();
+                        sendingcall = null;
                     }
                     else
                         break;
