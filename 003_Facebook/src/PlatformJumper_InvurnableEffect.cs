@@ -25,6 +25,10 @@ public class PlatformJumper_InvurnableEffect : MonoBehaviour {
     }
 
     public void MakeEnemyDoNoDamage() {
+        if (flashEnemyCoroutine != null) {
+            StopCoroutine(flashEnemyCoroutine);
+            flashEnemyCoroutine = null;
+        }
         killPlayer.isAbleToKillPlayer = false;
         spriteRenderer.color = flashingColor;
     }
