@@ -27,6 +27,7 @@ public class PlatformJumper_LoadPlayerImage : MonoBehaviour {
         spriteRenderer.sprite = sprite;
 
         AddPolygonCollider();
+        SetLowestPlayerPoint();
     }
 
     private void SetLowestPlayerPoint() {
