@@ -26,6 +26,7 @@ public class PlatformJumper_PauseGame : MonoBehaviour
         }
         else if (!script.IsOptionsPanelShown && PanelTriggered && paused)
         {
+            PanelTriggered = false;
             ContinueGame();
         }
     }
