@@ -243,7 +243,7 @@ public class PlatformJumper_PlatformGenerator : MonoBehaviour
             firstRowMade = true;
         }
       
-        int numberOfPlatformsForRow = UnityEngine.Random.Range(minNumberOfPlatformsOnARow, maxNumberOfPlatformsOnARow);
+        int numberOfPlatformsForRow = UnityEngine.Random.Range(minNumberOfPlatformsOnARow, maxNumberOfPlatformsOnARow + 1);
 
         numberOfPlatformsForRow = numberOfPlatformsForRow * numberOfPlatformsPercentage / 100;
 
