@@ -97,8 +97,11 @@ public class PlatformJumper_PlayerController : MonoBehaviour
 
         if (isPaused)
         {
-            velocityBeforePause = rb2D.velocity;
-            angularoVelocityBeforePause = rb2D.angularVelocity;
+            if (!rb2D.isKinematic)
+            {
+                velocityBeforePause = rb2D.velocity;
+                angularoVelocityBeforePause = rb2D.angularVelocity;
+            }
 
             rb2D.velocity = Vector2.zero;
             rb2D.angularVelocity = 0f;
@@ -107,6 +110,13 @@ public class PlatformJumper_PlayerController : MonoBehaviour
         }
         else
         {
+            if (firstRunAfterPause && rb2D.isKinematic)
+            {
+                rb2D.isKinematic = false;
+                rb2D.velocity = velocityBeforePause;
+                rb2D.angularVelocity = angularoVelocityBeforePause;
+            }
+            firstRunAfterPause = false;
             rb2D.isKinematic = false;
         }
 
