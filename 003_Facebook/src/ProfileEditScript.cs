@@ -369,7 +369,7 @@ public class ProfileEditScript : MonoBehaviour
             if (password == verif)
             {
                 string URL = trip_portal.BASEURL.Replace("http", "https").Replace("localhost:2573", "localhost:44300") + "RecoverPassword?userId=" + StaticHelper.CurrentUserDetails.Id + "&oldpassword=" + WWW.EscapeURL(oldpassword ?? string.Empty) + "&password=" + WWW.EscapeURL(password);
-                HTTPRequest request = checkinternet.post(Helper.HTTP_Logger(URL), passwordchangeAnswerRecovered);
+                HTTPRequest request = checkinternet.post(new Uri(URL), passwordchangeAnswerRecovered);
                 request.SetHeader("Content-Type", "application/json; charset=UTF-8");
                 checkinternet.BestHTTPHeader(request);
                 request.Send();
@@ -626,7 +626,7 @@ public class ProfileEditScript : MonoBehaviour
     public void CountrySelected(GameObject obj)
     {
         CountryList.SetActive(false);
-        StaticHelper.CurrentUserDetails.Country = obj.transform.Find("Country").GetComponent<Text>().text.Replace(" ", string.Empty);
+        StaticHelper.CurrentUserDetails.Country = obj.transform.Find("Country").GetComponent<Text>().text;
         PopulateProfile(true);
     }
 
