@@ -100,6 +100,7 @@ public class ProfileMainPage : MonoBehaviour {
 			if (loadedDetails == null)
 			{
 				overallinterface.LoadLevel("startscreen");
+				return;
 			}
 			else
 			{
