@@ -14,6 +14,10 @@ public class ProfilePictureScript : MonoBehaviour
     void Start ()
     {
         WebCamDevice[] devices = WebCamTexture.devices;
+        if (devices.Length == 0)
+        {
+            return;
+        }
         _name = devices[0].name;
       
 
@@ -53,7 +57,7 @@ public class ProfilePictureScript : MonoBehaviour
         {
             _name = devices[0].name;
         }
-        webCamTexture = new WebCamTexture(_name, Screen.width, Screen.height);
+        Destroy(webCamTexture);
         webCamTexture = new WebCamTexture(_name, Screen.width, Screen.height);
         image.texture = webCamTexture;
         image.material.mainTexture = webCamTexture;
@@ -78,6 +82,7 @@ public class ProfilePictureScript : MonoBehaviour
                 Screen.orientation = ScreenOrientation.Portrait;
                 break;
         }
+        Destroy(webCamTexture);
         webCamTexture = new WebCamTexture(_name, Screen.width, Screen.height);
         image.texture = webCamTexture;
         image.material.mainTexture = webCamTexture;
