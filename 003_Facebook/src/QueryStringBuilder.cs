@@ -49,7 +49,7 @@ internal sealed class QueryStringBuilder
         string Result = returnValue.ToString();
 
         //Check for an uninitialized base URI so we don't leave a leading empty space
-        if (BaseUri == null)  
+        if (BaseUri == null && Result.Length > 0)
             Result = Result.Substring(1);
 
         return Result;
