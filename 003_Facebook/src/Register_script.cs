@@ -266,7 +266,7 @@ public class Register_script : MonoBehaviour
 
 	private void OnRequestFinishedFindInformation(HTTPRequest request, HTTPResponse response)
 	{
-		if (response.IsSuccess)
+		if (response != null && response.IsSuccess)
 		{
 			overall.autodownload = true;
 			File.WriteAllText(Application.persistentDataPath + "/userdata", response.DataAsText);
