@@ -21,7 +21,7 @@ public class RotationFitter : MonoBehaviour, ILayoutSelfController
 	{
 		var thisRt = transform as RectTransform;
 		
-		thisRt.sizeDelta = new Vector2(otherTransform.sizeDelta.y, otherTransform.sizeDelta.x);
+		thisRt.sizeDelta = transpose ? new Vector2(otherTransform.sizeDelta.y, otherTransform.sizeDelta.x) : new Vector2(otherTransform.sizeDelta.x, otherTransform.sizeDelta.y);
 	}
 	
 	public void SetLayoutVertical()
@@ -29,7 +29,7 @@ public class RotationFitter : MonoBehaviour, ILayoutSelfController
 		
 		var thisRt = transform as RectTransform;
 		
-		thisRt.sizeDelta = new Vector2(otherTransform.sizeDelta.y, otherTransform.sizeDelta.x);
+		thisRt.sizeDelta = transpose ? new Vector2(otherTransform.sizeDelta.y, otherTransform.sizeDelta.x) : new Vector2(otherTransform.sizeDelta.x, otherTransform.sizeDelta.y);
 	}
 	
 	void Update() 
