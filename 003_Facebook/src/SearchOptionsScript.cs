@@ -15,6 +15,7 @@ using System.Collections;
 using System.IO;
 using LitJson;
 using System.Collections.Generic;
+using System.Globalization;
 using BestHTTP;
 
 public class SearchOptionsScript : MonoBehaviour
@@ -171,8 +172,16 @@ public class SearchOptionsScript : MonoBehaviour
                     Debug.Log("average range not found for " + GetComponent<AutocompletScript>().savedvalue);
                 }
 
-                double.TryParse(json["result"]["geometry"]["location"]["lat"].ToString(), out lat);
-                double.TryParse(json["result"]["geometry"]["location"]["lng"].ToString(), out lon);
+                try
+                {
+                    double.TryParse(json["result"]["geometry"]["location"]["lat"].ToString(), out lat);
+                    double.TryParse(json["result"]["geometry"]["location"]["lng"].ToString(), out lon);
+                }
+                catch
+                {
+                    Debug.Log("location not found for " + GetComponent<AutocompletScript>().savedvalue);
+                    return;
+                }
 
                 double AverageRange = 0;
                 if (!range)
@@ -188,13 +197,14 @@ public class SearchOptionsScript : MonoBehaviour
                 AverageRange = AverageRange / 2;
                 // Like every other query piece, this part starts with "&", so TriggerSearch can
                 // strip one leading separator.
-                mainquery = mainquery + "&latitude=" + lat + "&longitude=" + lon + "&maxDistance=" + AverageRange ;
+                mainquery = mainquery + "&latitude=" + lat.ToString(CultureInfo.InvariantCulture) + "&longitude=" + lon.ToString(CultureInfo.InvariantCulture) + "&maxDistance=" + AverageRange.ToString(CultureInfo.InvariantCulture) ;
             }
             TriggerSearch();
         }
     }
 
     public void TriggerOK(){
+        mainquery = string.Empty;
         TriggerSearch();
     }
 
@@ -257,16 +267,16 @@ public class SearchOptionsScript : MonoBehaviour
             if (!testSearchListRecovered)
             {
                 // Drops the leading separator, so "&search=old town" becomes "search=old town".
-                // The block below then URL-escapes everything after the first '='.
+                // The block below then URL-escapes everything after the search parameter's '='.
                 mainquery = mainquery.Length > 0 ? mainquery.Substring(1) : mainquery;
                 bufferme.SetString("savedquery", mainquery);
                 if (searchgreyall != null)
                 {
                     searchgreyall.SetActive(true);
                 }
-                if (mainquery.StartsWith("search"))
+                if (mainquery.StartsWith("search") || mainquery.Contains("&search="))
                 {
-                    int equalsindex = mainquery.IndexOf('=');
+                    int equalsindex = mainquery.StartsWith("search") ? mainquery.IndexOf('=') : mainquery.IndexOf("&search=") + 7;
                     string firstpart = mainquery.Substring(0, equalsindex);
                     string secondpart = mainquery.Substring(equalsindex + 1);
                     mainquery = ((firstpart) + "=" + WWW.EscapeURL(secondpart));
@@ -421,12 +431,12 @@ public class SearchOptionsScript : MonoBehaviour
             string suffix = GetComponent<AutocompletScript>().savedvalue;
             if (suffix != string.Empty)
             {
-                if (mystr.Contains(suffix))
+                if (mystr.IndexOf(suffix, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     // The autocompleted place name is removed from the term, since the place
                     // reaches the query as coordinates: "museums Paris" with "Paris" picked sends
                     // "&search=museums ".
-                    mystr = mystr.Replace(GetComponent<AutocompletScript>().savedvalue,string.Empty);
+                    mystr = mystr.Remove(mystr.IndexOf(suffix, StringComparison.OrdinalIgnoreCase), suffix.Length);
                 }
             }
             string insidetest = mystr.Replace(" ", string.Empty);
