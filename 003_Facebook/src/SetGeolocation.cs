@@ -60,8 +60,8 @@ public class SetGeolocation : MonoBehaviour
   		tempRot.y = orientation;
   		transform.eulerAngles = tempRot;
 	// apply scaling
-		if(transform.localScale != Vector3.zero) {
-			// A zero scale is left as it is; any other scale is replaced by the inspector values.
+		if(new Vector3(scaleX, scaleY, scaleZ) != Vector3.zero) {
+			// Inspector values that are all zero leave the scale as it is; otherwise they replace it.
 			transform.localScale = new Vector3(scaleX, scaleY, scaleZ);
 		}
 	}
@@ -81,7 +81,7 @@ public class SetGeolocation : MonoBehaviour
   		tempRot.y = orientation;
   		transform.eulerAngles = tempRot;
 	// apply scaling
-		if(transform.localScale != Vector3.zero) {
+		if(new Vector3(scaleX, scaleY, scaleZ) != Vector3.zero) {
 			transform.localScale = new Vector3(scaleX, scaleY, scaleZ);
 		}	
 
