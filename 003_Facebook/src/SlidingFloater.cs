@@ -120,6 +120,7 @@ public class SlidingFloater : MonoBehaviour
 	IEnumerator PositiveFeedBackRoutine ()
 	{
 		outline.effectDistance = Vector2.zero;
+		outline.enabled = true;
 		for (float f = 0; f < Mathf.PI; f += 0.09f) {
 			float value = Mathf.Sin (f);
 			outline.effectDistance = new Vector2 (15, 15) * value;
