@@ -125,10 +125,10 @@ public static class StaticHelper
 				if ((string)sName.Split ('=') [0].Replace (" ", string.Empty).ToLower () == key.ToLower ()) {
 					if (sName.Split ('=') [1] [0] == ' ') {
 						if (sName.Length > 1) {
-							sReturnvalueconfiguration = sName;
+							sReturnvalueconfiguration = sName.Split ('=') [1].Substring (1);
 						}
 					} else {
-						sReturnvalueconfiguration = sName;
+						sReturnvalueconfiguration = sName.Split ('=') [1];
 					}
 				}
 			}
@@ -596,9 +596,9 @@ public static class StaticHelper
 					
 				}
 				
-			bufferme.SetInt ("forcedscalerglobalmap", (int)StaticHelper.CalculateZoomOnDistanceBetweenChallenges());
 			bufferme.DeleteKey ("comingfromgamedetails");
 			bufferme.SetString ("current_gamecode", GameId);
+			bufferme.SetInt ("forcedscalerglobalmap", (int)StaticHelper.CalculateZoomOnDistanceBetweenChallenges());
 			bufferme.Save ();
 			overallinterface.LoadRealGameDetails ();
 			bool noLocationGame = overallinterface.NoLocation;
