@@ -28,8 +28,8 @@ public static class StatsHelper
 
 	public static string AddStringToPropertyBag(string propertybag, string addition)
 	{
-		if (propertybag == null)
-			propertybag = string.Empty;
+		if (string.IsNullOrEmpty(propertybag))
+			return addition ?? string.Empty;
 		List<string> properties = propertybag.Split(new[] { ",,," }, System.StringSplitOptions.None).ToList();
 		properties.Add(addition);
 		return string.Join(",,,", properties.ToArray());
