@@ -42,6 +42,7 @@ public class SwipingChallenge_welberex : MonoBehaviour {
 
 	void Update () {
 		if (CheckWin () && wellMixed) {
+			wellMixed = false;
 			Debug.Log ("WON");
 			OnWin ();
 		}
