@@ -43,6 +43,7 @@ public class SwipingChallenge_welberexV2 : MonoBehaviour {
 	void Update () {
 		if (CheckWin () && wellMixed) {
 			Debug.Log ("WON");
+			started = false;
 			OnWin ();
 		}
 	}
