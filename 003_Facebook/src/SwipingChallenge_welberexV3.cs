@@ -350,10 +350,15 @@ public class SwipingChallenge_welberexV3 : MonoBehaviour {
 		defaultcamera = Helper.FindInChildren (overallinterface.GetOver(), "Main Camera").GetComponent<Camera> ();
 		defaultcamera.enabled = false;
 		XmlNodeList ItemNodes = null;
+		if (overallinterface.challenge == null) {
+			overallinterface.FillInChallengeNodeFromChallengeNr (-1);
+		}
 		try{
 			ItemNodes = overallinterface.challenge.SelectNodes ("SwipingChallengeItems/swipingImage");
-		}catch(Exception)
+		}catch(Exception e)
 		{
+			Debug.LogException (e);
+			ItemNodes = new XmlDocument ().ChildNodes;
 		}
 		textures = new Texture2D[ItemNodes.Count];
 		scoreMAx = ItemNodes.Count;
