@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -78,7 +79,10 @@ public class TaltanoScript
         int adinfo0value = -1;
         if (!string.IsNullOrEmpty(adinfo0))
         {
-            int.TryParse(adinfo0, out adinfo0value);
+            if (!int.TryParse(adinfo0, out adinfo0value))
+            {
+                adinfo0value = -1;
+            }
             if (adinfo0value != -1)
             {
                 AdditionalInfo0 = adinfo0value;
@@ -148,15 +152,20 @@ public class TaltanoScript
         GameObject.Find("TaltanoLink").GetComponent<TaltanoLinkScript>().customVideoPaths = videoPaths;
         GameObject.Find("TaltanoLink").GetComponent<TaltanoLinkScript>().stringData = overallinterface.GetMyInnerTextFromRootNode("StringData", overallinterface.challenge);
 
-        myfolderinsteadofzero = System.IO.Path.GetDirectoryName(myfolderinsteadofzero);
-        myfolderinsteadofzero = System.IO.Path.Combine(myfolderinsteadofzero, "Speeds.txt");
+        if (myfolderinsteadofzero != string.Empty)
+        {
+            myfolderinsteadofzero = System.IO.Path.GetDirectoryName(myfolderinsteadofzero);
+            myfolderinsteadofzero = System.IO.Path.Combine(myfolderinsteadofzero, "Speeds.txt");
+        }
+
+        totalspeeds = new float[10];
         if (System.IO.File.Exists(myfolderinsteadofzero))
         {
             string[] speeds = System.IO.File.ReadAllLines(myfolderinsteadofzero);
-            for (int i = 0; i < speeds.Length; i++)
+            for (int i = 0; i < speeds.Length && i < totalspeeds.Length; i++)
             {
                 float nval = 1.0f;
-                float.TryParse(speeds[i].Replace(",", "."), out nval);
+                float.TryParse(speeds[i].Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out nval);
                 if (nval == 0)
                 {
                     nval = 1.0f;
