@@ -21,9 +21,9 @@ public class Taltano_CamWarning : MonoBehaviour
     void ShowWarning(bool value)
     {
         StaticHelper.SetUiVisible(NoCameraShared.GetComponent<RectTransform>(), value);
-        if (!value)
-            StaticHelper.SetUiVisible(NoCameraIos.GetComponent<RectTransform>(), value);
-        StaticHelper.SetUiVisible(NoCameraAndroid.GetComponent<RectTransform>(), value);
+        bool isIos = Application.platform == RuntimePlatform.IPhonePlayer;
+        StaticHelper.SetUiVisible(NoCameraIos.GetComponent<RectTransform>(), value && isIos);
+        StaticHelper.SetUiVisible(NoCameraAndroid.GetComponent<RectTransform>(), value && !isIos);
 
         StaticHelper.DisableButtonswapUpdate = value;
         NoCameraShared.SetActive(value);
