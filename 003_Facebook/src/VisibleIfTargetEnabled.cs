@@ -1,5 +1,5 @@
 /*
- * Copies target's activeInHierarchy onto this object each frame.
+ * Hides this object each frame while target is not activeInHierarchy.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,15 +10,17 @@ using UnityEngine.UI;
 public class VisibleIfTargetEnabled : MonoBehaviour {
     public GameObject target;
     private RectTransform thisRect;
+    private Vector3 shownScale;
 	// Use this for initialization
 	void Start () {
         thisRect = GetComponent<RectTransform>();
+        shownScale = transform.localScale;
 	}
 	
 	// Update is called once per frame
 	void Update () {
-        // Once this object hides itself, its Update stops running, so it won't show again when
-        // target does.
-        gameObject.SetActive(target.activeInHierarchy);
+        // Hide by scaling to zero rather than deactivating, so Update keeps running and the
+        // object shows again when target does.
+        transform.localScale = target.activeInHierarchy ? shownScale : Vector3.zero;
     }
 }
