@@ -229,11 +229,11 @@ public class WeightedChallengeScript : MonoBehaviour
             {
                 string answer = overallinterface.GetMyInnerTextFromRootNode("Text", child);
                 // Options with empty Text are skipped without using a panel, so the ranks of the
-                // options after them move up by one. The panel shows the whole InnerText of the
+                // options after them move up by one. The panel shows the Text value of the
                 // option node.
                 if (answer != string.Empty)
                 {
-                    AnswerPanels[counter].transform.Find("Answer").gameObject.GetComponent<Text>().text = child.InnerText;
+                    AnswerPanels[counter].transform.Find("Answer").gameObject.GetComponent<Text>().text = answer;
                     counter++;
                 }
             }
