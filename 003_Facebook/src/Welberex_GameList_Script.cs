@@ -161,9 +161,9 @@ public class Welberex_GameList_Script : MonoBehaviour {
 				}
 			break;
 			case 1:
-			return;
+			break;
 			case 2:
-			return;
+			break;
 		}
 
 		downloading = false;
@@ -184,6 +184,7 @@ public class Welberex_GameList_Script : MonoBehaviour {
 	IEnumerator DownloadLargeImage(string id)
 	{
 		downloading = true;
+		this.tempid = id;
 		string myurl = trip_portal.BASEURL + "GameImage?id=" + id;
 		HTTPRequest request = checkinternet.get (Helper.HTTP_Logger(myurl + "&imageStyle=GameImageLandscape"), ImageDownloadedLarge);
 
@@ -255,6 +256,9 @@ public class Welberex_GameList_Script : MonoBehaviour {
 		for (int i = 0; i < basicjson.Count; i++) {
 
 			IDictionary jsondic = (IDictionary)basicjson[i];
+			if (Array.IndexOf(bufferme.GetString("DownloadedIds").Split(','), (string)jsondic["Id"]) < 0) {
+				failvalue++;
+			}
 			//add a prefab
 
 
