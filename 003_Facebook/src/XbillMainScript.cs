@@ -114,6 +114,7 @@ public class XbillMainScript : MonoBehaviour {
 	}
 
 	private int previousScore = 0;
+	private int multiple = 1;
 	private Sprite[] animationsprites;
 	private bool isLoosing = false;
 
@@ -170,11 +171,14 @@ public class XbillMainScript : MonoBehaviour {
 
 
 
-		var multiple = 1;
 		if ((previousScore <  (50 * multiple) && script.Score > (50*multiple))) {
-			popSpeed += popSpeed / 10;
+			popSpeed -= popSpeed / 10;
 			itemSpeed += itemSpeed / 10;
 			multiple++;
+			if (started) {
+				CancelInvoke ("PopRandom");
+				InvokeRepeating ("PopRandom", popSpeed, popSpeed);
+			}
 		}
 		previousScore = script.Score ;
 	}
