@@ -23,7 +23,7 @@ public class avoid_PlaceBoundsAtRightPosition : MonoBehaviour {
         float boundsHeight = mainGameCamera.orthographicSize * 2;
         float boundsWidth = boundsHeight * mainGameCamera.aspect;
         float placementPosition = (boundsWidth / 2 + transform.localScale.x / 2) * -1; //First we complement the with of the boundswidth, and then by half the width of the bounds itself.
-        if ((int)position == (int)BoundsPosition.left)
+        if ((int)position == (int)BoundsPosition.right)
         {
             placementPosition *= -1;
         }
