@@ -19,7 +19,10 @@ public class button_facebooklogin : buttonswap {
 	void SetFacebookWaitscreen(bool active)
 	{
 		waitingoverlay.SetActive (active);
-		whiteblokremove.SetActive (!active);
+		if (whiteblokremove != null)
+			whiteblokremove.SetActive (!active);
+		if (hideWhenWaiting == null)
+			return;
 		if(active)
 			hideWhenWaiting.transform.position = new Vector3 (500, 0, 0);
 		else
@@ -212,6 +215,7 @@ public class button_facebooklogin : buttonswap {
                     
             }  
 		
+			SetFacebookWaitscreen(false);
 			break;
 			case 2:
 			break;
@@ -241,7 +245,7 @@ public class button_facebooklogin : buttonswap {
 		void OnRequestFinishedFindAccountInformation(HTTPRequest request, HTTPResponse response)
 	{
 		
-		Debug.Log("OnRequestFinishedFindAccountInformation " + response.ToString());
+		Debug.Log("OnRequestFinishedFindAccountInformation " + response);
 		
 		int testInternet = overallinterface.TestInternetFailed (response, request, "[BFB_ACD]");
 		switch (testInternet) {
@@ -266,9 +270,9 @@ public class button_facebooklogin : buttonswap {
 		void OnRequestFinishedFindInformation(HTTPRequest request, HTTPResponse response)
 	{
 		
-		Debug.Log("OnRequestFinishedFindInformation "+response.ToString() );
+		Debug.Log("OnRequestFinishedFindInformation "+response );
 						
-		if (response.IsSuccess) {	
+		if (response != null && response.IsSuccess) {	
 			logger.LogText ("Login FaceBook Succeed OnRequestFinishedFindInformation", 0);
 
 
