@@ -77,7 +77,7 @@ public class button_facebooklogin_ui : MonoBehaviour
 			if (this.fbaccesstoken != string.Empty && this.fbid != string.Empty)
 			{
 				logger.LogText("Login FaceBook Request Login", 0);
-				string uRL = trip_portal.BASEURL + "Account?facebookId=" + this.fbid + "&facebookAccessToken=" + this.fbaccesstoken + "&deviceName=phone&brand=" + BrandData.BrandPreciseName;
+				string uRL = trip_portal.BASEURL.Replace("http", "https").Replace("localhost:2573", "localhost:44300") + "Account?facebookId=" + this.fbid + "&facebookAccessToken=" + this.fbaccesstoken + "&deviceName=phone&brand=" + BrandData.BrandPreciseName;
 				HTTPRequest request = checkinternet.get(Helper.HTTP_Logger(uRL), new OnRequestFinishedDelegate(this.OnRequestFinished));
 				request.SetHeader("Content-Type", "application/json; charset=UTF-8");
 				request.Send();
@@ -100,6 +100,7 @@ public class button_facebooklogin_ui : MonoBehaviour
 		int num = overallinterface.TestInternetFailed(response, request, "[BFB_ACC]");
 		if (num != 0)
 		{
+			this.SetFacebookWaitscreen(false);
 			if (num == 1)
 			{
 				if (response.DataAsText.Contains("UnknownEmail"))
