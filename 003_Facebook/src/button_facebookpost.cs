@@ -15,7 +15,7 @@ public class button_facebookpost : buttonswap
 
 	private const string extraMessage = " #Taltano";
 
-	private int characterLimit = 999;
+	private int characterLimit = 140 - " #Taltano".Length;
 
 	private void Reset()
 	{
@@ -90,7 +90,7 @@ public class button_facebookpost : buttonswap
 		}
 		if (this.internet.connected)
 		{
-			if (this.ImageToPost.sprite.texture)
+			if (this.ImageToPost.sprite && this.ImageToPost.sprite.texture)
 			{
 				FacebookScript facebookScript = UnityEngine.Object.FindObjectOfType<FacebookScript>();
 				FacebookScript.data.textToPost = this.getMessageToPost();
