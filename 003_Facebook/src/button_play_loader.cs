@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 using ZXing;
 using ZXing.QrCode;
@@ -112,7 +113,7 @@ public class button_play_loader : buttonswap{
 			Directory.CreateDirectory(Application.persistentDataPath+"/"+overallinterface._CURRENTGAME);
 			overallinterface.Deletefile = true;
 			
-			StartCoroutine(ShowAndSpin());
+			StartCoroutine("ShowAndSpin");
 			
 		}
 	
@@ -181,9 +182,9 @@ public static double GeoDistance(locWGS84 loc1, locWGS84 loc2)
 		string MyLocstring=bufferme.GetString("tilemap_startlocation");
 		string[] MyLocStrings=MyLocstring.Split(',');
 		float parsedValue;
-		float.TryParse(MyLocStrings[0],out parsedValue);
+		float.TryParse(MyLocStrings[0],NumberStyles.Float,CultureInfo.InvariantCulture,out parsedValue);
 		MyLoc[currentLocNr].Latitude=parsedValue;
-		float.TryParse(MyLocStrings[1],out parsedValue );
+		float.TryParse(MyLocStrings[1],NumberStyles.Float,CultureInfo.InvariantCulture,out parsedValue );
 		MyLoc[currentLocNr].Longitude=parsedValue;
 		currentLocNr++;
 		
@@ -195,9 +196,10 @@ public static double GeoDistance(locWGS84 loc1, locWGS84 loc2)
 					if (MyLocstringx != String.Empty) {
 						MyLocStrings=MyLocstringx.Split(',');
 						
-						float.TryParse(MyLocStrings[0],out parsedValue);
+						if (currentLocNr >= MyLoc.Length) Array.Resize(ref MyLoc, MyLoc.Length * 2);
+						float.TryParse(MyLocStrings[0],NumberStyles.Float,CultureInfo.InvariantCulture,out parsedValue);
 						MyLoc[currentLocNr].Latitude=parsedValue;
-						float.TryParse(MyLocStrings[1],out parsedValue );
+						float.TryParse(MyLocStrings[1],NumberStyles.Float,CultureInfo.InvariantCulture,out parsedValue );
 						MyLoc[currentLocNr].Longitude=parsedValue;
 						currentLocNr++;
 					}
