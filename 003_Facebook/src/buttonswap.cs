@@ -405,6 +405,6 @@ public class buttonswap : MonoBehaviour
     public static void SetAllObjectsColor(GameObject obj, bool dark)
     {
         ColorObject(obj, dark);
-        foreach (Transform t in obj.GetComponentsInChildren<Transform>(true)) ColorObject(t.gameObject, dark);
+        foreach (Transform t in obj.GetComponentsInChildren<Transform>(true)) if (t.gameObject != obj) ColorObject(t.gameObject, dark);
     }
 }
