@@ -35,13 +35,13 @@ public class cameraturn : MonoBehaviour {
 
 
 
-        if(SystemInfo.supportsGyroscope && gyroscopewarning != null) {
+        if(!SystemInfo.supportsGyroscope && gyroscopewarning != null) {
             gyroscopewarning.SetActive(true);
         }
 
         Input.gyro.enabled = true;
 
-        if(gyroscopewarning != null) {
+        if(SystemInfo.supportsGyroscope && gyroscopewarning != null) {
             gyroscopewarning.SetActive(false);
         }
 
