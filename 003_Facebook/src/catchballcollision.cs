@@ -97,11 +97,7 @@ public class catchballcollision : MonoBehaviour {
 			gameObject.transform.position=newpos;
 			Bounds coup0=colenemy.bounds;
 			Bounds coup1=colball.bounds;
-			coup0.max=coup0.max+coup0.center;
-			coup0.min=coup0.min+coup0.center;
 			
-			coup1.max=coup1.max+coup1.center;
-			coup1.min=coup1.min+coup1.center;
 			if(coup0.max.x<coup1.min.x)
 			{
 				return;
