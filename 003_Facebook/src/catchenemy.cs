@@ -259,6 +259,8 @@ private void DisplayBarSize()
 private int savedAnswerInt = -1;
 void Update()
 {
+ if (cameraturn.gyroscopewarning != null)
+ {
  GameObject warningbackground = Helper.FindInChildren(cameraturn.gyroscopewarning, "warningbackground");
  GameObject warningbackground2 = Helper.FindInChildren(cameraturn.gyroscopewarning, "warningbackground2");
 	
@@ -270,6 +272,7 @@ void Update()
  {
    warningbackground.SetActive(false);
    warningbackground2.SetActive(true);
+ }
  }
 
  if (cameraturn.gyroscopewarning != null)
@@ -322,7 +325,7 @@ public void PersoTrigger(float value)
   catchmainscript.ballneedsback = true;
   life-=value;
   DisplayBarSize();
-  if (life<0) 
+  if (life<=0) 
   {
     //kill him gently ...
     if (catchmainscript.gametype == catchmainscript.CatchGameType.autoheal) 
@@ -366,7 +369,7 @@ private void OnTriggerEnter(Collider col)
 
 private IEnumerator PartStop()
 {
-	if (life<0) 
+	if (life<=0) 
 	{  //kill him gently ...
 	   GameObject shadowenemy = GameObject.Find("enemyshadow"); 
 	   if (shadowenemy!=null) shadowenemy.SetActive(false); 
