@@ -112,6 +112,7 @@ public class checkinternet : MonoBehaviour
             {
                 logger.LogTextWithTime("HTML Download failed:" + downloadingwww.error, 0);
             }
+            downloadingwww.Dispose();
         }
         checkinternet.HTML_FilesDownloaded--;
         checkinternet.DownloadingHTML = false;
@@ -619,6 +620,7 @@ public class checkinternet : MonoBehaviour
 
     private static void OnRequestFinishedGet(HTTPRequest request, HTTPResponse response)
     {
+        polling = false;
         switch (overallinterface.TestInternetFailed(response, request, "[CH_K]"))
         {
             case 0:
