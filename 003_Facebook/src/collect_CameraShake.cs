@@ -31,7 +31,7 @@ public class collect_CameraShake : MonoBehaviour
             x *= magnitude * damper;
             y *= magnitude * damper;
 
-            mainGameCamera.transform.position = new Vector3(x, y, originalCamPos.z);
+            mainGameCamera.transform.position = new Vector3(originalCamPos.x + x, originalCamPos.y + y, originalCamPos.z);
 
             yield return null;
         }
