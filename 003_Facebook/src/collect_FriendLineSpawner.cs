@@ -84,12 +84,12 @@ public class collect_FriendLineSpawner : MonoBehaviour
     {
         float currentX = transform.position.x;
 
-        if (currentX + verticalSpaceBetweenSpawns > rightBounds)
+        if (isGoingRight && currentX + verticalSpaceBetweenSpawns > rightBounds)
         {
             return true;
         }
 
-        if(currentX - verticalSpaceBetweenSpawns < leftBounds)
+        if(!isGoingRight && currentX - verticalSpaceBetweenSpawns < leftBounds)
         {
             return true;
         }
