@@ -25,7 +25,8 @@ public class downloadtest : MonoBehaviour {
 		timestart=Time.time-timestart;
 		downloaded=true;
 		Debug.Log("Download time :"+timestart);
-		File.WriteAllBytes(Application.persistentDataPath+"/downloaded.zip" , testfile.bytes);
+		if(string.IsNullOrEmpty(testfile.error))
+			File.WriteAllBytes(Application.persistentDataPath+"/downloaded.zip" , testfile.bytes);
 	}
 	
 	// Update is called once per frame
