@@ -17,6 +17,7 @@ public class fillrecap : MonoBehaviour {
 		if(File.Exists(Application.persistentDataPath+"/titleicon_"+bufferme.GetInt("current_uid",0)+".png"))
 		{
 			byte[] bytearray=File.ReadAllBytes(Application.persistentDataPath+"/titleicon_"+bufferme.GetInt("current_uid",0)+".png");
+			Destroy(mytexture);
 			mytexture = new Texture2D(2,2);
 			logger.LogText("+ www Txt stack:/titleicon_"+bufferme.GetInt("current_uid",0)+".png",0);
 			mytexture.LoadImage(bytearray);
