@@ -17,7 +17,7 @@ public class followUIVertically : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		delta = startingvalue - panel.position.y;
+		delta = panel.position.y - startingvalue;
 		thisrect.position = new Vector3(thisrect.position.x, thisstartingvalue + delta, thisrect.position.z);
 	}
 }
