@@ -96,6 +96,9 @@ public class game_Do : ChallengeStatus
         catch(System.ArgumentException) {
             Debug.LogFormat("'{0}' is not a member of aEnum.", answer);
         }
+        catch(System.OverflowException) {
+            Debug.LogFormat("'{0}' is not a member of aEnum.", answer);
+        }
     }
 
     public static void QuitAndLoose()
