@@ -4,7 +4,8 @@
  * and challenge images through LoadDesign, and arms a one-shot flag. In end-of-game mode
  * ("game_entermail_special" set), Update re-reads the question from the buffer every frame.
  * Otherwise Update runs FillChallengeInfo once, which loads the challenge's Challenge.xml into
- * overallinterface.challenge_item, and then takes the question from the buffer. Each frame the
+ * overallinterface.challenge_item, and then takes the question from that item, or from the buffer
+ * when no item is loaded. Each frame the
  * ErrorText visibility follows button_registerbyemail.IsValidEmailTyping applied to questionText.
  */
 using UnityEngine;
@@ -74,10 +75,13 @@ public class game_EnterEmail_loadData : MonoBehaviour
                         question = overallinterface.GetMyInnerTextFromRootNode("Text", overallinterface.challenge_item);
                     }
 
+                    QuestionText.text = question;
                 }
-
-                // Autor の指定しているテキストを使用
-                QuestionText.text = bufferme.GetString("endofgameemail_question");
+                else
+                {
+                    // Autor の指定しているテキストを使用
+                    QuestionText.text = bufferme.GetString("endofgameemail_question");
+                }
                 // Cleared even when rootnode was null on this frame, so the challenge XML is not
                 // retried later.
                 nedToFillinText = false;
