@@ -86,11 +86,12 @@ public class game_Qr : MonoBehaviour
     void EndTheChallengeAndWithFailOrWin( bool addscore = true )
     {
         dontupdateanymore = true;
+        if ( addscore )
         {
             trip_portal.ChallengeSetAnswer(bufferme.GetInt("current_challengenr"), GetChallengeAnswer());
         }
         bool played_won = IsChallengeCorrect();
-        StaticHelper.ChallengeEnd_Reward_TripSave_Score(played_won, true);
+        StaticHelper.ChallengeEnd_Reward_TripSave_Score(played_won, addscore);
 
         if ( played_won )
         {
