@@ -30,7 +30,7 @@ public class game_button_skiptargetmap : buttonswap {
 
 	public void Update () {
 		_Update();
-		timeSindsFirstClick+=Time.deltaTime;
+		if (timeSindsFirstClick >= 0f) timeSindsFirstClick+=Time.deltaTime;
 	}
 
 
