@@ -113,7 +113,7 @@ public class game_button_takepicture : buttonswap {
 		blackmask.SetActive(true);
 		
 		while (alpha< 1f) {
-			alpha += 0.1f*Time.fixedDeltaTime * 60f;
+			alpha += 0.1f*Time.deltaTime * 60f;
 			
 			if (alpha >1) alpha = 1;
 			
