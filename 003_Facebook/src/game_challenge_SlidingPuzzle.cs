@@ -21,6 +21,7 @@ public class game_challenge_SlidingPuzzle : MonoBehaviour
 	SlidingPanel challengeStatus;
 	public GameObject greenPanelPrefab;
 	bool AlreadyFinished;
+	bool replayingFinish;
 	bool FinnishRoutineRunning;
 	Vector3 hintOrigPos;
 	public GameObject hintPanel;
@@ -67,6 +68,7 @@ public class game_challenge_SlidingPuzzle : MonoBehaviour
 		// awarding the score again.
 		if (!string.IsNullOrEmpty (ans) && ans != "-1") {
 			AlreadyFinished = true;
+			replayingFinish = true;
 			challengeStatus.SetChallengeAnswer (ans);
 			bool isSolved = challengeStatus.IsChallengeCorrect ();
 
@@ -133,7 +135,7 @@ public class game_challenge_SlidingPuzzle : MonoBehaviour
 
 	/// <summary>
 	/// After saving the answer it waits 1.1 seconds, adds the green panel under the object named
-	/// Panel, waits 2 more seconds, then records a win and waits for the score counter.
+	/// Panel, waits 2 more seconds, then records a win (not on a replay) and waits for the score counter.
 	/// </summary>
 	IEnumerator FinnishRoutine ()
 	{
@@ -148,7 +150,8 @@ public class game_challenge_SlidingPuzzle : MonoBehaviour
 		temp.transform.SetParent (GameObject.Find ("Panel").transform);
 		temp.transform.localScale = Vector3.one;
 		yield return new WaitForSeconds (2f);
-		StoreChallengeData (true);
+		if (!replayingFinish)
+			StoreChallengeData (true);
 
 		Input.multiTouchEnabled = true;	
 		GameObject loadedobj = countscore.CreateScoreCounter ();
