@@ -256,6 +256,7 @@ public class game_challengemap : MonoBehaviour
 			}
 			if (texturebgpicture != null) {
 				yield return localwww;
+				Object.Destroy (texturebgpicture);
 				texturebgpicture = localwww.textureNonReadable;
 				bgpicture.GetComponent<Renderer>().material.SetTexture("_MainTex", texturebgpicture);
 				break;
@@ -277,6 +278,7 @@ public class game_challengemap : MonoBehaviour
 			}
 			if (texturemidpicture != null) {
 				yield return localwww;
+				Object.Destroy (texturemidpicture);
 				texturemidpicture = localwww.textureNonReadable;
 				midpicture.GetComponent<Renderer>().material.SetTexture("_MainTex", texturemidpicture);
 				break;
@@ -378,6 +380,9 @@ public class game_challengemap : MonoBehaviour
 			go.transform.localPosition = myvec;
 						
 //			jpg of png image
+			if (ntextureall >= textureall.Length) {
+				System.Array.Resize (ref textureall, textureall.Length * 2);
+			}
 			if (realpath.Contains (".jpg")) {
 				textureall [ntextureall] = new Texture2D (0, 0, TextureFormat.RGB24, false);
 				localwww = new WWW ("file://" + realpath.Replace (" ", "%20"));
@@ -388,6 +393,7 @@ public class game_challengemap : MonoBehaviour
 			if (textureall [ntextureall] != null) {
 				yield return localwww;
 				neverfoundtopimage = false;
+				Object.Destroy (textureall [ntextureall]);
 				textureall [ntextureall] = localwww.textureNonReadable;
 				textureall [ntextureall].wrapMode = TextureWrapMode.Clamp;
 				
@@ -714,6 +720,9 @@ public class game_challengemap : MonoBehaviour
 							}
 						}
 						bufferme.SetFloat ("challangebuttonmaxscale" + counter, myfloat);
+					} else {
+						bufferme.SetFloat ("challangebuttonwidth" + counter, 1f);
+						bufferme.SetFloat ("challangebuttonheight" + counter, 1f);
 					}
 					
 					
@@ -841,9 +850,9 @@ public class game_challengemap : MonoBehaviour
 			//BACKGROUND MAP
 			bool foundpath = false;
 			XmlNode node4 = node;
-			foundpath = true;
-			node4 = node4.SelectSingleNode ("Path") ?? node4;
+			node4 = node4.SelectSingleNode ("Path");
 			if (node4 != null) {
+				foundpath = true;
 				XmlNode node5;
 				node5 = node4.Attributes.GetNamedItem ("ImageWidth");
 				if (node5 != null) {
@@ -857,7 +866,7 @@ public class game_challengemap : MonoBehaviour
 				challengepaths [nchallengepaths] = node4.InnerText;
 			}
 		
-			string[] mysplit = challengepaths [nchallengepaths].Split (';');
+			string[] mysplit = (challengepaths [nchallengepaths] ?? string.Empty).Split (';');
 			float factorxchallenges = (float)(mysplit.Length - 1) / (float)(challengenr + 1.0f);
 			
 			if ((bufferme.GetString("current_gamecode")=="9fc9959c-1021-46ce-ac27-fe81ad7c5292")) {
