@@ -76,6 +76,10 @@ public class game_enterpoi : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		if(finder == null)
+		{
+			return;
+		}
 		if(editfield == null)
 		{
 			editfield = finder.GetComponent<TextMesh>();
