@@ -173,6 +173,7 @@ public class game_globalmap : MonoBehaviour {
 				audioSource.clip = currentaudio;
 				audioSource.Play();
 			}
+			localwww.Dispose();
 			
 		}
 		if(overallinterface.GetAudioFileName("HintFoundAudio") != string.Empty)
@@ -180,6 +181,7 @@ public class game_globalmap : MonoBehaviour {
 			WWW localwww = new WWW ("file://" + overallinterface.GetAudioFileName("HintFoundAudio").Replace(" ","%20"));
 			yield return localwww;;
 			HintFoundAudio = localwww.GetAudioClip(false);
+			localwww.Dispose();
 			if (audioSource == null) {
 				audioSource = gameObject.AddComponent<AudioSource> ();
 			}		
@@ -215,6 +217,7 @@ public class game_globalmap : MonoBehaviour {
 						WWW localwww = new WWW ("file://" + overallinterface.GetAudioFileName ("GameWonAudio").Replace (" ", "%20"));
 						yield return localwww;
 						GameWonAudio = localwww.GetAudioClip (false);
+						localwww.Dispose();
 						audioSourceWin = gameObject.AddComponent<AudioSource> ();
 						audioSourceWin.clip = GameWonAudio;
 						audioSourceWin.Play ();
@@ -547,11 +550,14 @@ public class game_globalmap : MonoBehaviour {
                         LoadTexure.LoadImage(abytes);
                         abytes = null;
                     }
-                    texturestack.TextureStackAdd(LoadTexure, root);
+                    if (LoadTexure != null)
+                    {
+                        texturestack.TextureStackAdd(LoadTexure, root);
+                    }
                 }
 
 
-                float resscaler = (float)LoadTexure.width / LoadTexure.height;
+                float resscaler = LoadTexure != null ? (float)LoadTexure.width / LoadTexure.height : gsizex2 / gsizey2;
                 Vector3 sizevecter = Helper.FindInChildren(tmp, "smallicon").transform.localScale;
                 sizevecter.x = gsizey2 * resscaler;
                 sizevecter.y = gsizey2;
