@@ -132,6 +132,15 @@ public class game_infooverlay : MonoBehaviour
             renderer = infotext2.gameObject.GetComponent<Renderer>();
             renderer.material.SetColor("_Color", overallinterface.InfoPageTextColor);
 
+            for (int i = 0; i < nnewtexture; i++)
+            {
+                if (newobjects[i] != null)
+                {
+                    Destroy(newobjects[i]);
+                }
+                newobjects[i] = null;
+                newtexture[i] = null;
+            }
             nnewtexture = 0;
             int curstackforme = 1;
             float newxposition = 0.0f;
@@ -156,28 +165,32 @@ public class game_infooverlay : MonoBehaviour
                 if (newtexture[nnewtexture] == null)
                 {
                     Debug.Log("ERRORmissing file:" + sourcepath);
-                }
-                float locscale = ((newtexture[nnewtexture].width * 1.8f) / (newtexture[nnewtexture].height));
-                float scrollbackscale = (newtexture[nnewtexture].width * 0.0088f);
-                if (onlytextandmaybebadgeimage)
-                {
-                    game_scrollinfoimages.maxyval = newxposition;
+                    Destroy(newobject);
                 }
                 else
                 {
-                    game_scrollinfoimages.maxyval = newxposition + (scrollbackscale * 0.55f);
+                    float locscale = ((newtexture[nnewtexture].width * 1.8f) / (newtexture[nnewtexture].height));
+                    float scrollbackscale = (newtexture[nnewtexture].width * 0.0088f);
+                    if (onlytextandmaybebadgeimage)
+                    {
+                        game_scrollinfoimages.maxyval = newxposition;
+                    }
+                    else
+                    {
+                        game_scrollinfoimages.maxyval = newxposition + (scrollbackscale * 0.55f);
+                    }
+                    newxposition = newxposition + (scrollbackscale * 1.1f);
+                    Vector3 localscale = new Vector3(locscale, 1.8f, 1.8f);
+                    newobject.transform.localScale = localscale;
+                    newobject.GetComponent<Renderer>().material.SetTexture("_MainTex", newtexture[nnewtexture]);
+                    newobject.SetActive(true);
+                    newobjects[nnewtexture] = newobject;
+                    curstackforme++;
+                    nnewtexture++;
+                    onlytextandmaybebadgeimage = false;
                 }
-                newxposition = newxposition + (scrollbackscale * 1.1f);
-                Vector3 localscale = new Vector3(locscale, 1.8f, 1.8f);
-                newobject.transform.localScale = localscale;
-                newobject.GetComponent<Renderer>().material.SetTexture("_MainTex", newtexture[nnewtexture]);
-                newobject.SetActive(true);
-                newobjects[nnewtexture] = newobject;
-                curstackforme++;
-                nnewtexture++;
-                onlytextandmaybebadgeimage = false;
             }
-            else
+            else if (rewardnode != null && rewardnode.SelectSingleNode("ChallengeInfoImages") != null)
             {
                 foreach (XmlNode tryme in (rewardnode.SelectSingleNode("ChallengeInfoImages")))
                 {
@@ -202,6 +215,8 @@ public class game_infooverlay : MonoBehaviour
                         if (newtexture[nnewtexture] == null)
                         {
                             Debug.Log("ERRORmissing file:" + sourcepath);
+                            Destroy(newobject);
+                            continue;
                         }
                         float locscale = ((newtexture[nnewtexture].width * 1.8f) / (newtexture[nnewtexture].height));
                         float scrollbackscale = (newtexture[nnewtexture].width * 0.0088f);
