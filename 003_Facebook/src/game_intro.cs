@@ -102,6 +102,7 @@ public class game_intro : MonoBehaviour
         {
             if (overallinterface.continue_skip_intro)
             {
+                disableWhenNoBluetooth = FindObjectOfType<DisableWhenNoBluetooth>();
                 overall.OpenNextSceneQuick("game_storyboard");
                 return;
             }
