@@ -68,6 +68,8 @@ public class game_loader : MonoBehaviour
 
 	private IDictionary gamelistdetails;
 
+	private bool bannerRetried;
+
 	private void Awake()
 	{
 		checkinternet.DownloadingHTML = false;
@@ -890,7 +892,7 @@ public class game_loader : MonoBehaviour
 		{
 		case 0:
 		{
-			Texture2D texture2D = new Texture2D(0, 0, TextureFormat.RGB24, false);
+			Texture2D texture2D = null;
 			texture2D = response.DataAsTexture2D;
 			texturestack.TextureStackAdd(texture2D, request.Uri.ToString());
 			geomapshow.GetComponent<Renderer>().material.SetTexture("_MainTex", texture2D);
@@ -928,6 +930,11 @@ public class game_loader : MonoBehaviour
 		}
 		case 1:
 		{
+			if (bannerRetried)
+			{
+				break;
+			}
+			bannerRetried = true;
 			ClearHTTPCache();
 			string imgUri = (string)gamelistdetails["GameImageLink"];
 			HTTPRequest hTTPRequest = checkinternet.@get(Helper.HTTP_Logger(imgUri), OnImageDownloaded);
@@ -1151,6 +1158,12 @@ public class game_loader : MonoBehaviour
 						continue;
 					case "fr":
 						array[i] = "FR";
+						continue;
+					case "ru":
+						array[i] = "RU";
+						continue;
+					case "zh":
+						array[i] = "ZH";
 						continue;
 					}
 				}
