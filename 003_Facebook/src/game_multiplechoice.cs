@@ -158,6 +158,7 @@ public class game_multiplechoice : MonoBehaviour
         if (!int.TryParse(loadAnswer, out savedAnswerInt))
         {
             Debug.Log("WARNING: ChallengeLoadAnswer = " + loadAnswer);
+            savedAnswerInt = -1;
         }
 			
 		if (savedAnswerInt != -1) 
