@@ -134,15 +134,13 @@ public class game_multiplechoiceimage : MonoBehaviour
 		float multiplier = aspectRatio / 0.66666f;
 		Debug.Log("Multiplier:" + multiplier);
 		
+		float wideness = 0.3f / multiplier;
 		if (nanswers == 2)
 		{
-			float wideness = 0.3f / multiplier;
 			
 			answers[0].transform.position = new Vector3(-0.13f, answers[0].transform.position.z - (0.45f * multiplier), answers[0].transform.position.z);
 			answers[1].transform.position = new Vector3(0.13f, answers[1].transform.position.z - (0.45f * multiplier), answers[1].transform.position.z);
 				
-			answers[0].transform.localScale += new Vector3(wideness, wideness, wideness);
-			answers[1].transform.localScale += new Vector3(wideness, wideness, wideness);
 		}
 
 		// globaly make answers a little bit smaller if aspectratio is weird
@@ -207,6 +205,12 @@ public class game_multiplechoiceimage : MonoBehaviour
 			}
 		}
 		
+		if (nanswers == 2)
+		{
+			answers[0].transform.localScale += new Vector3(wideness, wideness, wideness);
+			answers[1].transform.localScale += new Vector3(wideness, wideness, wideness);
+		}
+
 		vec = answersanchor.transform.localPosition;
 		vec.y -= 0.438f;
 		answersanchor.transform.localPosition = vec;
@@ -215,7 +219,7 @@ public class game_multiplechoiceimage : MonoBehaviour
 			
 		bufferme.DeleteKey("button_answer");
 			
-		savedAnswerInt = int.Parse(trip_portal.ChallengeLoadAnswer(bufferme.GetInt("current_challengenr", 0)));
+		if (!int.TryParse(trip_portal.ChallengeLoadAnswer(bufferme.GetInt("current_challengenr", 0)), out savedAnswerInt)) savedAnswerInt = -1;
 			
 		if (savedAnswerInt != -1)
 		{
