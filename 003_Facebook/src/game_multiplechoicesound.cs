@@ -20,6 +20,7 @@ public class game_multiplechoicesound : MonoBehaviour
     string Question;
     public int answerCount = 0;
     bool IsWon = false;
+    bool answerGiven = false;
 
     private static int CorrectAnswer=1;
 
@@ -184,6 +185,9 @@ public class game_multiplechoicesound : MonoBehaviour
 
     public void OnAnswerButtonPressed(int value)
     {
+		if (answerGiven)
+			return;
+		answerGiven = true;
 		AdjustInterface(value);
 			timer_display.StopChallengeTimer();
 
@@ -211,6 +215,7 @@ public class game_multiplechoicesound : MonoBehaviour
             }
             AudioClip oldclip = soundClips[count];
             soundClips[count] = localwww.GetAudioClip(false);
+            localwww.Dispose();
 
             soundPanels[count].GetComponent<AudioSource>().clip = soundClips[count];
 			soundPanels[count].GetComponent<AudioSource>().spatialBlend = 0.0f;
@@ -394,7 +399,7 @@ public class game_multiplechoicesound : MonoBehaviour
 				incorrectaudiopath = Application.persistentDataPath + "/" + overallinterface._CURRENTGAME + "/" + overallinterface.currentgamerootdir + "/IncorrectAnswerAudio.wav";
 			}
 
-        WWW localwww = new WWW(string.Empty);
+        WWW localwww = null;
         if(iswon)
             localwww = new WWW("file://" + correctaudiopath.Replace(" ", "%20"));
         else
@@ -406,6 +411,7 @@ public class game_multiplechoicesound : MonoBehaviour
         }
         AudioClip oldclip = answersound;
         answersound = localwww.GetAudioClip(false);
+        localwww.Dispose();
         GetComponent<AudioSource>().clip = answersound;
 		GetComponent<AudioSource>().spatialBlend = 0.0f;
         GetComponent<AudioSource>().Play();
