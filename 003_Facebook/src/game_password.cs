@@ -52,7 +52,10 @@ public class game_password : MonoBehaviour
 
 		title = StaticHelper.IsGameInGameList(bufferme.GetString("current_gamecode"));
 
-		listtext = File.ReadAllText (Application.persistentDataPath+"/fgl.dat");
+		if(File.Exists(Application.persistentDataPath+"/fgl.dat"))
+		{
+			listtext = File.ReadAllText (Application.persistentDataPath+"/fgl.dat");
+		}
 
 		if (title != string.Empty)
 		{
@@ -86,6 +89,10 @@ public class game_password : MonoBehaviour
 
 	void Update()
 	{
+		if(editfield == null)
+		{
+			return;
+		}
 		if(editfield.text.Length > maxnrdigits)
 		{
 			editfield.text = (editfield.text.Substring (0, maxnrdigits));
