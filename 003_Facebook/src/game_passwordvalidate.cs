@@ -46,7 +46,7 @@ public class game_passwordvalidate : buttonswap
 				}
 
 				string address = trip_portal.BASEURL + "GameCheckPassword?id=" + bufferme.GetString("current_gamecode") + 
-					"&languageCode=" + globalLanguage + "&password=" + editfield.text;
+					"&languageCode=" + globalLanguage + "&password=" + System.Uri.EscapeDataString(editfield.text);
 
 				BestHTTP.HTTPRequest request = checkinternet.get (Helper.HTTP_Logger(address), RequestReturn);
 				checkinternet.BestHTTPHeader(request);
@@ -59,7 +59,7 @@ public class game_passwordvalidate : buttonswap
 
 	void RequestReturn (BestHTTP.HTTPRequest req, BestHTTP.HTTPResponse resp)
 	{
-		if(resp.IsSuccess)
+		if(resp != null && resp.IsSuccess)
 		{			if(resp.DataAsText == "\"valid\"")
 			{
 				bufferme.SetString(bufferme.GetString("current_gamecode") + "_newpasswordfordownload" , editfield.text);
