@@ -87,7 +87,7 @@ public class game_photo : MonoBehaviour
 			}
 		}
 		
-		NewWebCamTexture(deviceNames[currentCamera]);
+		NewWebCamTexture(deviceNames.Length > 0 ? deviceNames[currentCamera] : "");
 	}
 
 	void Start()
@@ -283,6 +283,7 @@ public class game_photo : MonoBehaviour
 	void OnDestroy()
 	{
 		nativeunitycamera = false;
+		QRCodeCanScan = false;
 		if(wct)
 		{
 			wct.Stop();
@@ -345,10 +346,12 @@ public class game_photo : MonoBehaviour
 			yield return new WaitForSeconds(.2f);
 		}
 
-		Sprite mycopy = GameObject.Find("smallpreview").GetComponent<Sprite>();
+		UnityEngine.UI.Image smallpreviewimage = GameObject.Find("smallpreview").GetComponent<UnityEngine.UI.Image>();
+		Sprite mycopy = (smallpreviewimage != null) ? smallpreviewimage.sprite : null;
 		
 		_decoder = Barcode.GetDecoder(Options);
 		_decoder.Options.TryHarder = true;
+		QRCodeCanScan = true;
 		
 		ThreadPool.QueueUserWorkItem(DecodingWorker);
 		
