@@ -349,15 +349,18 @@ public class game_photo_overlays : MonoBehaviour
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject obj = Helper.FindInChildren(objects[i], "fullstretch");
-			Material mat = obj.GetComponent<Renderer>().material;
-			Texture oldtexture = null;
-			// we only 'remove' real textures. Transparent is alway there.
-			oldtexture = mat.GetTexture("_MainTex");
-			if (mytransparenttexture != oldtexture)
+			GameObject[] objs = { Helper.FindInChildren(objects[i], "fullstretch"), Helper.FindInChildren(Helper.FindInChildren(objects[i], "horizontalstretch"), "adaptedS") };
+			foreach (GameObject obj in objs)
 			{
-				// if the current texture is not the transparent one, then remove it.
-				GameObject.Destroy(oldtexture);
+				Material mat = obj.GetComponent<Renderer>().material;
+				Texture oldtexture = null;
+				// we only 'remove' real textures. Transparent is alway there.
+				oldtexture = mat.GetTexture("_MainTex");
+				if (mytransparenttexture != oldtexture)
+				{
+					// if the current texture is not the transparent one, then remove it.
+					GameObject.Destroy(oldtexture);
+				}
 			}
 		}
 	}
