@@ -60,9 +60,10 @@ public class game_photo_testauthorization : MonoBehaviour
 
 		spinner.SetActive(false);
 		if (value) {
+			bool isIos = Application.platform == RuntimePlatform.IPhonePlayer;
 			StaticHelper.SetUiVisible(NoCameraShared.GetComponent<RectTransform>(), value);
-			StaticHelper.SetUiVisible(NoCameraAndroid.GetComponent<RectTransform>(), value);
-			StaticHelper.SetUiVisible(NoCameraIos.GetComponent<RectTransform>(), !value);
+			StaticHelper.SetUiVisible(NoCameraAndroid.GetComponent<RectTransform>(), !isIos);
+			StaticHelper.SetUiVisible(NoCameraIos.GetComponent<RectTransform>(), isIos);
 		}
 		else
 		{
