@@ -53,7 +53,8 @@ public class game_rating : MonoBehaviour
 		}
 		else
 		{
-			gamedetails = File.ReadAllText(Application.persistentDataPath + "/" + bufferme.GetString("current_gamecode") + "/gamedetails.txt");
+			if (File.Exists(Application.persistentDataPath + "/" + bufferme.GetString("current_gamecode") + "/gamedetails.txt"))
+				gamedetails = File.ReadAllText(Application.persistentDataPath + "/" + bufferme.GetString("current_gamecode") + "/gamedetails.txt");
 			FillGameDetails();
 		}
 	}
@@ -96,6 +97,7 @@ public class game_rating : MonoBehaviour
 		string path = Application.persistentDataPath + "/" + bufferme.GetString("cache") + "/portrait_" + bufferme.GetString("current_gamecode") + ".jpg";
 		WWW localwww = new WWW("file://" + path.Replace(" ", "%20"));
 		yield return localwww;
+		Destroy(texture);
 		texture = localwww.textureNonReadable;
 		bgpicture.GetComponent<Renderer>().material.SetTexture("_MainTex", texture);
 		bgpicture.SetActive(true);
