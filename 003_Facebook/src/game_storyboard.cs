@@ -1182,7 +1182,7 @@ public class game_storyboard : MonoBehaviour {
 					}
 					if (File.Exists(audioguidepath) == false)
 					{
-						audioguidepath = audioguidepath.Replace(".mp3",".WAV");
+						audioguidepath = audioguidepath.Replace(".wav",".WAV");
 					}
 				}
 			}
@@ -1300,6 +1300,7 @@ public class game_storyboard : MonoBehaviour {
 
 		if ((bgpicture.activeInHierarchy == true) || (my360image.activeInHierarchy == true))
 		{
+			Destroy(texture);
 			texture = texturestack.LoadTextureStackFile(imagepath,true);
 		}
 
@@ -2647,6 +2648,10 @@ else
 			if (videoguidepath.Contains("360."))
 			{
 				ami360 = true;
+			}
+			else
+			{
+				ami360 = false;
 			}
 
 		}
