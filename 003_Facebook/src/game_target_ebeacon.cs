@@ -84,6 +84,7 @@ public class game_target_ebeacon : MonoBehaviour {
 		{
 			globalescenefader.ForceBlack = true;
 			overall.OpenSceneQuick("game_storyboard");
+			return;
 		}
 		else if (trip_portal.ChallengeState(bufferme.GetInt("current_challengenr", 0)) > 1)
         {
