@@ -447,7 +447,7 @@ public class game_targetmap : MonoBehaviour
 				}
 			}
 
-			move_speed *= 60f * Time.fixedDeltaTime;;
+			move_speed *= 60f * Time.deltaTime;
 			if (Mathf.Abs(diff)>12f)
 			{
 				//do snap mode.
@@ -614,6 +614,7 @@ public class game_targetmap : MonoBehaviour
 						break;
 					}
 				}
+				Destroy(toplayer_text);
 				toplayer_text = localwww.textureNonReadable;
 				toplayer.GetComponent<Renderer>().material.SetTexture ("_MainTex", toplayer_text);
 				toplayer.SetActive(true);
@@ -718,6 +719,7 @@ public class game_targetmap : MonoBehaviour
 					break;
 				}
 			}
+			Destroy(compass_text);
 			compass_text = localwww.textureNonReadable;
 			compass.GetComponent<Renderer>().material.SetTexture ("_MainTex", compass_text);
 			if(bufferme.HasKey("treasure_hunt"))
