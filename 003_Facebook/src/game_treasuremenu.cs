@@ -241,6 +241,8 @@ public class game_treasuremenu : MonoBehaviour {
     
     public void StopDance() {
         StopCoroutine("Blink");
+        this.blink = false;
+        this.treasureblink = false;
     }
 
 }
