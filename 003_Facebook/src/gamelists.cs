@@ -142,7 +142,8 @@ public class gamelists : MonoBehaviour {
 		break;
 		case 1:
 		{
-				fetchingtimeout=0;
+				fetchingtimeout=Time.time+10;
+				bufferme.DeleteKey("LastFetchedGameLists");
 		}
 		break;
 		case 2:
