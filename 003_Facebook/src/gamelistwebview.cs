@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using Ionic.Zip;
@@ -349,6 +350,7 @@ public class gamelistwebview : MonoBehaviour
 			webViewGameObject.SetActive(true);
 			if (displaydebugs)
 				Debug.Log("WEBVIEW 8");
+			bool loginToPlayPending = LoginToDownloadPressed;
 
 			if (webView.url.Contains("emptyhtml"))
 			{
@@ -398,7 +400,7 @@ public class gamelistwebview : MonoBehaviour
 				allwhite.SetActive(true);
 			}
 			webView.Show();
-			if (LoginToDownloadPressed)
+			if (loginToPlayPending)
 			{
 				LoginToDownloadPressed = false;
 				if (StaticHelper.isLoginToPlayActive)
@@ -642,7 +644,7 @@ public class gamelistwebview : MonoBehaviour
 			webView.Stop();
 			string text = Helper.Link_GetURL();
 			int num = text.IndexOf("=s&");
-			text = text.Substring(num + 3);
+			text = (num >= 0) ? text.Substring(num + 3) : string.Empty;
 			UnityEngine.Object.FindObjectOfType<SearchOptionsScript>().SearchCall(text);
 			PlayerPrefs.DeleteKey("universallinkurllaunch");
 			return true;
@@ -1200,12 +1202,12 @@ public class gamelistwebview : MonoBehaviour
 	{
 		lastMergeLocalDLHTML = Time.time + 3f;
         logger.LogText("MergeLocalDLHTML JS Called V:" + Application.version);
+		ModifyLocalListURL();
 		string text = "[]";
 		if (File.Exists(Application.persistentDataPath + "/locallist.txt"))
 		{
 			text = File.ReadAllText(Application.persistentDataPath + "/locallist.txt");
 		}
-		ModifyLocalListURL();
         
 		InnerLoc gPSSmoothValues = locate_buffer.GetGPSSmoothValues();
 		string text2 = "false";
@@ -1247,7 +1249,7 @@ public class gamelistwebview : MonoBehaviour
 			text6 = detailsForRedirect;
 		}
         detailsForRedirect = null;
-		string input = "window.appInitData = { \"enableDebugLog\" : true," + "\"appVersion\": '" + Application.version + "'," + "\"latitude\": " + gPSSmoothValues.lat + "," + "\"longitude\": " + gPSSmoothValues.lon + "," + "\"authorizationToken\": \"" + checkinternet.Token() + "\"," + "\"userIsAdmin\": " + text3 + "," + "\"alwaysReset\": " + text2 + "," + "\"redirectDetailsId\": " + text5 + "," + "\"redirectDetailsJson\": " + text6 + "," + "\"downloadedGamesList\": " + text + "," + "\"searchList\": " + text4 + "};\n";
+		string input = "window.appInitData = { \"enableDebugLog\" : true," + "\"appVersion\": '" + Application.version + "'," + "\"latitude\": " + gPSSmoothValues.lat.ToString(CultureInfo.InvariantCulture) + "," + "\"longitude\": " + gPSSmoothValues.lon.ToString(CultureInfo.InvariantCulture) + "," + "\"authorizationToken\": \"" + checkinternet.Token() + "\"," + "\"userIsAdmin\": " + text3 + "," + "\"alwaysReset\": " + text2 + "," + "\"redirectDetailsId\": " + text5 + "," + "\"redirectDetailsJson\": " + text6 + "," + "\"downloadedGamesList\": " + text + "," + "\"searchList\": " + text4 + "};\n";
 		if (displaydebugs)
 		{
 			Debug.Log("--- MergeLocalDLHTMLWithJS : " + input.Replace("\"authorizationToken\": \"" + checkinternet.Token() + "\"", "\"authorizationToken\": \"***\""));
