@@ -80,7 +80,7 @@ public class gps_tilemaps : MonoBehaviour
 
         Tiles = new TileObj[((int)d), ((int)e)];
         
-        tilesmidx = fff / 2; tilesmidy = fff / 2;
+        tilesmidx = fff / 2; tilesmidy = ffff / 2;
         tileswidth = fff; tilesheight = ffff;
         float f = fff * 0.5f;
 
@@ -496,6 +496,23 @@ public class gps_tilemaps : MonoBehaviour
             wasIpinch = false;
         }
     }
+    private Texture StoreTile(GameObject gfx, bool exist, Texture tex)
+    {
+        for (int x = 0; x < tileswidth; x++)
+        {
+            for (int y = 0; y < tilesheight; y++)
+            {
+                if (Tiles[x, y].GfxTiles == gfx)
+                {
+                    Texture old = Tiles[x, y].GfxTilesTexture;
+                    Tiles[x, y].fileexist = exist;
+                    if (tex != null) Tiles[x, y].GfxTilesTexture = tex;
+                    return tex != null ? old : null;
+                }
+            }
+        }
+        return null;
+    }
     IEnumerator LoadHorizontal(int line)
     {
         TileObj[] mine = new TileObj[tileswidth];
@@ -522,6 +539,7 @@ public class gps_tilemaps : MonoBehaviour
             {
                 mine[xx].fileexist = false;
                 mine[xx].GfxTiles.GetComponent<Renderer>().material.SetTexture("_MainTex", testtexture.GetComponent<Renderer>().material.GetTexture("_MainTex"));
+                StoreTile(mine[xx].GfxTiles, false, null);
             }
             else
             {
@@ -530,8 +548,10 @@ public class gps_tilemaps : MonoBehaviour
                 mine[xx].GfxTiles.GetComponent<Renderer>().material.SetTexture("_MainTex", mine[xx].GfxTilesTexture);
                 mine[xx].GfxTiles.GetComponent<Renderer>().material.SetColor("_Color", new Color(1f, 1f, 1f, 1f));
 
+                oldtext = StoreTile(mine[xx].GfxTiles, true, mine[xx].GfxTilesTexture);
                 GameObject.DestroyImmediate(oldtext);
             }
+            mytest.Dispose();
             xx++;
         }
     }
@@ -561,6 +581,7 @@ public class gps_tilemaps : MonoBehaviour
             {
                 mine[yy].fileexist = false;
                 mine[yy].GfxTiles.GetComponent<Renderer>().material.SetTexture("_MainTex", testtexture.GetComponent<Renderer>().material.GetTexture("_MainTex"));
+                StoreTile(mine[yy].GfxTiles, false, null);
             }
             else
             {
@@ -569,8 +590,10 @@ public class gps_tilemaps : MonoBehaviour
                 mine[yy].GfxTiles.GetComponent<Renderer>().material.SetTexture("_MainTex", mine[yy].GfxTilesTexture);
                 mine[yy].GfxTiles.GetComponent<Renderer>().material.SetColor("_Color", new Color(1f, 1f, 1f, 1f));
 
+                oldtext = StoreTile(mine[yy].GfxTiles, true, mine[yy].GfxTilesTexture);
                 GameObject.DestroyImmediate(oldtext);
             }
+            mytest.Dispose();
             yy++;
         }
     }
@@ -618,6 +641,7 @@ public class gps_tilemaps : MonoBehaviour
 
                     GameObject.DestroyImmediate(oldtext);
                 }
+                mytest.Dispose();
             }
         }
         yield return new WaitForSeconds(0.2f);
