@@ -65,6 +65,12 @@ public class horizontalslider : MonoBehaviour {
 		if(displayfloat>1f){
 			displayfloat=1f;
 		}
+		if(myplayerprefsname!=string.Empty){
+			Vector3 startp = cursor.transform.position;
+			startp.x = minpos + displayfloat*(maxpos-minpos);
+			cursor.transform.position = startp;
+			DisplayValue();
+		}
 	}
 	
 	
