@@ -19,6 +19,21 @@ public class leaderboard_button : MonoBehaviour
         bufferme.DeleteKey("JumpBackToLeaderBoard");
     }
 
+    void OnDestroy()
+    {
+        ReleaseRenderTexture();
+    }
+
+    private void ReleaseRenderTexture()
+    {
+        if (m_RenderTexture != null)
+        {
+            m_RenderTexture.Release();
+            Destroy(m_RenderTexture);
+            m_RenderTexture = null;
+        }
+    }
+
     public void GotoLeaderboard()
     {
         if (leaderboard_mainscript.leaderjson == null)
@@ -82,6 +97,7 @@ public class leaderboard_button : MonoBehaviour
         rend.material.SetTexture("_MainTex", texture);
 
 
+        ReleaseRenderTexture();
         m_RenderTexture = new RenderTexture(Screen.width, Screen.height, 16, RenderTextureFormat.ARGB32);
         m_RenderTexture.filterMode = FilterMode.Bilinear;
         m_RenderTexture.useMipMap = false;
