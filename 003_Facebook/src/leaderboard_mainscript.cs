@@ -96,6 +96,8 @@ public class leaderboard_mainscript : MonoBehaviour {
 		
 		int gameid = 0;
 		int.TryParse (gameidindex, out gameid);
+		if (gameid * 2 + 1 >= gameids.Length)
+			return;
 		
 		var gamename = fillgamename.GetComponent<Text> ();
 		gamename.text = gameids[ gameid * 2];
