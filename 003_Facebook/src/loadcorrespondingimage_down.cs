@@ -69,6 +69,9 @@ public class loadcorrespondingimage_down : MonoBehaviour {
 				
 			}
 			
+			if(texture && !filename.Contains("ImageOnSuccess")){
+				break;
+			}
 			if(texture && filename.Contains("ImageOnSuccess")){
 				string path2 = Application.persistentDataPath+"/facebookimage.png";
 				
@@ -117,7 +120,7 @@ public class loadcorrespondingimage_down : MonoBehaviour {
 					}
 					logger.LogText("+ www Txt stack:"+path.Replace(Application.persistentDataPath,string.Empty), 0);
 							
-					texture = localWWW.textureNonReadable;
+					texture = filename.Contains("ImageOnSuccess") ? localWWW.texture : localWWW.textureNonReadable;
 					texture.name = path.Replace(Application.persistentDataPath,string.Empty);
                     texture.wrapMode = TextureWrapMode.Clamp;
 				
@@ -125,6 +128,9 @@ public class loadcorrespondingimage_down : MonoBehaviour {
 						gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture);
 					}
 					
+				}
+				if(texture && !filename.Contains("ImageOnSuccess")){
+					break;
 				}
 				if(texture && filename.Contains("ImageOnSuccess")){
 					string path2 = Application.persistentDataPath+"/facebookimage.png";
