@@ -74,11 +74,13 @@ public class loadcorrespondingimage_ebeacon : MonoBehaviour {
 			}
 			logger.LogText("+ www Txt stack:"+path.Replace(Application.persistentDataPath,string.Empty), 0);
 					
+			if(texture[0]!=null) Destroy(texture[0]);
 			texture[0] = localWWW.textureNonReadable;
 			texture[0].name = path.Replace(Application.persistentDataPath,string.Empty);
 		}
 		
 		gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture[0]);
+		Texture2D previewtexture = texture[0];
 		
 		path = overallinterface.GetRightImageFile(upperpath,filename1);
 		if(File.Exists(path)){
@@ -137,6 +139,7 @@ public class loadcorrespondingimage_ebeacon : MonoBehaviour {
 		gameObject.transform.localScale = Vector3.zero;
 		
 		gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture[index]);
+		if(previewtexture!=null && previewtexture!=texture[0]) Destroy(previewtexture);
 		
 		timer = Time.time +0.25f;
 		
