@@ -208,7 +208,7 @@ public class localization : MonoBehaviour {
 		
 		
 		
-		TextAsset lfile = Resources.Load<TextAsset>("strings_"+localization.languagecode);
+		TextAsset lfile = Resources.Load<TextAsset>("strings_"+uselanguagecode) ?? Resources.Load<TextAsset>("strings_"+localization.languagecode);
 		
 		string[] flines = lfile.text.Split (new char[] {'\n'} );
 		
