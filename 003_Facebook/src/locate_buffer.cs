@@ -266,6 +266,7 @@ public class locate_buffer : MonoBehaviour
 		Texture2D result = new Texture2D(width, height, TextureFormat.ARGB32, false);
 		result.Resize(width, height);
 		result.ReadPixels(texR, 0, 0, true);
+		result.Apply(true);
 		return result;
 	}
 	
