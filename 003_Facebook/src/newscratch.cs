@@ -93,6 +93,7 @@ public class newscratch : MonoBehaviour {
 		if(System.IO.File.Exists(filedir)){
 			loadtext=texturestack.LoadTexture(filedir,false);
 			if(loadtext.format==TextureFormat.RGB24){
+				Object.Destroy (loadtext);
 				filedir = Application.persistentDataPath + "/brandfiles/scratch.png";
 				loadtext=texturestack.LoadTexture(filedir,false);
 			}
