@@ -59,12 +59,12 @@ public class ni_edittext : buttonswap {
     {
         if (tm != null)
         {
-            tm.color = Color.black;
+            tm.color = col;
             tm.Commit();
         }
         if (tm2 != null)
         {
-            tm2.color = Color.black;
+            tm2.color = col;
         }
     }
 
@@ -351,6 +351,9 @@ public class ni_edittext : buttonswap {
             keyboard.active = false;
 
         keyboard = null;
+
+        if (currentediting == gameObject)
+            currentediting = null;
 		
 	}
 
