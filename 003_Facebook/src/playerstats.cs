@@ -661,6 +661,10 @@ public class playerstats : MonoBehaviour {
     public static void MakeNewUniqueID()
     {
         bufferme.SetString(UniquePrefix(), System.Guid.NewGuid().ToString());
+        if (bufferme.HasKey(UniquePrefix() + "_" + bufferme.GetString("current_userid")))
+        {
+            bufferme.SetString(UniquePrefix() + "_" + bufferme.GetString("current_userid"), bufferme.GetString(UniquePrefix()));
+        }
         if (!bufferme.HasKey("login_token"))
         {
             bufferme.SetInt("0000UserID_" + UniquePrefix(), 1);
