@@ -65,6 +65,7 @@ public class puzzlePieceScript : MonoBehaviour
 			elapsedTime += Time.deltaTime;
 			yield return null;
 		}
+		transform.position = newposition;
 		moving = false;
 	}
 }
