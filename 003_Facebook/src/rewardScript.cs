@@ -121,7 +121,7 @@ public class rewardScript:MonoBehaviour
 		string basepath=StaticHelper.GetCurrentChallengeDirFromStoryBoardImage(-1)+"ChallengeCompletedPopup/";
 
 		if(dataToDisplay!=null)
-		if(!dataToDisplay.waswin) ShallLeaveRewardNow();
+		if(!dataToDisplay.waswin) { ShallLeaveRewardNow(); return; }
 
 		if(dataToDisplay!=null && dataToDisplay.isGameReward && overallinterface.treasurenode!=null)
 		{
@@ -952,6 +952,7 @@ public class rewardScript:MonoBehaviour
 			while (!localwww.isDone)
 				yield return null;
 			obj.GetComponent<AudioSource>().clip = localwww.GetAudioClip(false);
+			localwww.Dispose();
 			obj.GetComponent<AudioSource>().spatialBlend=0.0f;
 			obj.GetComponent<AudioSource>().Play();
 		}
