@@ -48,8 +48,9 @@ public class reward_display : MonoBehaviour {
 		string adrresstextstr = string.Empty;
 		if (rewards_mainscript.CurrentReward ["RedeemAddress"] != null) {
 			if (rewards_mainscript.CurrentReward ["RedeemName"] != null) {
-				adrresstextstr = adrresstextstr + (string)rewards_mainscript.CurrentReward ["RedeemName"] + "\n" + rewards_mainscript.GetAddressString (rewards_mainscript.CurrentReward, "\n");
+				adrresstextstr = adrresstextstr + (string)rewards_mainscript.CurrentReward ["RedeemName"] + "\n";
 			}
+			adrresstextstr = adrresstextstr + rewards_mainscript.GetAddressString (rewards_mainscript.CurrentReward, "\n");
 
 			if(adrresstextstr!=string.Empty){
 				adrresstextstr+="\n";
