@@ -146,7 +146,7 @@ public class rewards_mainscript : MonoBehaviour {
 
         for (int nr = 0; nr < GameRewards.Count; nr++)
         {
-            while (!RewardsImagesLoaded(nr))
+            while (!RewardsImagesLoaded(nr) && !finishedimageloading)
                 yield return null;
             CreateAllRewardsInOneGame(nr);
             yield return null;
@@ -674,7 +674,7 @@ public class rewards_mainscript : MonoBehaviour {
                     if (IsInsideFolder(scfile, rewardroot))
                     {
                         File.WriteAllBytes(scfile, response.Data);
-                        current_allrewards.Add(uid, scfile.Replace(Application.persistentDataPath,string.Empty));
+                        current_allrewards[uid] = scfile.Replace(Application.persistentDataPath,string.Empty);
                     }
 				}
                 numberofdownloadsonthego--;
@@ -733,6 +733,8 @@ public class rewards_mainscript : MonoBehaviour {
                             ++numberofdownloadsonthego;
                             req.Send();
                         }
+                        else if (IsInsideFolder(scfile, rewardroot))
+                            current_allrewards[srv] = scfile.Replace(Application.persistentDataPath, string.Empty);
                     }
 
                 }
@@ -759,6 +761,8 @@ public class rewards_mainscript : MonoBehaviour {
                                 ++numberofdownloadsonthego;
                                 req.Send();
                             }
+                            else if (IsInsideFolder(scfile, rewardroot))
+                                current_allrewards[srv] = scfile.Replace(Application.persistentDataPath, string.Empty);
                         }
                     }
                 }
