@@ -445,11 +445,20 @@ public class rewardspopup : MonoBehaviour {
 
 	IEnumerator LoadImageFromWWW() {
 
+		if (string.IsNullOrEmpty(RewardImageLink))
+			yield break;
+
 		WWW mywww = new WWW (RewardImageLink);
 
 		yield return mywww;
 
+		if (!string.IsNullOrEmpty(mywww.error)) {
+			mywww.Dispose();
+			yield break;
+		}
+
 		rewardtexture = mywww.textureNonReadable;
+		mywww.Dispose();
         texturestack.TextureStackAdd(rewardtexture, RewardImageLink);
         if (CouponType<3)
         {
