@@ -240,7 +240,7 @@ public class scratchpad : MonoBehaviour {
                 int maxy = (int)te + 24 - (text.height - 1);
 			  if (maxy > 0) {
 				  maxy = 24 - maxy;
-                  if (maxy <= 0) { return; }
+                  if (maxy <= 0) { continue; }
               }
 			  else { maxy = 24; }
 			  int minx = (int)he;
