@@ -102,7 +102,10 @@ public class scrollcontroller : MonoBehaviour
                     {
                         int startindex = System.Array.IndexOf<GameObject>(orderedimages, currentImage);
 
-                        currentImage = orderedimages[startindex - 1];
+                        if (startindex > 0)
+                        {
+                            currentImage = orderedimages[startindex - 1];
+                        }
                     }
                     else
                     {
@@ -178,7 +181,10 @@ public class scrollcontroller : MonoBehaviour
                     if (mouseup.x - mousedown.x > 0)
                     {
                         int startindex = System.Array.IndexOf<GameObject>(orderedimages, currentImage);
-                        currentImage = orderedimages[startindex - 1];
+                        if (startindex > 0)
+                        {
+                            currentImage = orderedimages[startindex - 1];
+                        }
                     }
                     else
                     {
