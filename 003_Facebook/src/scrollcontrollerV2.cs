@@ -99,7 +99,7 @@ public class scrollcontrollerV2 : MonoBehaviour {
 					if(mouseup.y-mousedown.y < 0)
 					{
 						int i = Array.IndexOf(sortedlist, currentImage);
-						currentImage = sortedlist[i-1];
+						currentImage = sortedlist[Mathf.Max(i-1, 0)];
 					}
 					else
 					{
@@ -169,7 +169,7 @@ public class scrollcontrollerV2 : MonoBehaviour {
 					if(mouseup.x-mousedown.x > 0)
 					{
 						int i = Array.IndexOf(sortedlist, currentImage);
-						currentImage = sortedlist[i-1];
+						currentImage = sortedlist[Mathf.Max(i-1, 0)];
 					}
 					else
 					{
