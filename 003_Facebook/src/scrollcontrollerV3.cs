@@ -151,7 +151,9 @@ public class scrollcontrollerV3 : MonoBehaviour
         float shortestDistance = 999999;
         for (int i = 0; i < allImagesContainer.Length; i++)
         {
-            distances[i] = Mathf.Abs(center.transform.position.y - allImagesContainer[i].transform.position.y);
+            distances[i] = Vertical
+                ? Mathf.Abs(center.transform.position.y - allImagesContainer[i].transform.position.y)
+                : Mathf.Abs(center.transform.position.x - allImagesContainer[i].transform.position.x);
         }
         for (int i = 0; i < distances.Length; i++)
         {
