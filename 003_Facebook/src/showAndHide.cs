@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class showAndHide : MonoBehaviour {
 
-	public int timer;
+	public float timer;
 	public int Seconds = 3;
 
 	void Awake()
@@ -15,9 +15,13 @@ public class showAndHide : MonoBehaviour {
 	void Start () {
 		timer = 0;
 	}
+
+	void OnEnable () {
+		timer = 0;
+	}
 	
 	void Update () {
-		timer++;
+		timer += Time.deltaTime * 60;
 		if(timer >= Seconds*60)
 		{
 			gameObject.SetActive (false);
