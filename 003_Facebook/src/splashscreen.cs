@@ -28,6 +28,11 @@ public class splashscreen : MonoBehaviour
 
 	private void ThreadUnZipAndroid(string exportLocation)
 	{
+		if (androidzip == null)
+		{
+			unzipfailed = true;
+			return;
+		}
 		float count = androidzip.Count;
 		float num = 0f;
 		foreach (ZipEntry zipEntry in androidzip)
@@ -76,11 +81,16 @@ public class splashscreen : MonoBehaviour
 				BrandData.EmbeddedGamesVersions[num] = (int)(long)dictionary["PublicRevision"];
 				splashscreen.LocalGamesMaxSize[num] = (int)(long)dictionary["FileSize"];
 			}
+			else
+			{
+				BrandData.EmbeddedGamesVersions[num] = 0;
+			}
 			return;
 		case overallinterface.INTERTNET.FAILED:
 			BrandData.EmbeddedGamesVersions[num] = 0;
 			return;
 		case overallinterface.INTERTNET.EMPTY:
+			BrandData.EmbeddedGamesVersions[num] = 0;
 			return;
 		default:
 			return;
@@ -233,7 +243,8 @@ public class splashscreen : MonoBehaviour
 						retrydownload = true;
 						while (retrydownload)
 						{
-							Text forcedtext = GameObject.Find("forcedtext").GetComponent<Text>();
+							GameObject forcedobject = GameObject.Find("forcedtext");
+							Text forcedtext = (forcedobject != null) ? forcedobject.GetComponent<Text>() : new GameObject("forcedtext").AddComponent<Text>();
 							string fname = BrandData.EmbeddedGames[jj];
 							string trimfname = fname.Substring(0, fname.LastIndexOf("_"));
 							fname = Application.persistentDataPath + "/" + trimfname + "/game.zzz";
@@ -300,12 +311,14 @@ public class splashscreen : MonoBehaviour
 								forcedtext.text = "Installing the game data.";
 								File.WriteAllBytes(targetfile, downloadingwww.bytes);
 								string exportLocation = Application.persistentDataPath + "/" + trimfname;
+								unzipfailed = false;
 								try
 								{
 									androidzip = ZipFile.Read(targetfile);
 								}
 								catch
 								{
+									androidzip = null;
 								}
 								this.th = null;
 								while (this.th == null)
@@ -319,11 +332,17 @@ public class splashscreen : MonoBehaviour
 									{
 										yield return new WaitForSeconds(0.3f);
 									}
-									androidzip.Dispose();
+									if (androidzip != null)
+									{
+										androidzip.Dispose();
+									}
 								}
 								File.Delete(targetfile);
-								BrandData.LocalGamesVersions[jj] = BrandData.EmbeddedGamesVersions[jj];
-								bufferme.SetInt(trimfname + "_embd", BrandData.LocalGamesVersions[jj]);
+								if (!unzipfailed)
+								{
+									BrandData.LocalGamesVersions[jj] = BrandData.EmbeddedGamesVersions[jj];
+									bufferme.SetInt(trimfname + "_embd", BrandData.LocalGamesVersions[jj]);
+								}
 							}
 						}
 					}
