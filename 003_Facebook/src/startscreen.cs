@@ -156,7 +156,7 @@ public class startscreen : MonoBehaviour {
 					}
 				}
 		}
-		if (!StaticHelper.BrandLogoutForced) {
+		if (StaticHelper.BrandLogoutForced) {
 			StaticHelper.BrandLogoutForced = false;
 		}
 
