@@ -32,6 +32,7 @@ public class stretchfullscreenuseaspectratio : MonoBehaviour {
 		{
 			sizevec.y=-sizevec.y;
 		}
+		sizevec.z=1f;
 		this.gameObject.transform.localScale=sizevec;
 	}
 	// Update is called once per frame
