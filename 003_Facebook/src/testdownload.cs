@@ -36,6 +36,7 @@ public class testdownload : MonoBehaviour
 			tm.text="DL:"+downloadpercent+"%  ("+(Time.time -startt)+"sec)";
 			yield return new WaitForSeconds(0.2f);
 		}
+		webClient.Dispose();
 		// The second download reports into the object named Text2, and its time still counts from
 		// Awake, so it includes the first download.
 		tm=GameObject.Find("Text2").GetComponent<Text>();
@@ -48,6 +49,7 @@ public class testdownload : MonoBehaviour
 			tm.text="DL:"+downloadpercent+"%  ("+(Time.time -startt)+"sec)";
 			yield return new WaitForSeconds(0.2f);
 		}
+		www.Dispose();
 	}
 	void DownloadProgressCallback(System.Object sender, DownloadProgressChangedEventArgs e)
 	{
