@@ -583,7 +583,7 @@ public class testimageSplitScript : MonoBehaviour
 
         QuitAndLoose();
 
-        NextSceneLoadingStarted = false;
+        NextSceneLoadingStarted = true;
         yield return new WaitForSeconds(2f);
 
         NextSceneLoadingStarted = true;
