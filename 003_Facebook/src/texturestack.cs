@@ -18,6 +18,10 @@ public class texturestack : MonoBehaviour {
 	public static Texture2D LoadTexture (string path,bool textureNonReadable=true) {		
 		Texture2D texture = null;
 		path=LoadTextureGetPath(path);
+		if(path==null)
+		{
+			return null;
+		}
 		byte[] fileData = File.ReadAllBytes(path);
 		if(path.Contains(".png"))
 		{
@@ -82,6 +86,10 @@ public class texturestack : MonoBehaviour {
 			if(ClearTextureStackIndex_Game>=(((maxtextures_Game*80)/100)))
 			{
 				overflowwarning=true;
+			}
+			if(ClearTextureStackIndex_Game>=maxtextures_Game)
+			{
+				Clear_Game();
 			}
 			ClearTextureStackTextures_Game[ClearTextureStackIndex_Game]=texture;
 			ClearTextureStackTexturesPaths_Game[ClearTextureStackIndex_Game]=path;
