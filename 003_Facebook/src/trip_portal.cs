@@ -1106,7 +1106,7 @@ public static class trip_portal
 				
 				if(System.IO.Directory.Exists(Application.persistentDataPath + "/" + overallinterface._CURRENTGAME + "/" + bufferme.GetString("current_gamecode")))
 				{
-				System.IO.Directory.Delete(Application.persistentDataPath + "/" + overallinterface._CURRENTGAME + "/" + bufferme.GetString("current_gamecode"));
+				System.IO.Directory.Delete(Application.persistentDataPath + "/" + overallinterface._CURRENTGAME + "/" + bufferme.GetString("current_gamecode"), true);
 				}
 				playerstats.DeleteUID();
 
