@@ -58,7 +58,7 @@ public class updatescorecounter : MonoBehaviour {
 			myText.text = origscore.ToString("N0").Replace(",",".");
 			bufferme.SetInt("oldscore_"+bufferme.GetString("current_gamecode"), origscore);
 
-			if (ScoreBeep) {
+			if (ScoreBeep && calc != 0) {
 				audioSourcebeep.Play();
 			}
 		}
