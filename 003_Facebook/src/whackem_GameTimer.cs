@@ -57,7 +57,7 @@ public class whackem_GameTimer : MonoBehaviour
 
         if (gameStarted && timerIsPauzed == false)
         {
-            timeToPlay = timeToPlay - Time.deltaTime;
+            timeToPlay = Mathf.Max(timeToPlay - Time.deltaTime, 0f);
 
             // Show countdown if time is above 0
             if (timeToPlay > 0)
