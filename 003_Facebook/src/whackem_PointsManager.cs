@@ -79,6 +79,9 @@ public class whackem_PointsManager : MonoBehaviour {
 	}
 
 	private void UpdateScoresWhereNeeded () {
+		if ( currentAmountOfPoints < 0) {
+			currentAmountOfPoints = 0;
+		}
 		scoreText.text = currentAmountOfPoints.ToString ();
 		taltanoLink.Score = currentAmountOfPoints;
 	}
