@@ -76,7 +76,7 @@ public class wraptextmesh : MonoBehaviour
 			if(wrapdone && myfriends!=null && myfriends.Length>0)
 			{
 				bool finito=true;
-				float minsize=10000;
+				float minsize=this.gameObject.GetComponent<TextMesh>().characterSize;
 				foreach(wraptextmesh zz in myfriends)
 				{
 					if(zz.gameObject.transform.parent.gameObject.activeInHierarchy)
@@ -170,6 +170,7 @@ public class wraptextmesh : MonoBehaviour
 		// At most 19 shrinks happen, so the text can reach 0.95^19≈0.377 of its starting size.
 		int avoidendless=20;
 		Vector3 bnds;
+		GameObject lastclone=null;
 		while(true)
 		{
 			news=string.Empty;
@@ -230,10 +231,16 @@ public class wraptextmesh : MonoBehaviour
 								// this block's height, and given the remaining words starting with
 								// the overflow word.
 								tm.text=news;
+								if(lastclone!=null)
+								{
+									lastclone.name="deleted";
+									UnityEngine.Object.Destroy(lastclone);
+								}
 								GameObject go2 =
 								(GameObject)UnityEngine.Object.Instantiate(go);
 								go2.transform.SetParent(go.transform.parent);
 								go2.name="clone";
+								lastclone=go2;
 								Vector3 newpos=go.transform.position;
 								newpos.y=newpos.y-rend.bounds.size.y;
 								go2.transform.position=newpos;
