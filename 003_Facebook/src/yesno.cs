@@ -28,13 +28,13 @@ public class yesno : MonoBehaviour
 		RectTitle.height=Rectwindow.height/5;
 		RectText=Rectwindow;
 		RectText.height=Rectwindow.height*2/5;
-		RectText.y=Rectwindow.height/5;
+		RectText.y=Rectwindow.y+Rectwindow.height/5;
 		RectYes=Rectwindow;
-		RectYes.y=Rectwindow.height*3/5;RectYes.height=Rectwindow.height/5;
+		RectYes.y=Rectwindow.y+Rectwindow.height*3/5;RectYes.height=Rectwindow.height/5;
 		RectYes.width=Rectwindow.width/2;
 		RectNo=Rectwindow;
 		RectNo.x=Rectwindow.x+Rectwindow.width/2;
-		RectNo.y=Rectwindow.height*3/5;RectNo.height=Rectwindow.height/5;
+		RectNo.y=Rectwindow.y+Rectwindow.height*3/5;RectNo.height=Rectwindow.height/5;
 		RectNo.width=Rectwindow.width/2;
 	}
 	
