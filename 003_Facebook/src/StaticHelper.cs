@@ -684,9 +684,9 @@ public static class StaticHelper
 		string Pos = bufferme.GetString("tilemap_startlocation");
 		string[] Temp = Pos.Split (new char[]{ ',' });
 		float lat1;
-		float.TryParse(Temp [0], out lat1);
+		float.TryParse(Temp [0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat1);
 		geodata[cgeocount].Latitude = lat1;
-		float.TryParse(Temp [1], out lat1);
+		float.TryParse(Temp [1], NumberStyles.Float, CultureInfo.InvariantCulture, out lat1);
 		geodata[cgeocount].Longitude = lat1;
 		cgeocount++;
 		// ADD END
@@ -699,9 +699,10 @@ public static class StaticHelper
 				{
 					var crloc = cl.Split(new char[]{','});
 					float tempflt;
-					float.TryParse(crloc[0], out tempflt);
+					if (cgeocount >= geodata.Length) Array.Resize(ref geodata, geodata.Length * 2);
+					float.TryParse(crloc[0], NumberStyles.Float, CultureInfo.InvariantCulture, out tempflt);
 					geodata[cgeocount].Latitude = tempflt;
-					float.TryParse(crloc[1], out tempflt);
+					float.TryParse(crloc[1], NumberStyles.Float, CultureInfo.InvariantCulture, out tempflt);
 					geodata[cgeocount].Longitude = tempflt;
 					cgeocount++;
 				}
