@@ -196,6 +196,7 @@ public class splashscreen : MonoBehaviour
 						}
 						catch
 						{
+							androidzip = null;
 						}
 						this.th = null;
 						while (this.th == null)
@@ -209,7 +210,10 @@ public class splashscreen : MonoBehaviour
 							{
 								yield return new WaitForSeconds(0.3f);
 							}
-							androidzip.Dispose();
+							if (androidzip != null)
+							{
+								androidzip.Dispose();
+							}
 						}
 						File.Delete(zipfilePath);
 						Screen.sleepTimeout = -2;
