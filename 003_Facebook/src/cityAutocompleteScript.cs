@@ -35,6 +35,7 @@ public class cityAutocompleteScript : MonoBehaviour {
 	public string SavedReference = "";
 	public string savedvalue = "";
 	string myvalue = "";
+	int keyRetries = 0;
 	
 	// Use this for initialization
 	void Start () {
@@ -59,7 +60,8 @@ public class cityAutocompleteScript : MonoBehaviour {
 		// sending a request.
 		if (myvalue != "" ) {
 			lastValue = myvalue;
-			string link = "https://maps.googleapis.com/maps/api/place/autocomplete/json?key=" + AutocompletScript.apikeys[AutocompletScript.currentapikey] + "&input=" + myvalue + "&types=(cities)";
+			keyRetries = 0;
+			string link = "https://maps.googleapis.com/maps/api/place/autocomplete/json?key=" + AutocompletScript.apikeys[AutocompletScript.currentapikey] + "&input=" + System.Uri.EscapeDataString(myvalue) + "&types=(cities)";
 			HTTPRequest request = checkinternet.get( Helper.HTTP_Logger( link ),  AnswerReceived);			
 			request.SetHeader("Content-Type", "application/json; charset=UTF-8");
 			request.Send ();
@@ -118,14 +120,19 @@ public class cityAutocompleteScript : MonoBehaviour {
 		else if (response.IsSuccess) {
 			// A reply containing "error_message" moves to the next key in
 			// AutocompletScript.apikeys, wrapping back to the first, and resends lastValue; the
-			// current suggestion list is left untouched.
+			// current suggestion list is left untouched. Once every key was tried for this text,
+			// nothing more is sent.
 			if( response.DataAsText.Contains( "error_message" ) ) {
+				if( keyRetries >= AutocompletScript.apikeys.Length - 1 ) {
+					return;
+				}
+				keyRetries++;
 				AutocompletScript.currentapikey += 1;
 				if( AutocompletScript.currentapikey >= AutocompletScript.apikeys.Length ) {
 					AutocompletScript.currentapikey = 0;
 				}
 
-				string link = "https://maps.googleapis.com/maps/api/place/autocomplete/json?key=" + AutocompletScript.apikeys[AutocompletScript.currentapikey] + "&input=" + lastValue + "&types=(cities)";
+				string link = "https://maps.googleapis.com/maps/api/place/autocomplete/json?key=" + AutocompletScript.apikeys[AutocompletScript.currentapikey] + "&input=" + System.Uri.EscapeDataString(lastValue) + "&types=(cities)";
 				HTTPRequest request2 = checkinternet.get( Helper.HTTP_Logger( link ),  AnswerReceived);	
 				request2.SetHeader("Content-Type", "application/json; charset=UTF-8");
 				request2.Send ();
