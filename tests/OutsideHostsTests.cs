@@ -50,6 +50,11 @@ public class OutsideHostsTests : AppTest
 		autocomplete.OnAutocompleteChoiceSelected("Brussels, Belgium", false);
 		Assert.True(Host.RunUntil(() => Requests("GameList/applist?latitude=50.8503&longitude=4.3517&maxDistance=7.82").Count == 1, 10));
 		Assert.Equal(new[] { "GET /maps/api/place/details/json?key=YOUR_GOOGLE_PLACES_API_KEY&reference=place-brussels 200" }, Requests("place/details"));
+
+		// A term typed beside the picked place in other letter case: the place is dropped from the term, the term is escaped.
+		input.text = "old town brussels, belgium";
+		autocomplete.GetComponent<SearchOptionsScript>().OnSearchButtonClicked();
+		Assert.True(Host.RunUntil(() => Requests("&search=old+town+&").Count == 1, 10));
 	}
 
 	[Fact]
