@@ -25,6 +25,24 @@ public class CatalogueTests : AppTest
 	}
 
 	[Fact]
+	public void FetchCatalogue_FailedFetchIsTriedAgainSoon()
+	{
+		gamelistwebview.webView = new GameObject("WebView").AddComponent<UniWebView>();
+		gamelists.ReRequestFullGameList();
+		ServerFixture.Stop(Server);
+		try
+		{
+			new GameObject("lists").AddComponent<gamelists>();
+			Host.RunFor(2f);
+		}
+		finally
+		{
+			ServerFixture.Start();
+		}
+		Assert.True(Host.RunUntil(() => StaticHelper.AutocompleteListOfGameNames != null, 20));
+	}
+
+	[Fact]
 	public void GameListPage_DownloadedFrontPageIsMergedAndLoaded()
 	{
 		bufferme.SetString("login_token", "tok123");
