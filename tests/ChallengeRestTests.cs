@@ -328,6 +328,18 @@ public class ChallengeRestTests : AppTest
 		Assert.Same(overallinterface.challengefoundsound2, overallinterface.GetOver().GetComponent<AudioSource>().clip);
 	}
 
+	[Fact]
+	public void InfoShownAgainKeepsOneCopyOfEachImage()
+	{
+		Open(0, "game_multiplechoice", InfoScene);
+		Host.RunFor(0.2f);
+		GameObject.Find("ButtonInfo").GetComponent<buttonswap>().ButtonPressed();
+		Host.Frame();
+		bufferme.SetInt("showinfo", 0);
+		Host.Frame();
+		Assert.Equal(1, InfoImages);
+	}
+
 	static void VideoScene()
 	{
 		Canvas();
