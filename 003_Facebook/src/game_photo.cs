@@ -113,7 +113,8 @@ public class game_photo : MonoBehaviour
 		if (value)
 		{
 			StaticHelper.SetUiVisible( NoCameraShared.GetComponent<RectTransform>(), value);
-			StaticHelper.SetUiVisible( NoCameraAndroid.GetComponent<RectTransform>(), value);
+			StaticHelper.SetUiVisible( NoCameraAndroid.GetComponent<RectTransform>(), Application.platform != RuntimePlatform.IPhonePlayer);
+			StaticHelper.SetUiVisible( NoCameraIos.GetComponent<RectTransform>(), Application.platform == RuntimePlatform.IPhonePlayer);
 		}else
 		{
 			RectTransform rect = null;
