@@ -133,6 +133,18 @@ public class ChallengeTests : AppTest
 		Assert.Equal("finished:0", Saved(2));
 	}
 
+	[Fact]
+	public void SoundMultipleChoiceTakesOnlyTheFirstAnswer()
+	{
+		Open(2, "game_multiplechoicesound", SoundChoiceScene);
+		Host.RunFor(0.3f);
+		game_multiplechoicesound mc = Object.FindObjectOfType<game_multiplechoicesound>();
+		mc.OnAnswerButtonPressed(0);
+		mc.OnAnswerButtonPressed(1);
+		Assert.Equal("1000", FinishCounter("game_multiplechoicesound"));
+		Assert.Equal("finished:0", Saved(2));
+	}
+
 	// game_weightedmultiplechoice's canvas: question, image and four answer panels.
 	static void WeightedScene()
 	{
@@ -255,6 +267,17 @@ public class ChallengeTests : AppTest
 		Assert.EndsWith(":result_false", Saved(6));
 		Assert.Equal("1000", Score);
 		Assert.True(LoggedStats() > stats);
+	}
+
+	[Fact]
+	public void DoGivenUpReplaysTheLossWhenOpenedAgain()
+	{
+		Open(6, "game_Do", DoScene);
+		Host.RunFor(0.2f);
+		game_Do.QuitAndLoose();
+		FinishCounter("game_Do");
+		Open(6, "game_Do", DoScene, true);
+		FinishCounter("game_Do");
 	}
 
 	static void RatingScene()
