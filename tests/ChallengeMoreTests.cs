@@ -318,6 +318,17 @@ public class ChallengeMoreTests : AppTest
 		Assert.Equal("finished:sliding_correct", Saved(11));
 	}
 
+	[Fact]
+	public void SlidingPuzzleOpenedAgainLogsNoSecondWin()
+	{
+		Open(11, "game_challenge_SlidingPuzzle", SlidingScene);
+		trip_portal.ChallengeSetAnswer(11, "sliding_correct");
+		int stats = LoggedStats();
+		Open(11, "game_challenge_SlidingPuzzle", SlidingScene, true);
+		FinishCounter("game_challenge_SlidingPuzzle");
+		Assert.Equal(stats, LoggedStats());
+	}
+
 	// A scene builder of the first challenge tests.
 	static Action Scene(string name)
 	{
