@@ -174,6 +174,14 @@ public class ChallengeRestTests : AppTest
 		Assert.True(Host.RunUntil(() => Answers().Any(a => a.Answer == "end@example.com" && a.ChallengeId == "11111111-0000-4000-8000-000000000014"), 10));
 	}
 
+	[Fact]
+	public void EmailChallengeShowsTheQuestionOfItsChallenge()
+	{
+		Open(4, "game_enteremail", EmailScene);
+		Host.RunFor(0.2f);
+		Assert.Equal("What did you like most on this trip?", GameObject.Find("Canvas/Question").GetComponent<Text>().text);
+	}
+
 	// game_catchthemall: the 3D world (camera360 turned by the gyro, the target on its node, the balls, the ground)
 	// and the interface layer with the swipe hints and counters.
 	static void CatchScene()
