@@ -135,6 +135,20 @@ public class CatalogueMoreTests : AppTest
 		Assert.True(Host.RunUntil(() => ActiveScene() == gamelistwebview.backjump, 5));
 	}
 
+	[Fact]
+	public void PasswordScene_GameListNotSaved_GoesBack()
+	{
+		OpenGameList();
+		File.Delete(Path.Combine(Application.persistentDataPath, "fgl.dat"));
+		bufferme.SetString("current_gamecode", PasswordGame);
+		Host.SceneBuilder = name => { if (name == "gamepassword") { GameObject scene = new GameObject("password"); Child(scene, "editfield").AddComponent<ni_edittext>(); scene.AddComponent<game_password>(); } };
+		overallinterface.Get_overall().AddSceneToStack("GameList");
+		overallinterface.Get_overall().AddSceneToStack("gamepassword");
+		overallinterface.LoadLevel("gamepassword");
+		Assert.True(Host.RunUntil(() => ActiveScene() == "gamepassword", 5));
+		Assert.True(Host.RunUntil(() => ActiveScene() == "GameList", 5));
+	}
+
 	static searchTourTypeScript FilterButton(GameObject panel, string name)
 	{
 		GameObject item = Child(panel, name);
