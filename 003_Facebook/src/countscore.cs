@@ -15,6 +15,7 @@ public class countscore : MonoBehaviour {
 			WWW localwww=new WWW("file://"+overallinterface.GetAudioFileName ("ScoreBeep",null).Replace(" ","%20"));
 			yield return localwww;
 			ScoreBeep = localwww.GetAudioClip(false);
+			localwww.Dispose();
 			audioSourcebeep= gameObject.AddComponent<AudioSource>();
 			audioSourcebeep.clip=ScoreBeep;
 			audioSourcebeep.Play();
