@@ -20,6 +20,7 @@ public class updatescorecounter : MonoBehaviour {
 			WWW localwww = new WWW ("file://" + pathname.Replace(" ","%20"));
 			yield return localwww;
 			ScoreBeep = localwww.GetAudioClip (false);
+			localwww.Dispose();
 
 			audioSourcebeep = gameObject.AddComponent<AudioSource>();
 			audioSourcebeep.clip = ScoreBeep;
