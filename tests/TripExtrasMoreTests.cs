@@ -116,6 +116,10 @@ public class TripExtrasMoreTests : AppTest
 		GameObject games = GameObject.Find("gamelistroot/Container");
 		GameObject game1 = Enumerable.Range(0, games.transform.childCount).Select(i => games.transform.GetChild(i).gameObject)
 			.Single(g => g.transform.Find("name").gameObject.activeSelf && g.transform.Find("name").GetComponent<Text>().text == "Sample Trip");
+		// the blank row after the games selects nothing, without an error
+		GameObject spacer = Enumerable.Range(0, games.transform.childCount).Select(i => games.transform.GetChild(i).gameObject).Single(g => !g.transform.Find("name").gameObject.activeSelf);
+		spacer.AddComponent<Button>().onClick.AddListener(board.SelectGame);
+		Assert.True(Host.Click(spacer));
 		game1.AddComponent<Button>().onClick.AddListener(board.SelectGame);
 		Assert.True(Host.Click(game1));
 		Assert.True(GameObject.Find("leaderboardgamescore").activeSelf);
