@@ -286,6 +286,12 @@ public class AppWideMoreTests : AppTest
 		var carousel = Inactive<scrollcontroller>("carousel", c => { c.panel = panel; c.images = images; c.center = Make("center").AddComponent<RectTransform>(); });
 		Host.Frame();
 		Assert.Same(images[0], carousel.currentImage);
+		// a swipe back from the first image stays on it, without an error
+		int errors = 0;
+		Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) errors++; };
+		Drag(carousel, 300, 500);
+		Assert.Equal(0, errors);
+		Assert.Same(images[0], carousel.currentImage);
 
 		// a swipe to the left longer than a fifth of the spacing moves on one image
 		Drag(carousel, 500, 300);
