@@ -230,6 +230,21 @@ public class TripExtrasMoreTests : AppTest
 		Assert.False(coupon.transform.Find("bottompart").gameObject.activeSelf);
 	}
 
+	// Job 7: a reward image that fails to download still lets the list show.
+	[Fact]
+	public void RewardsListShowsWhenAnImageFails()
+	{
+		Player();
+		lock (store.Sync)
+			store.Data.Finishes.Add(new LocalServer.FinishRecord { UserId = me, GameId = Game1, Time = DateTime.UtcNow });
+		overallinterface.RequestProfileBoards();
+		Assert.True(Host.RunUntil(() => rewards_mainscript.rewardsjson != null, 10));
+		rewards_mainscript.rewardsjson = rewards_mainscript.rewardsjson.Replace("GameImage?id=", "NoImage?id=");
+		Host.SceneBuilder = name => { if (name == "profilerewards") BuildRewardsScene(); };
+		new GameObject("profile").AddComponent<leaderboard_button>().GotoRewardboard();
+		Assert.True(Host.RunUntil(() => GameObject.Find("Canvas/redeemresume/ScrollPanel/reward_0_eog") != null && GameObject.Find("Canvas/waiting") == null, 10));
+	}
+
 	// Job 7: a coupon whose redeem date has passed counts as used when the rewards arrive; one still valid does not.
 	[Fact]
 	public void ExpiredCouponCountsAsRedeemed()
