@@ -298,7 +298,7 @@ public class Blinkthis : MonoBehaviour
 
         MaxAlpha = maxAplha;
 
-        incrementalTransparencyValue = (1.0f - maxAplha) / iterations;
+        incrementalTransparencyValue = iterations != 0f ? (1.0f - maxAplha) / iterations : 0f;
     }
 
     /// <summary>
