@@ -527,6 +527,23 @@ public class MiniGameTests : AppTest
 		Assert.EndsWith(":10", ChallengeSupport.Saved(Flap));
 	}
 
+	// A mini-game whose pictures lie where no Speeds.txt is gets none of the last one's speeds; one without
+	// pictures loads without an error.
+	[Fact]
+	public void HostTakesNoOldSpeedsAndLoadsWithoutPictures()
+	{
+		Open(Boxing, "minigame_Boxing", () => { });
+		WaitLoaded();
+		Open(Boxing, "minigame_Boxing", () => overallinterface.challenge.SelectSingleNode("ImagePaths/Path").InnerText = @"Sample\ChallengeMap\Games\Trip\Challenges\C13\SwipingImage_0.png");
+		WaitLoaded();
+		Assert.Equal(0f, Link.AnimationDurations[2]);
+		int errors = 0;
+		Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) errors++; };
+		Open(Boxing, "minigame_Boxing", () => { foreach (System.Xml.XmlNode n in overallinterface.challenge.SelectNodes("ImagePaths")) overallinterface.challenge.RemoveChild(n); });
+		WaitLoaded();
+		Assert.Equal(0, errors);
+	}
+
 	[Fact]
 	public void OptionsPanelContinuesResetsAndSkips()
 	{
