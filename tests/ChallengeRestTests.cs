@@ -264,6 +264,17 @@ public class ChallengeRestTests : AppTest
 		Assert.Equal("1000", Score);
 	}
 
+	// Without a gyroscope the warning shows and the target stands straight ahead of the camera.
+	[Fact]
+	public void CatchWithoutGyroscopeShowsTheWarning()
+	{
+		Host.SupportsGyroscope = false;
+		Open(13, "game_catchthemall", CatchScene);
+		Host.RunFor(0.2f);
+		Assert.NotNull(GameObject.Find("gyroscopewarning"));
+		Assert.Equal(new Vector3(0, -1.59f, 3.5f), GameObject.Find("enemynode").transform.localPosition);
+	}
+
 	// The info overlay of a challenge scene (title, scrolling text, scrolling images, quit button) with the
 	// info button, the scene's canvas and info camera, and the end-of-game object that holds the result texts.
 	static void InfoScene()
