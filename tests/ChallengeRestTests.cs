@@ -80,6 +80,15 @@ public class ChallengeRestTests : AppTest
 		Host.Frame();
 	}
 
+	// Opened while the challenge node is missing, the puzzle finds it again and shows its three pictures.
+	[Fact]
+	public void SwipingPuzzleFindsAMissingChallengeNode()
+	{
+		Open(12, "SwipingChallenge_MarcelV3", () => { overallinterface.challenge = null; SwipingScene(); });
+		Host.RunFor(0.2f);
+		Assert.Equal("0 / 3", GameObject.Find("Score").GetComponent<Text>().text);
+	}
+
 	[Fact]
 	public void SwipingPuzzleWinsWhenTheStripsShowOnePicture()
 	{
