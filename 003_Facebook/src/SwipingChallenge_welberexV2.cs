@@ -206,6 +206,9 @@ public class SwipingChallenge_welberexV2 : MonoBehaviour {
 		defaultcamera.enabled = false;
 
 		System.Xml.XmlNodeList images = null;
+		if (overallinterface.challenge == null) {
+			overallinterface.FillInChallengeNodeFromChallengeNr (-1);
+		}
 		try {
 			images = overallinterface.challenge.SelectNodes("SwipingChallengeItems/swipingImage");
 		} catch {
