@@ -42,6 +42,10 @@ public class game_challenge_SwipingPuzzle : MonoBehaviour
 	void LoadTexturesFromChallengeNode()
 	{
 		XmlNodeList swipingImage_Nodes = null;
+		if (overallinterface.challenge == null)
+		{
+			overallinterface.FillInChallengeNodeFromChallengeNr(-1);
+		}
 		try
 		{
 			swipingImage_Nodes = overallinterface.challenge.SelectNodes("SwipingChallengeItems/swipingImage");
