@@ -259,13 +259,16 @@ public class AppWideTests : AppTest
 		Host.RunFor(3 / 30f);
 		Assert.False(panel.activeSelf);
 
-		// a popup that hides itself after its seconds (counted as 60 frames each)
+		// a popup that hides itself after its seconds of game time, and counts them again when shown again
 		var popup = With<showAndHide>("popup");
 		popup.Seconds = 1;
-		Host.RunFor(59 / 30f);
+		Host.RunFor(0.9f);
 		Assert.True(popup.gameObject.activeSelf);
-		Host.Frame();
+		Host.RunFor(0.2f);
 		Assert.False(popup.gameObject.activeSelf);
+		popup.gameObject.SetActive(true);
+		Host.RunFor(0.9f);
+		Assert.True(popup.gameObject.activeSelf);
 	}
 
 	[Fact]
