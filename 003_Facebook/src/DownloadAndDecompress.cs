@@ -116,7 +116,7 @@ public class DownloadAndDecompress : MonoBehaviour
 
         if (bufferme.HasKey(gameId + "_newpasswordfordownload"))
 		{
-			url = new Uri(longurl + "&password=" + bufferme.GetString(gameId + "_newpasswordfordownload"));
+			url = new Uri(longurl + "&password=" + Uri.EscapeDataString(bufferme.GetString(gameId + "_newpasswordfordownload")));
 		}
 		else
 		{
