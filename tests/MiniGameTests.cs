@@ -250,6 +250,19 @@ public class MiniGameTests : AppTest
 		Assert.EndsWith(":15", ChallengeSupport.Saved(Whackem));
 	}
 
+	[Fact]
+	public void WhackemAMissBeforeAnyPointShowsZero()
+	{
+		Open(Whackem, "minigame_whackem", WhackemScene, "whackem");
+		WaitLoaded();
+		Link.StartGame();
+		Assert.True(Host.RunUntil(() => whackem_GameState.instance.currentGameState == whackem_GameState.GameState.TapToStart, 5));
+		Object.FindObjectOfType<Whackem_TapToStart>().UserPressedTapToStartPanel();
+		Host.Frame();
+		Object.FindObjectsOfType<whackem_hole>().First(h => !h.isBeingUsed).GetComponent<Whackem_TapOnHole>().UserTappedOnHole();
+		Assert.Equal("0", GameObject.Find("UI/Score").GetComponent<Text>().text);
+	}
+
 	static Camera GameCamera()
 	{
 		GameObject cam = ChallengeSupport.Child(null, "Main Camera");
