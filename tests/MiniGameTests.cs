@@ -674,6 +674,31 @@ public class MiniGameTests : AppTest
 		Assert.EndsWith(":48", ChallengeSupport.Saved(Jumper));
 	}
 
+	[Fact]
+	public void PlatformJumperKeepsItsJumpOverTheOptionsAndAManualPauseHolds()
+	{
+		Open(Jumper, "PlatformJumper54_Scene", JumperScene, "jumper");
+		WaitLoaded();
+		Link.StartGame();
+		Host.Frame();
+		PlatformJumper_PauseGame pause = GameObject.Find("GameManager").GetComponent<PlatformJumper_PauseGame>();
+		pause.TogglePause();
+		Host.Frame();
+		Rigidbody2D body = GameObject.Find("Player").GetComponent<Rigidbody2D>();
+		body.velocity = new Vector2(0, 5);
+		Link.ToggleOptions();
+		Host.Frame();
+		Host.Frame();
+		Link.ToggleOptions();
+		Host.Frame();
+		Host.Frame();
+		Assert.True(body.velocity.y > 3, "the jump goes on after the options: " + body.velocity.y);
+		pause.TogglePause();
+		Host.Frame();
+		Host.Frame();
+		Assert.True(body.isKinematic, "a manual pause holds");
+	}
+
 	// The find-items scene: the video player and the GameManager holding the find-item scripts, two items on the video and seven to-find slots.
 	static void FindItScene()
 	{
