@@ -284,6 +284,17 @@ public class ChallengeRestTests : AppTest
 		Assert.Equal(new Vector3(0, -1.59f, 3.5f), GameObject.Find("enemynode").transform.localPosition);
 	}
 
+	// With the warning gone, the catch game still ends when given up.
+	[Fact]
+	public void CatchWithoutAGyroscopeWarningStillEndsWhenGivenUp()
+	{
+		Open(13, "game_catchthemall", () => { CatchScene(); Object.DestroyImmediate(GameObject.Find("gyroscopewarning")); Add<MeshRenderer>(null, "ButtonQuit").gameObject.AddComponent<game_button_endofchallenge>(); });
+		Host.RunFor(0.2f);
+		GameObject.Find("ButtonQuit").GetComponent<buttonswap>().ButtonPressed();
+		FinishCounter("game_catchthemall");
+		Assert.Equal("played:0", Saved(13));
+	}
+
 	// The info overlay of a challenge scene (title, scrolling text, scrolling images, quit button) with the
 	// info button, the scene's canvas and info camera, and the end-of-game object that holds the result texts.
 	static void InfoScene()
