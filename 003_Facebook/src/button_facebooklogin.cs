@@ -123,7 +123,7 @@ public class button_facebooklogin : buttonswap {
 								//are logging with facebook
 
 				logger.LogText ("Login FaceBook Request Login", 0);
-				 string add = trip_portal.BASEURL + "Account?facebookId=" + fbid + "&facebookAccessToken=" + fbaccesstoken + "&deviceName=phone&brand=" + BrandData.BrandPreciseName;
+				 string add = trip_portal.BASEURL.Replace ("http", "https").Replace("localhost:2573", "localhost:44300") + "Account?facebookId=" + fbid + "&facebookAccessToken=" + fbaccesstoken + "&deviceName=phone&brand=" + BrandData.BrandPreciseName;
 
 				HTTPRequest request = checkinternet.get (Helper.HTTP_Logger (add), OnRequestFinished);
 						request.SetHeader ("Content-Type", "application/json; charset=UTF-8");
