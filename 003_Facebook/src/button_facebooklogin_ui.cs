@@ -195,7 +195,7 @@ public class button_facebooklogin_ui : MonoBehaviour
 	private void OnRequestFinishedFindInformation(HTTPRequest request, HTTPResponse response)
 	{
 		overallinterface component = overallinterface.GetOver().GetComponent<overallinterface>();
-		if (response.IsSuccess)
+		if (response != null && response.IsSuccess)
 		{
 			bufferme.DeleteKey("current_gamecode");
 			logger.LogText("Login FaceBook Succeed OnRequestFinishedFindInformation", 0);
