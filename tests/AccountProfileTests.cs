@@ -132,6 +132,19 @@ public class AccountProfileTests : AppTest
 		Host.Frame();
 		Assert.Equal("GameList", Scene);
 	}
+	[Fact]
+	public void ProfilePageWithoutStoredDetailsOpensTheStartScreen()
+	{
+		Overall("profilepicture");
+		StaticHelper.CurrentUserDetails = null;
+		int errors = 0;
+		Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) errors++; };
+		ProfilePage();
+		Host.Frame();
+		Assert.Equal(0, errors);
+		Assert.Equal("startscreen", Scene);
+	}
+
 	// The profile edit scene: its script container, fields, lists, picker and panels.
 	static ProfileEditScript EditScreen()
 	{
@@ -239,6 +252,17 @@ public class AccountProfileTests : AppTest
 		Assert.Equal(new DateTime(1990, 4, 2), user.Birthdate.Value.Date);
 		Assert.Equal(("Anna", "Lee-Smith", "Female", "es", "Ghent"), (bufferme.GetString("Profile_FirstName"), bufferme.GetString("Profile_LastName"), bufferme.GetString("Profile_GenderCode"), bufferme.GetString("Profile_LanguageCode"), bufferme.GetString("Profile_City")));
 		Assert.Contains(Requests("AccountDetails?userId=" + id), r => r.Method == "PUT" && r.Path.Contains("&Data=") && r.Status == 200);
+	}
+
+	[Fact]
+	public void ACountryNameWithSpacesIsSentWhole()
+	{
+		Overall("ProfileEdit");
+		LoggedIn();
+		ProfileEditScript edit = EditScreen();
+		edit.PopulateCountries();
+		Assert.True(Saved(edit, () => edit.CountrySelected(Item(edit.CountryListContainer, "United Kingdom").transform.parent.gameObject)));
+		Assert.Equal("United Kingdom", User(bufferme.GetString("Profile_Email")).Country);
 	}
 
 	[Fact]
