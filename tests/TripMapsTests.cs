@@ -60,6 +60,7 @@ public class TripMapsTests : AppTest
 		for (int i = 0; i < 4; i++)
 			Assert.NotNull(GameObject.Find("challengeposition" + i));
 		setmygeoposition park = GameObject.Find("challengeposition3").GetComponent<setmygeoposition>();
+		Assert.NotEqual(Vector3.zero, park.transform.localScale);
 		Assert.Equal(50.8503, park.my_lat, 3);
 		Assert.Equal(4.3517, park.my_lon, 3);
 		Assert.Equal(50.8503, overallinterface.challengelocations[3].Latitude, 3);
