@@ -303,48 +303,48 @@ public class MedaiPlayer_Taltano : MonoBehaviour
 
 		if(videoguide_quit!=null) {
 			Renderer tempRenderer;
-			tempRenderer = videoguide_play.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_play.GetComponent<Renderer>();
 			Color32 myColor = tempRenderer.material.GetColor("_Color");
 			myColor.a = (byte)cuanta;
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_pause.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_pause.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_bar.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_bar.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_ball.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_ball.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_quit.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_quit.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 
-			tempRenderer = videoguide_barbottom.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_barbottom.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_ballbottom.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_ballbottom.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 		}
 
 		if(game_storyboard.my360scene!=null) {
 
 			Renderer tempRenderer;
-			tempRenderer = videoguide_play2.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_play2.GetComponent<Renderer>();
 			Color32 myColor = tempRenderer.material.GetColor("_Color");
 			myColor.a = (byte)cuanta;
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_quit2.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_quit2.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_pause2.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_pause2.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_bar2.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_bar2.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 			
-			tempRenderer = videoguide_ball2.GetComponent<Renderer>() as Renderer;
+			tempRenderer = videoguide_ball2.GetComponent<Renderer>();
 			tempRenderer.material.SetColor("_Color", myColor);
 		}
  	}

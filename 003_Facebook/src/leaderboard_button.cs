@@ -104,7 +104,7 @@ public class leaderboard_button : MonoBehaviour
         m_RenderTexture.antiAliasing = 1;
         m_RenderTexture.Create();
 
-        Camera mycam = rendercamera.GetComponent<Camera>() as Camera;
+        Camera mycam = rendercamera.GetComponent<Camera>();
         mycam.targetTexture = m_RenderTexture;
 
         rendercamera.SetActive(true);

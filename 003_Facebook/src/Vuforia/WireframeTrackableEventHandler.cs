@@ -49,7 +49,7 @@ namespace Vuforia
             // as well.
             Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
             Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);
-            WireframeBehaviour [] wireframeBehaviours = GetComponentsInChildren <WireframeBehaviour>(true) as WireframeBehaviour[];
+            WireframeBehaviour [] wireframeBehaviours = GetComponentsInChildren <WireframeBehaviour>(true);
             // Enable rendering:
             foreach (Renderer component in rendererComponents)
             {
@@ -75,7 +75,7 @@ namespace Vuforia
         {
             Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
             Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);
-            WireframeBehaviour[] wireframeBehaviours = GetComponentsInChildren<WireframeBehaviour>(true) as WireframeBehaviour[];
+            WireframeBehaviour[] wireframeBehaviours = GetComponentsInChildren<WireframeBehaviour>(true);
 
             // Disable rendering:
             foreach (Renderer component in rendererComponents)
