@@ -134,7 +134,7 @@ public class AutocompletScript : MonoBehaviour
 	private void AddToAutocomplete()
 	{
 		//add last inserted text
-		GameObject go = (GameObject)Instantiate(autocompletePrefab);
+		GameObject go = Instantiate(autocompletePrefab);
 		go.SetActive(true);
 		go.name = "AutoComplete_line";
 		this.autocompleteList.Add(go);
@@ -187,7 +187,7 @@ public class AutocompletScript : MonoBehaviour
 		}
 
 
-		GameObject go = (GameObject)Instantiate(autocompletePrefab);
+		GameObject go = Instantiate(autocompletePrefab);
 		go.name = "AutoComplete_line";
 		resultCount += 1;
 		go.SetActive(true);
@@ -434,7 +434,7 @@ public class AutocompletScript : MonoBehaviour
 
 					if (aretherevalidsuggestions)
 					{
-						GameObject go = (GameObject)Instantiate(autocompletePrefab);
+						GameObject go = Instantiate(autocompletePrefab);
 						go.name = "AutoComplete_line";
 						go.SetActive(true);
 						this.autocompleteList.Add(go);
@@ -495,7 +495,7 @@ public class AutocompletScript : MonoBehaviour
     /// <param name="texttype"></param>
 	private void AddEmptyText(int texttype = 0)
 	{
-		GameObject go = (GameObject)Instantiate(autocompletePrefab);
+		GameObject go = Instantiate(autocompletePrefab);
         go.name = "AutoComplete_line";
         go.SetActive(true);
 		this.autocompleteList.Add(go);

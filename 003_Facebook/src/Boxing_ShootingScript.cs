@@ -22,7 +22,7 @@ public class Boxing_ShootingScript : MonoBehaviour {
 		if (isEnabled) {
 			scoreManager.AddNumberOfTaps(scoreMultiplier);
 			
-			GameObject tempShoot = (GameObject) Instantiate(projectilePrefab, transform.position, Quaternion.identity);
+			GameObject tempShoot = Instantiate(projectilePrefab, transform.position, Quaternion.identity);
 			tempShoot.GetComponent<Rigidbody>().AddForce(forceAmount * transform.forward);
 		}
 	}

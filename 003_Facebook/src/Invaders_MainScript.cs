@@ -297,7 +297,7 @@ public class Invaders_MainScript : MonoBehaviour {
 
     void ShootLaser(Vector3 coordinates, string name = "")
     {
-        GameObject las = Instantiate(Laser) as GameObject;
+        GameObject las = Instantiate(Laser);
         las.SetActive(true);
         las.transform.SetParent(Cannon.transform);
         las.transform.localPosition = Vector3.zero;

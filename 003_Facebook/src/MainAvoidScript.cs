@@ -90,12 +90,12 @@ public class MainAvoidScript : MonoBehaviour {
 
 		this.height = sprite.bounds.max.y - sprite.bounds.min.y;
 
-		GameObject secondBackground =  Instantiate (background) as GameObject;
+		GameObject secondBackground =  Instantiate (background);
 		secondBackground.name = "secondBackground";
 		secondBackground.transform.position = background.transform.position + new Vector3(0, height * difference, 0);
 		backgrounds.Add (secondBackground);
 
-		GameObject thirdBackground =  Instantiate (background) as GameObject;
+		GameObject thirdBackground =  Instantiate (background);
 		thirdBackground.name = "ThirdBackground";
 		thirdBackground.transform.position = background.transform.position - new Vector3(0, height * difference, 0);
 		backgrounds.Add (thirdBackground);
@@ -229,12 +229,12 @@ public class MainAvoidScript : MonoBehaviour {
 		GameObject newObject;
 
 		if(rand > FriendPopRate){
-			newObject = (GameObject) Instantiate (alien);
+			newObject = Instantiate (alien);
 
 			newObject.GetComponent <AudioSource>().clip = TaltanoScript.CustomSounds [2];
 
 		}else{
-			newObject = (GameObject) Instantiate (Friend);
+			newObject = Instantiate (Friend);
 
 			newObject.GetComponent <AudioSource>().clip = TaltanoScript.CustomSounds [1];
 		}
@@ -271,7 +271,7 @@ public class MainAvoidScript : MonoBehaviour {
 			collider.gameObject.GetComponent<SpriteRenderer>().enabled = false;
 			StartCoroutine(DestroyAfterSound(collider.gameObject));
 			script.Score += ScorePerSecond * 5;
-			GameObject kab = (GameObject) Instantiate(Kaboom);
+			GameObject kab = Instantiate(Kaboom);
 			kab.SetActive(true);
 			kab.transform.position = collider.transform.position;
 		}

@@ -21,7 +21,7 @@ public class SearchLanguagesHandler : MonoBehaviour
         string[] lines = LanguageCodes.text.Split("\n"[0]);
         foreach (string line in lines)
         { 
-            GameObject newCode = Instantiate(LanguageCodePrefab) as GameObject;
+            GameObject newCode = Instantiate(LanguageCodePrefab);
             newCode.transform.SetParent(GameObject.Find("LanguageCodeList").transform);
             Helper.FindInChildren(newCode,"Text").GetComponent<Text>().text = "";
             //we need to set the language name

@@ -551,7 +551,7 @@ public static class StaticHelper
 			bufferme.DeleteKey("gameoverdisplay");
 			Directory.CreateDirectory (Application.persistentDataPath + "/" + bufferme.GetString("current_gamecode"));
 			playerstats.CreateUniqueId(); 
-			GameObject downloader = (GameObject) GameObject.Instantiate(downloadItem);
+			GameObject downloader = GameObject.Instantiate(downloadItem);
 			downloader.transform.SetParent(overallinterface.GetOver().transform);
 			downloader.GetComponent<DownloadAndDecompress>().TriggerDownload(OnlyPlay);
 		}
@@ -997,7 +997,7 @@ public static class StaticHelper
 		List<object> ImageUris = (List<object>)details ["ImageUris"];
 		IDictionary imageUri = (IDictionary)ImageUris [1];
 		string thumbUri = (string)imageUri ["Uri"];
-		GameObject imageDownloader = (GameObject)GameObject.Instantiate(gameImageDownlaoder);
+		GameObject imageDownloader = GameObject.Instantiate(gameImageDownlaoder);
 		imageDownloader.transform.SetParent(overallinterface.GetOver().transform);
 		imageDownloader.GetComponent<DetailsImageDownloaderManager>().DownloadImage(id,revision,thumbUri,false);
 		
@@ -1007,7 +1007,7 @@ public static class StaticHelper
 		List<object> authorImageUris = (List<object>)author ["ImageUris"];
 		IDictionary authorImageUri = (IDictionary)authorImageUris [0];
 		string authorImageUriUri = (string)authorImageUri ["Uri"];
-		GameObject imageDownloaderAuthor = (GameObject)GameObject.Instantiate(gameImageDownlaoder);
+		GameObject imageDownloaderAuthor = GameObject.Instantiate(gameImageDownlaoder);
 		imageDownloaderAuthor.transform.SetParent(overallinterface.GetOver().transform);
 		imageDownloaderAuthor.GetComponent<DetailsImageDownloaderManager>().DownloadImage(id,revision,authorImageUriUri,true);
 	}

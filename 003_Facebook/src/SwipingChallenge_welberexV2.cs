@@ -108,10 +108,10 @@ public class SwipingChallenge_welberexV2 : MonoBehaviour {
 		{
 			GameObject stackthing = null;
 			if (!Vertical) {
-				stackthing = (GameObject)Instantiate (stackablePanelHorizontal);
+				stackthing = Instantiate (stackablePanelHorizontal);
 				stackthing.transform.SetParent (GamePanelHorizontal);
 			} else {
-				stackthing = (GameObject)Instantiate (stackablePanelVertical);
+				stackthing = Instantiate (stackablePanelVertical);
 				stackthing.transform.SetParent (GamePanelVertical);
 			}
 			stackthing.transform.localScale = Vector3.one;

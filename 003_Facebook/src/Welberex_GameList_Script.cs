@@ -262,7 +262,7 @@ public class Welberex_GameList_Script : MonoBehaviour {
 			//add a prefab
 
 
-			GameObject Temp = (GameObject)Instantiate(GameSummaryPrefab);
+			GameObject Temp = Instantiate(GameSummaryPrefab);
 			// Entry 2 with Id "g7" gets the name "g7,2", which the image callbacks split on the
 			// comma.
 			Temp.name = (string)jsondic["Id"] + ","  + i.ToString();

@@ -14,13 +14,13 @@ public class Welberex_debug_script : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		GameObject Temp = (GameObject)Instantiate(prefab);
+		GameObject Temp = Instantiate(prefab);
 		// With worldPositionStays set to false, each copy keeps its local layout relative to the
 		// new parent.
 		Temp.transform.SetParent(GameObject.Find("LanguageCodeList").transform, false);
-		Temp = (GameObject)Instantiate(prefab);
+		Temp = Instantiate(prefab);
 		Temp.transform.SetParent(GameObject.Find("LanguageCodeList").transform, false);
-		Temp = (GameObject)Instantiate(prefab);
+		Temp = Instantiate(prefab);
 		Temp.transform.SetParent(GameObject.Find("LanguageCodeList").transform, false);
 
 	}

@@ -186,7 +186,7 @@ public class button_downloadgame : buttonswap
 								allowonlyone = false;
 								int found = 0;
 												foreach (string lanCod in languages) {
-														GameObject obj = GameObject.Instantiate (languagecodelistprefab)as GameObject;
+														GameObject obj = GameObject.Instantiate (languagecodelistprefab);
 														obj.transform.SetParent (GameObject.Find ("LanguageCodeList").transform, false);
 														(Helper.FindInChildren (obj, "Label").GetComponent<UnityEngine.UI.Text> ()).text = lanCod;
 														obj.name = lanCod;

@@ -408,7 +408,7 @@ private IEnumerator GameOverChallengeLooser()
 {
   yield return new WaitForSeconds(2);	
 	
-  GameObject loadedobj = (GameObject)countscore.CreateScoreCounter();
+  GameObject loadedobj = countscore.CreateScoreCounter();
   while (countscore.ScoreCounterRunning(loadedobj))
      { yield return null; }
    rewardScript.SceneDispatcher(false);
@@ -423,7 +423,7 @@ private IEnumerator GameOverChallenge()
   }	
 	
   yield return new WaitForSeconds(1.5f);
-  GameObject loadedobj = (GameObject)countscore.CreateScoreCounter();
+  GameObject loadedobj = countscore.CreateScoreCounter();
   while (countscore.ScoreCounterRunning(loadedobj))
     { yield return null; }
   rewardScript.SceneDispatcher(false);

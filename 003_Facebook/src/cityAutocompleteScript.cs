@@ -154,7 +154,7 @@ public class cityAutocompleteScript : MonoBehaviour {
 			// Each prediction becomes a button labelled with its first term, and its
 			// reference is stored at the same index.
 			for(int i=0;i<json["predictions"].Count;i++){
-				GameObject autocompleteObject =(GameObject) Instantiate(autocompletePrefab);
+				GameObject autocompleteObject = Instantiate(autocompletePrefab);
 				autocompleteObject.SetActive (true);
 				autocompleteList.Add(autocompleteObject);
 				references.Add(json["predictions"][i]["reference"].ToString());

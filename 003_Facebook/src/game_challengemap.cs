@@ -329,7 +329,7 @@ public class game_challengemap : MonoBehaviour
         while (realpath != string.Empty) {
 	
 			if (go != null)
-				go = (GameObject)Instantiate (topimage);
+				go = Instantiate (topimage);
 			else 
 				go = topimage;
 
@@ -826,7 +826,7 @@ public class game_challengemap : MonoBehaviour
 				}
 
 				//spawns button
-				GameObject _t = (GameObject)Instantiate (clone);
+				GameObject _t = Instantiate (clone);
 				_t.transform.SetParent (midpicture.transform);
 				_t.transform.localPosition = new Vector3 (0f, 0f, -0.2f);
 				_t.name = "ChallengeSelect_" + nchallengeobjects;
@@ -893,7 +893,7 @@ public class game_challengemap : MonoBehaviour
 						float myfloat2;
 						float.TryParse (mysplit2 [1], out myfloat2);
 						
-						GameObject go = (GameObject)Instantiate (dotsprite);
+						GameObject go = Instantiate (dotsprite);
 						go.transform.SetParent (midpicture.transform);
 						go.name = "Dot_" + node.Name + "_" + ptr;
 
@@ -960,7 +960,7 @@ public class game_challengemap : MonoBehaviour
 				myvec.y = -myfloat2;
 				myvec.z = -0.083f;
 				endimageposition = myvec;
-				GameObject go = (GameObject)Instantiate (dotsprite);
+				GameObject go = Instantiate (dotsprite);
 				go.transform.SetParent (midpicture.transform);
 				go.name = "NotUsedFinishObject";
 				go.transform.localPosition = myvec;

@@ -137,7 +137,7 @@ public class game_globalmap : MonoBehaviour {
 
 		StartCoroutine(SoundLoader());
         FillGameDetails();
-		GameObject patate = (GameObject)( UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Scene_Parts/GameBoardOverlay",typeof(GameObject))) as GameObject);
+		GameObject patate = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Scene_Parts/GameBoardOverlay",typeof(GameObject))) as GameObject;
 		patate.name = patate.name.Replace ("(Clone)",string.Empty);
 		patate.transform.SetParent( overallinterface.GetRootAttach().transform);
 		Helper.DebugAwake(((object)this).GetType().ToString(),null);
@@ -227,7 +227,7 @@ public class game_globalmap : MonoBehaviour {
 					bufferme.SetInt ("finished_" + bufferme.GetString ("current_gamecode"), 1);
 					bufferme.SetInt ("GameEndShowed_" + bufferme.GetString ("current_gamecode"), 1);
 					rewardScript.CameFromMap = true;
-					GameObject loadedobj = (GameObject)(UnityEngine.Object.Instantiate (UnityEngine.Resources.Load ("Scene_Parts/rewards/ScoreCounterWithRewards", typeof(GameObject))) as GameObject);
+					GameObject loadedobj = UnityEngine.Object.Instantiate (UnityEngine.Resources.Load ("Scene_Parts/rewards/ScoreCounterWithRewards", typeof(GameObject))) as GameObject;
 					loadedobj.name = loadedobj.name.Replace ("(Clone)", string.Empty);
 					loadedobj.transform.SetParent (overallinterface.GetRootAttach ().transform);
 				}
@@ -436,7 +436,7 @@ public class game_globalmap : MonoBehaviour {
                         }
                         else
                         {
-                            tmp = (GameObject)UnityEngine.Object.Instantiate(toclone);
+                            tmp = UnityEngine.Object.Instantiate(toclone);
                         }
                         j++;
                         break;
@@ -450,7 +450,7 @@ public class game_globalmap : MonoBehaviour {
                         }
                         else
                         {
-                            tmp = (GameObject)UnityEngine.Object.Instantiate(tocloneopen);
+                            tmp = UnityEngine.Object.Instantiate(tocloneopen);
                         }
 
                         i++;
@@ -465,7 +465,7 @@ public class game_globalmap : MonoBehaviour {
                         }
                         else
                         {
-                            tmp = (GameObject)UnityEngine.Object.Instantiate(tocloneopen);
+                            tmp = UnityEngine.Object.Instantiate(tocloneopen);
                         }
 
                         i++;
@@ -481,7 +481,7 @@ public class game_globalmap : MonoBehaviour {
                         }
                         else
                         {
-                            tmp = (GameObject)UnityEngine.Object.Instantiate(toclonefinished);
+                            tmp = UnityEngine.Object.Instantiate(toclonefinished);
                         }
 
                         j5++;

@@ -156,7 +156,7 @@ public class game_infooverlay : MonoBehaviour
                 sourcepath = overallinterface.MakeSureExistingDirectoryMatchesPath(sourcepath);
 
                 GameObject newobject;
-                newobject = (GameObject)Instantiate(imagetoclone);
+                newobject = Instantiate(imagetoclone);
                 newobject.transform.SetParent(imagetoclone.transform.parent);
                 Vector3 pos = new Vector3(newxposition, 0, 0);
                 newobject.transform.localPosition = pos;
@@ -206,7 +206,7 @@ public class game_infooverlay : MonoBehaviour
                         sourcepath = overallinterface.MakeSureExistingDirectoryMatchesPath(sourcepath);
 
                         GameObject newobject;
-                        newobject = (GameObject)Instantiate(imagetoclone);
+                        newobject = Instantiate(imagetoclone);
                         newobject.transform.SetParent(imagetoclone.transform.parent);
                         Vector3 pos = new Vector3(newxposition, 0, 0);
                         newobject.transform.localPosition = pos;

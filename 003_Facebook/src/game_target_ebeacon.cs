@@ -145,7 +145,7 @@ public class game_target_ebeacon : MonoBehaviour {
 
 		StartCoroutine(LoadImage ());
 		
-		GameObject mme = (GameObject) Instantiate(Resources.Load("Scene_Parts/GameBoardOverlay",typeof(GameObject))) as GameObject;
+		GameObject mme = (GameObject) Instantiate(Resources.Load("Scene_Parts/GameBoardOverlay",typeof(GameObject)));
 		mme.name = mme.name.Replace("(Clone)",string.Empty);
 		mme.transform.SetParent(overallinterface.GetRootAttach().transform);
 	}
@@ -287,7 +287,7 @@ public class game_target_ebeacon : MonoBehaviour {
 			rewardScriptData data = new rewardScriptData(true, true);
 			rewardScript.dataToDisplay = data;
 			rewardScript.CameFromMap = true;
-			GameObject mme = (GameObject) Instantiate(Resources.Load("Scene_Parts/rewards/ScoreCounterWithRewards",typeof(GameObject))) as GameObject;
+			GameObject mme = (GameObject) Instantiate(Resources.Load("Scene_Parts/rewards/ScoreCounterWithRewards",typeof(GameObject)));
 			mme.name = mme.name.Replace("(Clone)",string.Empty);
 			mme.transform.SetParent(overallinterface.GetRootAttach().transform);
 		}

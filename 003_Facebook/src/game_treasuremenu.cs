@@ -155,7 +155,7 @@ public class game_treasuremenu : MonoBehaviour {
                 }
             break;
             }
-            GameObject hintclone = GameObject.Instantiate(this.toclone) as GameObject;
+            GameObject hintclone = GameObject.Instantiate(this.toclone);
             hintclone.transform.SetParent(this.toclone.transform.parent);
             hintclone.transform.localPosition = new Vector3(tmpx, tmpy, -0.1f);
             hintclone.transform.localScale = hintclone.transform.localScale + new Vector3(0.2f, 0.2f, 1f);

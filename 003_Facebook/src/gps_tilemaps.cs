@@ -89,7 +89,7 @@ public class gps_tilemaps : MonoBehaviour
             float num2 = -fff * 0.5f;
             for (int x = 0; x < fff; x++)
             {
-                Tiles[x, y].GfxTiles = (GameObject)Instantiate(toclone);
+                Tiles[x, y].GfxTiles = Instantiate(toclone);
 
                 Tiles[x, y].GfxTiles.transform.SetParent(toclone.transform.parent);
                 Tiles[x, y].GfxTiles.transform.localPosition = new Vector3(num2, f, 0);

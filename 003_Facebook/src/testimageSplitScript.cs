@@ -299,7 +299,7 @@ public class testimageSplitScript : MonoBehaviour
         {
             for (int y = 0; y < XYValue; y++)
             {
-                GameObject holder = Instantiate(PieceHolderPrefab) as GameObject;
+                GameObject holder = Instantiate(PieceHolderPrefab);
                 holder.GetComponent<RectTransform>().SetParent(Holder.GetComponent<RectTransform>());
                 holder.transform.localScale = Vector3.one;
                 holder.transform.localPosition = Vector3.zero;

@@ -84,7 +84,7 @@ public class whackem_Spawner : MonoBehaviour {
 		whackem_hole spawnHole = GetRandomUnusedHole ();
 
 		if (spawnHole != null) {
-			GameObject spawnedObject = (GameObject) Instantiate (spawnableObject);
+			GameObject spawnedObject = Instantiate (spawnableObject);
 			spawnedObject.transform.SetParent(spawnHole.transform);
 
 			//Repositioning

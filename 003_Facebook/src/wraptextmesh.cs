@@ -237,7 +237,7 @@ public class wraptextmesh : MonoBehaviour
 									UnityEngine.Object.Destroy(lastclone);
 								}
 								GameObject go2 =
-								(GameObject)UnityEngine.Object.Instantiate(go);
+								UnityEngine.Object.Instantiate(go);
 								go2.transform.SetParent(go.transform.parent);
 								go2.name="clone";
 								lastclone=go2;
