@@ -132,7 +132,7 @@ public class BrandData : MonoBehaviour {
 
 		gamelisttype = GameListMenuType.NearbyPopular;
 
-		TextAsset myjson = (TextAsset)Resources.Load ("BrandData") as TextAsset;
+		TextAsset myjson = (TextAsset)Resources.Load ("BrandData");
 		// MiniJSON returns objects as dictionaries, and reading one through IDictionary gives null
 		// for a missing key instead of throwing, which every null check below relies on.
 		var dataAsJson = Json.Deserialize (myjson.text) as IDictionary;

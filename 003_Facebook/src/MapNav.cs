@@ -319,8 +319,8 @@ public class MapNav : MonoBehaviour
 			iniRef.z = (float)((Math.Log(Math.Tan((90 + (float)inloc.lat) * Math.PI / 360)) / (Math.PI / 180)));
 			iniRef.z = (iniRef.z * 20037508.34f) / (180 * 100);
 			iniRef.y = 0f;
-			fixLon = (float)inloc.lon;
-			fixLat = (float)inloc.lat;
+			fixLon = inloc.lon;
+			fixLat = inloc.lat;
 			gpsFix = true;
 	        Helper.DebugAwake("START 3 " + this.GetType().ToString());
 			StartCoroutine( MapPosition() );
@@ -363,10 +363,10 @@ public class MapNav : MonoBehaviour
 				newUserPos.x = (float)(((loc.lon * 20037508.34f) / 180) / 100 - iniRef.x);
 				newUserPos.z = (float)(Math.Log(Math.Tan((90 + (float)loc.lat) * Math.PI / 360)) / (Math.PI / 180));
 				newUserPos.z = (newUserPos.z * 20037508.34f) / (180 * 100) - iniRef.z;
-				dmsLat = convertdmsLat(((float)loc.lat));
-				dmsLon = convertdmsLon(((float)loc.lon));
-				userLon = (float)loc.lon;
-				userLat = (float)loc.lat;
+				dmsLat = convertdmsLat(loc.lat);
+				dmsLon = convertdmsLon(loc.lon);
+				userLon = loc.lon;
+				userLat = loc.lat;
 			}
 			else
 			{
@@ -450,8 +450,8 @@ public class MapNav : MonoBehaviour
             else
             {
                 InnerLoc loc = locate_buffer.GetGPSSmoothValues();
-                fixLon = (float) loc.lon;
-                fixLat = (float) loc.lat;
+                fixLon = loc.lon;
+                fixLat = loc.lat;
             }
         }
         else
@@ -522,8 +522,8 @@ public class MapNav : MonoBehaviour
                 else
                 {
                     InnerLoc loc = locate_buffer.GetGPSSmoothValues();
-                    fixLon = (float) loc.lon;
-                    fixLat = (float) loc.lat;
+                    fixLon = loc.lon;
+                    fixLat = loc.lat;
                 }
             }
         }
@@ -1349,8 +1349,8 @@ public class MapNav : MonoBehaviour
 			if (MyPositionObj != null)
 			{
 			customgeolocation myc = MyPositionObj.GetComponent("customgeolocation") as customgeolocation;
-			myc.lat = (float) utmposinfo.lat;
-			myc.lon = (float) utmposinfo.lon;
+			myc.lat = utmposinfo.lat;
+			myc.lon = utmposinfo.lon;
 			myc.EditorGeoLocation();
 			}
 		}

@@ -122,7 +122,7 @@ public static class StaticHelper
 		string sReturnvalueconfiguration = string.Empty;
 		if (ConfigurationItems != null) {
 			foreach (string sName in ConfigurationItems) {
-				if ((string)sName.Split ('=') [0].Replace (" ", string.Empty).ToLower () == key.ToLower ()) {
+				if (sName.Split ('=') [0].Replace (" ", string.Empty).ToLower () == key.ToLower ()) {
 					if (sName.Split ('=') [1] [0] == ' ') {
 						if (sName.Length > 1) {
 							sReturnvalueconfiguration = sName.Split ('=') [1].Substring (1);
@@ -145,7 +145,7 @@ public static class StaticHelper
 			foreach (string sName in ConfigurationItems) {
 				if (sName.ToLower().StartsWith(brand.ToLower())) 
 				{
-					if ((string)sName.Split ('=') [0].Replace (" ", string.Empty).ToLower () == brand.ToLower() + "_" + key.ToLower ()) {
+					if (sName.Split ('=') [0].Replace (" ", string.Empty).ToLower () == brand.ToLower() + "_" + key.ToLower ()) {
 						if (sName.Split ('=') [1] [0] == ' ') {
 							sReturnvalueconfiguration = sName.Split ('=') [1].Substring (1);
 						} else {
@@ -598,7 +598,7 @@ public static class StaticHelper
 				
 			bufferme.DeleteKey ("comingfromgamedetails");
 			bufferme.SetString ("current_gamecode", GameId);
-			bufferme.SetInt ("forcedscalerglobalmap", (int)StaticHelper.CalculateZoomOnDistanceBetweenChallenges());
+			bufferme.SetInt ("forcedscalerglobalmap", StaticHelper.CalculateZoomOnDistanceBetweenChallenges());
 			bufferme.Save ();
 			overallinterface.LoadRealGameDetails ();
 			bool noLocationGame = overallinterface.NoLocation;
@@ -717,13 +717,13 @@ public static class StaticHelper
 		for (int i = 0; i< cgeocount;i++) {
 			if(i == 0) 
 			{
-				lat1now = (double) geodata[i].Latitude;
-				lon1now = (double) geodata[i].Longitude;
+				lat1now = geodata[i].Latitude;
+				lon1now = geodata[i].Longitude;
 				lat2now = lat1now;
 				lon2now = lon1now;
 			}
-			 lat += (double) geodata[i].Latitude;
-			 lon += (double) geodata[i].Longitude;
+			 lat += geodata[i].Latitude;
+			 lon += geodata[i].Longitude;
 
 			 for (int j = i +1; j< cgeocount;j++) {
 								
@@ -733,10 +733,10 @@ public static class StaticHelper
 				if(distance > maxdistance)
 				{
 					maxdistance = distance;
-					lat1now = (double) geodata1.Latitude;
-					lon1now = (double) geodata1.Longitude;
-					lat2now = (double) geodata2.Latitude;
-					lon2now = (double) geodata2.Longitude;
+					lat1now = geodata1.Latitude;
+					lon1now = geodata1.Longitude;
+					lat2now = geodata2.Latitude;
+					lon2now = geodata2.Longitude;
 				}
 				
 			}

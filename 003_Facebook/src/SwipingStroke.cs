@@ -105,7 +105,7 @@ public class SwipingStroke : MonoBehaviour {
 
     public List<RectTransform> GetChildsWithImageIndex(int imageIndex) {
         List<RectTransform> childs = new List<RectTransform>();
-        int count = (int)fitter.childCount;
+        int count = fitter.childCount;
         for (int i = 0; i < count; i++) {
             if (int.Parse(fitter.GetChild(i).name.Substring("ImagePieceClone_".Length)) == imageIndex)
                 childs.Add(fitter.GetChild(i) as RectTransform);

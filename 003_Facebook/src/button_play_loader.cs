@@ -31,8 +31,8 @@ public class button_play_loader : buttonswap{
 		
 		
 		InnerLoc myloc = locate_buffer.GetGPSSmoothValues();
-		float mylat = (float)myloc.lat;
-		float mylon = (float)myloc.lon;
+		float mylat = myloc.lat;
+		float mylon = myloc.lon;
 		
 		if ((gamelistwebview.oldmyLatitude != 0.0f || gamelistwebview.oldmyLongitude != 0.0f) && !(mylat == 0.0f && mylon == 0.0f)) {
 		

@@ -86,9 +86,9 @@ public class displaydistance : MonoBehaviour {
 				string[] myarray=lat_text.Split(new char[]{','});
 				float converted;
 				float.TryParse(myarray[0],out converted);
-				target_location.Latitude=(float)converted;
+				target_location.Latitude=converted;
 				float.TryParse(myarray[1],out converted);
-				target_location.Longitude=(float)(converted);
+				target_location.Longitude=converted;
 				
 			}
 

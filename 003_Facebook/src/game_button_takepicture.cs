@@ -65,7 +65,7 @@ public class game_button_takepicture : buttonswap {
 		
 		overall = overallinterface.GetOver().GetComponent<overallinterface>();
 		
-		blackmask = GameObject.Find("blackmask") as GameObject;
+		blackmask = GameObject.Find("blackmask");
 
 		blackmask.SetActive(false);
 

@@ -382,7 +382,7 @@ public class game_storyboard : MonoBehaviour {
 				{
 					int tmpcount = (int) (audioguideclip.length - (audioguideSource.time));
 					int sec = tmpcount % 60;
-					tmpcount = (int)(tmpcount / 60);
+					tmpcount = tmpcount / 60;
 					tmpstr = tmpcount.ToString() + ":" + sec.ToString("D2");
 					audiotext.text = tmpstr;
 				}

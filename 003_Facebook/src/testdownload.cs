@@ -53,7 +53,7 @@ public class testdownload : MonoBehaviour
 	}
 	void DownloadProgressCallback(System.Object sender, DownloadProgressChangedEventArgs e)
 	{
-		downloadpercent=(Int32)e.ProgressPercentage;
+		downloadpercent=e.ProgressPercentage;
 	}
 	void DownloadFileCompleted(System.Object sender, AsyncCompletedEventArgs e)
 	{

@@ -162,7 +162,7 @@ public class whackem_Spawner : MonoBehaviour {
 	private void ShuffleObjectsInSpawnArray () {
 		int length = objectsToSpawn.Length;
 		for (int i = 0; i < length; i++){
-			int shuffle = (int)i + Random.Range(0, length - i);
+			int shuffle = i + Random.Range(0, length - i);
 			int temp = objectsToSpawn[shuffle];
 			objectsToSpawn[shuffle] = objectsToSpawn[i];
 			objectsToSpawn[i] = temp;
