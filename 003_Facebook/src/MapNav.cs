@@ -1038,7 +1038,7 @@ public class MapNav : MonoBehaviour
 				
 				refreshany = true;
 				
-				((Texture2D) GfxTilesTexture[j*5+i]).wrapMode = TextureWrapMode.Clamp;
+				GfxTilesTexture[j*5+i].wrapMode = TextureWrapMode.Clamp;
 				GfxTiles[j*5+i].GetComponent<Renderer>().material.SetTexture("_MainTex", GfxTilesTexture[j*5+i]);
 				
 				imagedata = null;

@@ -33,7 +33,7 @@ public class game_globalmap : MonoBehaviour {
     {
        
 		overallinterface.IamInAGame = true;
-		Helper.DebugAwake(((object)this).GetType().ToString(),null);
+		Helper.DebugAwake(GetType().ToString(),null);
 		bufferme.SetInt("forcedscalerglobalmap",button_play_loader.CalculateZoomOnDistanceBetweenChallenges());
 		bufferme.DeleteKey("comingfromgamedetails");
 
@@ -140,11 +140,11 @@ public class game_globalmap : MonoBehaviour {
 		GameObject patate = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Scene_Parts/GameBoardOverlay",typeof(GameObject))) as GameObject;
 		patate.name = patate.name.Replace ("(Clone)",string.Empty);
 		patate.transform.SetParent( overallinterface.GetRootAttach().transform);
-		Helper.DebugAwake(((object)this).GetType().ToString(),null);
+		Helper.DebugAwake(GetType().ToString(),null);
     }
 	void Start() {
 		
-		Helper.DebugAwake("START " + ((object) this).GetType().ToString(),null);
+		Helper.DebugAwake("START " + GetType().ToString(),null);
 		game_storyboard.ResetMyGlobalState();
 		if(GameSaver.data.GameEndShowed == true) //GAMEOVER
 		{
@@ -156,7 +156,7 @@ public class game_globalmap : MonoBehaviour {
 			Blinkthis treaurebuttonAnimaScript = treasurebutton.GetComponent<Blinkthis>();
 			treaurebuttonAnimaScript.StartBlinking(false);
 		}
-		Helper.DebugAwake("START " + ((object) this).GetType().ToString(),null);
+		Helper.DebugAwake("START " + GetType().ToString(),null);
 	}
 	System.Collections.IEnumerator SoundLoader() {
 		

@@ -197,7 +197,7 @@ public class game_infooverlay : MonoBehaviour
                     if (tryme.Name == "Image")
                     {
 
-                        XmlNode childChallengeToForm = (XmlNode)tryme;
+                        XmlNode childChallengeToForm = tryme;
                         string sourcepath = Application.persistentDataPath
                                             + "/" + overallinterface._CURRENTGAME + "/Resources/" +
                                             childChallengeToForm.InnerText;

@@ -916,7 +916,7 @@ public class game_loader : MonoBehaviour
 		{
 			Texture2D texture2D = new Texture2D(0, 0, TextureFormat.RGB24, false);
 			texture2D.LoadImage(resp.Data);
-			((Texture)texture2D).wrapMode = TextureWrapMode.Clamp;
+			texture2D.wrapMode = TextureWrapMode.Clamp;
 			texturestack.TextureStackAdd(texture2D, "game_loader OnImageDownloaded() created image");
 			if (!bannerPic.IsDestroyed())
 			{

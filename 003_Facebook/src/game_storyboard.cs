@@ -1691,7 +1691,7 @@ public class game_storyboard : MonoBehaviour {
 		XmlNode tmpnode;
 		try
 		{
-			tmpnode = ((XmlNode) overallinterface.challenge).Attributes.GetNamedItem("NoLocation");
+			tmpnode = overallinterface.challenge.Attributes.GetNamedItem("NoLocation");
 		}
 		catch
 		{
@@ -1759,9 +1759,9 @@ public class game_storyboard : MonoBehaviour {
 					if (storylistid == currentchallengeid)
 					{
 						overallinterface.AutoAdvanceToNextChallenge = false;
-						if (((XmlNode) product).Attributes.GetNamedItem("AutoAdvanceToNextChallenge") != null)
+						if (product.Attributes.GetNamedItem("AutoAdvanceToNextChallenge") != null)
 						{
-							if (((XmlNode) product).Attributes.GetNamedItem("AutoAdvanceToNextChallenge").Value == "false")
+							if (product.Attributes.GetNamedItem("AutoAdvanceToNextChallenge").Value == "false")
 							{
 								overallinterface.AutoAdvanceToNextChallenge = false;
 							}
@@ -1784,13 +1784,13 @@ public class game_storyboard : MonoBehaviour {
 
 				TryAndFindNoLocation ();
 
-XmlNode tmp1 = ((XmlNode) overallinterface.challenge).Attributes.GetNamedItem("PointsOnSuccess");
+XmlNode tmp1 = overallinterface.challenge.Attributes.GetNamedItem("PointsOnSuccess");
 if (tmp1 != null)
 {
 string tmpstr = tmp1.Value;
 int.TryParse(tmpstr,out PointsOnSuccess);
 }
-XmlNode tmp2 = ((XmlNode) overallinterface.challenge).Attributes.GetNamedItem("PointsOnFail");
+XmlNode tmp2 = overallinterface.challenge.Attributes.GetNamedItem("PointsOnFail");
 if (tmp2 != null)
 {
 	string tmpstr = tmp2.Value;
@@ -2046,7 +2046,7 @@ if (tmp2 != null)
 		XmlNode tmpnode2;
 		try
 		{
-			tmpnode2 = ((XmlNode) mynode).Attributes.GetNamedItem("Title");
+			tmpnode2 = mynode.Attributes.GetNamedItem("Title");
 		}
 		catch
 		{
@@ -2056,7 +2056,7 @@ if (tmp2 != null)
 		string tmpone;
 		if (tmpnode2 != null)
 		{	
-			tmpone = ((XmlNode) tmpnode2).Value; }
+			tmpone = tmpnode2.Value; }
 		else
 		{
 			tmpone = string.Empty;
@@ -2288,7 +2288,7 @@ if (tmp2 != null)
 			XmlNode tmpattributesekot = null;
 			try
 			{
-				tmpattributesekot = ((XmlNode) tmpnode).Attributes.GetNamedItem("TitleColor");
+				tmpattributesekot = tmpnode.Attributes.GetNamedItem("TitleColor");
 			}
 			catch
 			{
@@ -2298,7 +2298,7 @@ if (tmp2 != null)
 			string tmpcolstr;
 			if (tmpattributesekot != null)
 			{
-				tmpcolstr = ((XmlNode) tmpattributesekot).Value;
+				tmpcolstr = tmpattributesekot.Value;
 				titletextcolor = ColorFromText (tmpcolstr);
 			}
 
@@ -2310,7 +2310,7 @@ if (tmp2 != null)
 			XmlNode tmpattributesekot2 = null;
 			try
 			{
-				tmpattributesekot2 = ((XmlNode) tmpnode).Attributes.GetNamedItem("TextColor");
+				tmpattributesekot2 = tmpnode.Attributes.GetNamedItem("TextColor");
 			}
 			catch
 			{
@@ -2320,7 +2320,7 @@ if (tmp2 != null)
 			string tmpcolstr2;
 			if (tmpattributesekot2 != null)
 			{
-				tmpcolstr2 = ((XmlNode) tmpattributesekot2).Value;
+				tmpcolstr2 = tmpattributesekot2.Value;
 				bodytextcolor = ColorFromText (tmpcolstr2);
 			}
 
@@ -2330,14 +2330,14 @@ if (tmp2 != null)
 			
 			#endregion
 
-			if (((XmlNode) tmpnode).Attributes.GetNamedItem("ShowOnlyOnce").Value == "false")
+			if (tmpnode.Attributes.GetNamedItem("ShowOnlyOnce").Value == "false")
 			{
 					ShowOnlyOnce = false;
 			} else {
 				ShowOnlyOnce = true;
 			}
 
-			if (((XmlNode)tmpnode).Attributes.GetNamedItem("LoopAudio").Value == "false")
+			if (tmpnode.Attributes.GetNamedItem("LoopAudio").Value == "false")
 			{
 					Audioloop = false;
 			} else {

@@ -42,7 +42,7 @@ public class loadcorrespondingimage : MonoBehaviour {
 		Texture2D texture = texturestack.LoadTextureStackFile(path, true);
 		if(texture!=null){
 			if(gameObject.GetComponent<Renderer>()) {
-				gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture);
+				gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", texture);
 			}
 			if(gameObject.GetComponent<Image>()) {
 				gameObject.GetComponent<Image>().sprite = Sprite.Create(texture,new Rect(0,0,texture.width,texture.height), Vector2.zero);
@@ -64,7 +64,7 @@ public class loadcorrespondingimage : MonoBehaviour {
 			texture = texturestack.LoadTextureStackFile(path, true);
 			if(texture!=null){
 				if(gameObject.GetComponent<Renderer>()) {
-					gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture);
+					gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", texture);
 				}
 				if(gameObject.GetComponent<Image>()) {
 					gameObject.GetComponent<Image>().sprite = Sprite.Create(texture,new Rect(0,0,texture.width,texture.height), Vector2.zero);
@@ -94,7 +94,7 @@ public class loadcorrespondingimage : MonoBehaviour {
 
         if (go != null && texture != null) {
             if (go.GetComponent<Renderer>()) {
-                go.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture)texture);
+                go.GetComponent<Renderer>().material.SetTexture("_MainTex", texture);
             }
             if (go.GetComponent<Image>()) {
                 go.GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);

@@ -64,7 +64,7 @@ public class loadcorrespondingimage_down : MonoBehaviour {
 				texture.wrapMode = TextureWrapMode.Clamp;
 				
 				if(gameObject.GetComponent<Renderer>()) {
-					gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture);
+					gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", texture);
 				}
 				
 			}
@@ -125,7 +125,7 @@ public class loadcorrespondingimage_down : MonoBehaviour {
                     texture.wrapMode = TextureWrapMode.Clamp;
 				
 					if(gameObject.GetComponent<Renderer>()) {
-						gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture);
+						gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", texture);
 					}
 					
 				}

@@ -79,7 +79,7 @@ public class loadcorrespondingimage_ebeacon : MonoBehaviour {
 			texture[0].name = path.Replace(Application.persistentDataPath,string.Empty);
 		}
 		
-		gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture[0]);
+		gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", texture[0]);
 		Texture2D previewtexture = texture[0];
 		
 		path = overallinterface.GetRightImageFile(upperpath,filename1);
@@ -138,7 +138,7 @@ public class loadcorrespondingimage_ebeacon : MonoBehaviour {
 			
 		gameObject.transform.localScale = Vector3.zero;
 		
-		gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture[index]);
+		gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", texture[index]);
 		if(previewtexture!=null && previewtexture!=texture[0]) Destroy(previewtexture);
 		
 		timer = Time.time +0.25f;
@@ -214,7 +214,7 @@ public class loadcorrespondingimage_ebeacon : MonoBehaviour {
 					
 				}
 				if(index != lastindex){
-					gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture[index]);			
+					gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", texture[index]);			
 					lastindex = index;
 				}
 				

@@ -50,7 +50,7 @@ public class loadcorrespondingimage_endofgame : MonoBehaviour {
 
 			texture.name = path.Replace(Application.persistentDataPath,string.Empty);
 		
-			gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", (Texture) texture);
+			gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", texture);
 			
 		}
 		
