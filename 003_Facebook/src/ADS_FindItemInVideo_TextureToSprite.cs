@@ -11,8 +11,7 @@ public class ADS_FindItemInVideo_TextureToSprite : MonoBehaviour
         tex.SetPixels(pixels);
         tex.Apply();
 
-        Sprite sprite = Sprite.Create(tex, new Rect(0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
-        return sprite;
+        return Sprite.Create(tex, new Rect(0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
     }
 
 }

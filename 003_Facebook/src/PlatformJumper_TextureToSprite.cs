@@ -5,7 +5,6 @@ public class PlatformJumper_TextureToSprite
     public static Sprite ConvertTextureToSprite(Texture2D texture)
     {
         texture.Compress(false);
-        var convertedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-        return convertedSprite;
+        return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }
 }

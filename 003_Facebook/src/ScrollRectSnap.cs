@@ -85,8 +85,7 @@ public class ScrollRectSnap : MonoBehaviour
         if (ih == -1)
             return -1;
         string clipName = blobs[1][ih].name.Substring("ImagePieceClone_".Length);
-        int index = int.Parse(clipName);
-        return index;
+        return int.Parse(clipName);
     }
 
 
@@ -252,7 +251,6 @@ public class ScrollRectSnap : MonoBehaviour
             return -1;
         }
         string clipName = targetRect.name.Substring("ImagePieceClone_".Length);
-        int index = int.Parse(clipName);
-        return index;
+        return int.Parse(clipName);
     }
 }

@@ -55,8 +55,7 @@ public static class StaticHelper
 
 	public static DateTime DateTimeStringToDateTime(string strDate)
 	{
-		DateTime dDate = DateTime.ParseExact(strDate, "O", CultureInfo.InvariantCulture,DateTimeStyles.RoundtripKind);
-        return dDate;
+		return DateTime.ParseExact(strDate, "O", CultureInfo.InvariantCulture,DateTimeStyles.RoundtripKind);
 	}
 
     public static UserDetails CurrentUserDetails = null;
@@ -311,8 +310,7 @@ public static class StaticHelper
 	
 	public static Texture2D LoadTexture(string path) 
 	{
-		Texture2D texture = texturestack.LoadTextureStackFile(path, true);
-		return texture;
+		return texturestack.LoadTextureStackFile(path, true);
 	}
 	
 	
@@ -1022,8 +1020,7 @@ public static class StaticHelper
 	public static bool HasCameraPermissions()
 	{
 		AndroidJavaClass nativeClass = new AndroidJavaClass("com.yusufolokoba.natcam.NatCam");
-				bool cameradata = nativeClass.CallStatic<bool>("checkPermissions");
-				return cameradata;
+				return nativeClass.CallStatic<bool>("checkPermissions");
 	}
 
 	public static string IsGameInGameList(string gameid)

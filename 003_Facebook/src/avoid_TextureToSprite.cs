@@ -4,8 +4,7 @@ public class avoid_TextureToSprite : MonoBehaviour {
 
 	public static Sprite ConvertTextureToSprite(Texture2D texture){
 		texture.Compress (false);
-		Sprite sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
-		return sprite;
+		return Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
     }
 
 }

@@ -690,25 +690,21 @@ public class checkinternet : MonoBehaviour
     }
     public static HTTPRequest get(Uri uri, OnRequestFinishedDelegate del)
     {
-        HTTPRequest req = new HTTPRequest(uri, del);
-        return req;
+        return new HTTPRequest(uri, del);
     }
 
     public static HTTPRequest put(Uri uri, OnRequestFinishedDelegate del)
     {
-        HTTPRequest req = new HTTPRequest(uri, HTTPMethods.Put, del);
-        return req;
+        return new HTTPRequest(uri, HTTPMethods.Put, del);
     }
 
     public static HTTPRequest post(Uri uri, OnRequestFinishedDelegate del)
     {
-        HTTPRequest req = new HTTPRequest(uri, HTTPMethods.Post, del);
-        return req;
+        return new HTTPRequest(uri, HTTPMethods.Post, del);
     }
 
     public static HTTPRequest head(Uri uri, OnRequestFinishedDelegate del)
     {
-        HTTPRequest req = new HTTPRequest(uri, HTTPMethods.Head, del);
-        return req;
+        return new HTTPRequest(uri, HTTPMethods.Head, del);
     }
 }

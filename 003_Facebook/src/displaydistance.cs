@@ -18,8 +18,7 @@ public class displaydistance : MonoBehaviour {
 
 		double a  = System.Math.Sin(dLat/2) * System.Math.Sin(dLat/2) + System.Math.Cos(toRadian(loc1.Latitude)) * System.Math.Cos(toRadian(loc2.Latitude)) * System.Math.Sin(dLon/2) * System.Math.Sin(dLon/2);
 		double c  = 2 * System.Math.Asin(System.Math.Min(1,System.Math.Sqrt(a)));
-		double d = radius * c;
-		return d;
+		return radius * c;
 	}
 	
 	// Use this for initialization

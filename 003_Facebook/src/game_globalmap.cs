@@ -284,8 +284,7 @@ public class game_globalmap : MonoBehaviour {
 			Math.Cos(toRadian(loc1.Latitude)) * Math.Cos(toRadian(loc2.Latitude)) *
 				Math.Sin(dLon/2) * Math.Sin(dLon/2);
 		double c = 2 * Math.Asin(Math.Min(1.0,Math.Sqrt(a)));
-		double d = R * c;
-		return d;
+		return R * c;
 		
 	}
 	void FillGameDetails()

@@ -978,8 +978,7 @@ public class gamelistwebview : MonoBehaviour
 
 	public static string GetPreferredLanguage()
 	{
-		string text = "&preferedLanguage=" + localization.GetLanguage();
-		return text;
+		return "&preferedLanguage=" + localization.GetLanguage();
 	}
 
 	private IEnumerator WaitAndPopUp(GameObject fobj)

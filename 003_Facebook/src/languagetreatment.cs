@@ -56,8 +56,7 @@ public class languagetreatment : MonoBehaviour {
 		while(i>0){i--;
 			if(myList[i].StartsWith(key)){
 				int indexOfEqual = myList[i].IndexOf('=');
-				string str = myList[i].Substring (indexOfEqual + 1);
-				return str;
+				return myList[i].Substring (indexOfEqual + 1);
 			}
 		}
 		return "Error In Languagefile : "+key;
