@@ -990,7 +990,7 @@ public class DownloadAndDecompress : MonoBehaviour
         switch (serverFeedBack)
         {
             case 0:
-                string id = ((HTTPRequest)req).Uri.ToString().Split('=')[1].Split('&')[0];
+                string id = req.Uri.ToString().Split('=')[1].Split('&')[0];
 
                 string filename = GetFileName(id);
                 filepath = filepath.Replace("someText", filename);

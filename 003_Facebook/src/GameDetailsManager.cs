@@ -600,8 +600,8 @@ public class GameDetailsManager : MonoBehaviour
     // Add Taltano logo and watermark to the image
     public Texture2D AddTaltanoLogo(Texture2D background, Texture2D watermark)
 	{
-		int x = (int)(background.width / 2) -(int) (watermark.width / 2);
-		int y = (int)(background.height / 2) - (int) (watermark.height / 2);
+		int x = background.width / 2 - watermark.width / 2;
+		int y = background.height / 2 - watermark.height / 2;
 
         int endX = (background.width / 2) + (watermark.width / 2);
 		int endY = (background.height / 2) + (watermark.height / 2);

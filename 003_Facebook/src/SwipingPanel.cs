@@ -30,7 +30,7 @@ public class SwipingPanel : ChallengeStatus
 			swipingStrokes[0].SetLandscapeMode();
 		for (int i = 1; i < swipingStrokes.Length; i++)
 		{
-			swipingStrokes[i] = (Instantiate((GameObject)swipingStrokeOriginal.gameObject)).GetComponent<SwipingStroke>();
+			swipingStrokes[i] = (Instantiate(swipingStrokeOriginal.gameObject)).GetComponent<SwipingStroke>();
 			swipingStrokes[i].transform.SetParent(swipingStrokeOriginal.transform.parent);
 			swipingStrokes[i].transform.localScale = swipingStrokeOriginal.transform.localScale;
 			if (isLandscape)
@@ -47,7 +47,7 @@ public class SwipingPanel : ChallengeStatus
 		for (int i = 0; i < swipingStrokes.Length; i++)
 		{
 			RectTransform splittingLtrans = splittingLine.GetComponent<RectTransform>();
-			RectTransform newSplittingLine = Instantiate((GameObject)splittingLine).GetComponent<RectTransform>();
+			RectTransform newSplittingLine = Instantiate(splittingLine).GetComponent<RectTransform>();
 
 			RectTransform strokeTrans = (RectTransform)swipingStrokes[i].transform;
 

@@ -405,7 +405,7 @@ public class leaderboard_mainscript : MonoBehaviour {
 	{
 		switch (overallinterface.TestInternetFailed(response,request, "[LB_IMG]")) {
 		case 0: //SUCCESS
-			string fname =((object)request.Uri).ToString();
+			string fname =request.Uri.ToString();
 
 			int idx = fname.IndexOf("userId=")+7;
 			string uid  = fname.Substring(idx);
