@@ -316,7 +316,7 @@ public class MapNav : MonoBehaviour
 			yield return new WaitForSeconds(initTime);
 			InnerLoc inloc = locate_buffer.GetGPSSmoothValues();
 			iniRef.x = (float)(((inloc.lon * 20037508.34f) / 180) / 100);   // convert geo position to relative position 
-			iniRef.z = (float)((Math.Log(Math.Tan((90 + (float)inloc.lat) * Math.PI / 360)) / (Math.PI / 180)));
+			iniRef.z = (float)((Math.Log(Math.Tan((90 + inloc.lat) * Math.PI / 360)) / (Math.PI / 180)));
 			iniRef.z = (iniRef.z * 20037508.34f) / (180 * 100);
 			iniRef.y = 0f;
 			fixLon = inloc.lon;
@@ -361,7 +361,7 @@ public class MapNav : MonoBehaviour
 				InnerLoc loc = locate_buffer.GetGPSSmoothValues();
 				// user new position
 				newUserPos.x = (float)(((loc.lon * 20037508.34f) / 180) / 100 - iniRef.x);
-				newUserPos.z = (float)(Math.Log(Math.Tan((90 + (float)loc.lat) * Math.PI / 360)) / (Math.PI / 180));
+				newUserPos.z = (float)(Math.Log(Math.Tan((90 + loc.lat) * Math.PI / 360)) / (Math.PI / 180));
 				newUserPos.z = (newUserPos.z * 20037508.34f) / (180 * 100) - iniRef.z;
 				dmsLat = convertdmsLat(loc.lat);
 				dmsLon = convertdmsLon(loc.lon);

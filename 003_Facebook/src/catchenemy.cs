@@ -201,7 +201,7 @@ private void DisplayBarSize()
     }
     return;
   }
-  float foff = tempLife/(float)maxlife;
+  float foff = tempLife/maxlife;
 	
   if (!Helper.IsDestroyed(bar))
   {

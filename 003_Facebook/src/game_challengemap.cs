@@ -898,8 +898,8 @@ public class game_challengemap : MonoBehaviour
 						go.name = "Dot_" + node.Name + "_" + ptr;
 
 						Vector3 myvec = new Vector3 (0, 0, 0);
-						myfloat = myfloat / (float)challengewidth [nchallengepaths] - 0.5f;
-						myfloat2 = myfloat2 / (float)challengeheight [nchallengepaths] - 0.5f;
+						myfloat = myfloat / challengewidth [nchallengepaths] - 0.5f;
+						myfloat2 = myfloat2 / challengeheight [nchallengepaths] - 0.5f;
 
 						myvec.x = myfloat;
 						myvec.y = -myfloat2;
@@ -953,8 +953,8 @@ public class game_challengemap : MonoBehaviour
 				float myfloat2;
 				float.TryParse (mysplit2 [1], out myfloat2);
 				Vector3 myvec = new Vector3 (0, 0, 0);
-				myfloat = myfloat / (float)challengewidth [nchallengepaths] - 0.5f;
-				myfloat2 = myfloat2 / (float)challengeheight [nchallengepaths] - 0.5f;
+				myfloat = myfloat / challengewidth [nchallengepaths] - 0.5f;
+				myfloat2 = myfloat2 / challengeheight [nchallengepaths] - 0.5f;
 				
 				myvec.x = myfloat;
 				myvec.y = -myfloat2;
@@ -981,8 +981,8 @@ public class game_challengemap : MonoBehaviour
 					myfloat2 = 0;
 					float.TryParse (mysplit2 [1], out myfloat2);
 					myvec = challengeobjects [lastchallengeidx].transform.localPosition;
-					myfloat = myfloat / (float)challengewidth [nchallengepaths] - 0.5f;
-					myfloat2 = myfloat2 / (float)challengeheight [nchallengepaths] - 0.5f;
+					myfloat = myfloat / challengewidth [nchallengepaths] - 0.5f;
+					myfloat2 = myfloat2 / challengeheight [nchallengepaths] - 0.5f;
 					
 					myvec.x = myfloat;
 					myvec.y = -myfloat2;
@@ -1001,8 +1001,8 @@ public class game_challengemap : MonoBehaviour
 					myfloat2 = 0;
 					float.TryParse (mysplit2 [1], out myfloat2);
 					myvec = challengeobjects [lastchallengeidx + ptr].transform.localPosition;
-					myfloat = myfloat / (float)challengewidth [nchallengepaths] - 0.5f;
-					myfloat2 = myfloat2 / (float)challengeheight [nchallengepaths] - 0.5f;
+					myfloat = myfloat / challengewidth [nchallengepaths] - 0.5f;
+					myfloat2 = myfloat2 / challengeheight [nchallengepaths] - 0.5f;
 					
 					myvec.x = myfloat;
 					myvec.y = -myfloat2;
