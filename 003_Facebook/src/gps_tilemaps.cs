@@ -50,8 +50,8 @@ public class gps_tilemaps : MonoBehaviour
     private double XPixelsToDegreesRatio;
     private double YPixelsToRadiansRatio;
     private double PixelTileSize = 256;
-    private double DegreesToRadiansRatio = 360.0 / Math.PI / 2.0;
-    private double RadiansToDegreesRatio = Math.PI / 180.0;
+    private double RadiansToDegreesRatio = 360.0 / Math.PI / 2.0;
+    private double DegreesToRadiansRatio = Math.PI / 180.0;
 
     private void Awake()
     {
@@ -677,7 +677,7 @@ public class gps_tilemaps : MonoBehaviour
         // X and Y can now be calculated by multiplying the ratios against the lat/lng coordinates.
         // We round these figures off to the nearest whole number because we can't have partial pixels.
         double x = Math.Round(PixelGlobeCenter.x + lon * XPixelsToDegreesRatio);
-        double f = Math.Min(Math.Max(Math.Sin(lat * RadiansToDegreesRatio), -.9999), .9999);
+        double f = Math.Min(Math.Max(Math.Sin(lat * DegreesToRadiansRatio), -.9999), .9999);
         double y = Math.Round(PixelGlobeCenter.y + .5 * Math.Log((1 + f) / (1 - f)) * -YPixelsToRadiansRatio);
         tile.x = x / 256.0;
         tile.y = y / 256.0;
