@@ -75,19 +75,19 @@ public class gps_tilemaps : MonoBehaviour
 
         float d = (Mathf.Abs(c.x) + 2f) / 2 + 1f;
         float e = (Mathf.Abs(c.y) + 2f) / 2 + 1f;
-        int fff = ((int)d);
-        int ffff = ((int)e);
+        int tilesAcross = ((int)d);
+        int tilesDown = ((int)e);
 
         Tiles = new TileObj[((int)d), ((int)e)];
         
-        tilesmidx = fff / 2; tilesmidy = ffff / 2;
-        tileswidth = fff; tilesheight = ffff;
-        float f = fff * 0.5f;
+        tilesmidx = tilesAcross / 2; tilesmidy = tilesDown / 2;
+        tileswidth = tilesAcross; tilesheight = tilesDown;
+        float f = tilesAcross * 0.5f;
 
-        for (int y = 0; y < ffff; y++)
+        for (int y = 0; y < tilesDown; y++)
         {
-            float num2 = -fff * 0.5f;
-            for (int x = 0; x < fff; x++)
+            float num2 = -tilesAcross * 0.5f;
+            for (int x = 0; x < tilesAcross; x++)
             {
                 Tiles[x, y].GfxTiles = Instantiate(toclone);
 
@@ -113,14 +113,14 @@ public class gps_tilemaps : MonoBehaviour
         StartCoroutine("LoadAllMaps");
     }
 	private void PrepareAllowScroll(){
-		GameObject th = Tiles[0,tilesheight-1].GfxTiles;
-		GameObject th3 = Tiles[tileswidth-1,0].GfxTiles;
+		GameObject bottomLeftMarker = Tiles[0,tilesheight-1].GfxTiles;
+		GameObject topRightMarker = Tiles[tileswidth-1,0].GfxTiles;
 		
-		th=Helper.FindInChildren(th, "botl");
-		th3=Helper.FindInChildren(th3, "topr");
+		bottomLeftMarker=Helper.FindInChildren(bottomLeftMarker, "botl");
+		topRightMarker=Helper.FindInChildren(topRightMarker, "topr");
 
-		Preparebotl = m_ViewCamera.WorldToScreenPoint(th.transform.position);
-		Preparetopr = m_ViewCamera.WorldToScreenPoint(th3.transform.position);
+		Preparebotl = m_ViewCamera.WorldToScreenPoint(bottomLeftMarker.transform.position);
+		Preparetopr = m_ViewCamera.WorldToScreenPoint(topRightMarker.transform.position);
 		
 		PrepareScale= scaleobject.transform.localScale;
 		PreparePos= scaleobject.transform.localPosition;
@@ -128,14 +128,14 @@ public class gps_tilemaps : MonoBehaviour
     private void AllowScroll() {
 		bool forbidnonexist=true;
 
-        GameObject th = Tiles[0, tilesheight - 1].GfxTiles;
-        GameObject th3 = Tiles[tileswidth - 1, 0].GfxTiles;
+        GameObject marker = Tiles[0, tilesheight - 1].GfxTiles;
+        GameObject topRightMarker = Tiles[tileswidth - 1, 0].GfxTiles;
 
-        th = Helper.FindInChildren(th, "botl");
-        th3 = Helper.FindInChildren(th3, "topr");
+        marker = Helper.FindInChildren(marker, "botl");
+        topRightMarker = Helper.FindInChildren(topRightMarker, "topr");
 
-        Vector3 botl = m_ViewCamera.WorldToScreenPoint(th.transform.position);
-        Vector3 topr = m_ViewCamera.WorldToScreenPoint(th3.transform.position);
+        Vector3 botl = m_ViewCamera.WorldToScreenPoint(marker.transform.position);
+        Vector3 topr = m_ViewCamera.WorldToScreenPoint(topRightMarker.transform.position);
 
         bool AtRight = false;
         bool AtLeft = false;
@@ -184,19 +184,19 @@ public class gps_tilemaps : MonoBehaviour
 		if(diffy!=0f){
 			for(int i=0;i<tileswidth;i++){
 				
-				TileObj tot1;
+				TileObj edgeTile;
 
 				if(diffy>0f){
-					tot1 = Tiles[i,tilesheight-1];
+					edgeTile = Tiles[i,tilesheight-1];
 				}
 				else{
-					tot1 = Tiles[i,0];
+					edgeTile = Tiles[i,0];
 				}
-				if(!tot1.fileexist){
-					th = Helper.FindInChildren(tot1.GfxTiles, "topl");
-					botl = m_ViewCamera.WorldToScreenPoint(th.transform.position);
-					th = Helper.FindInChildren(tot1.GfxTiles, "botr");
-					topr = m_ViewCamera.WorldToScreenPoint(th.transform.position);
+				if(!edgeTile.fileexist){
+					marker = Helper.FindInChildren(edgeTile.GfxTiles, "topl");
+					botl = m_ViewCamera.WorldToScreenPoint(marker.transform.position);
+					marker = Helper.FindInChildren(edgeTile.GfxTiles, "botr");
+					topr = m_ViewCamera.WorldToScreenPoint(marker.transform.position);
 
 					if(!first){
 						first=true;
@@ -207,7 +207,7 @@ public class gps_tilemaps : MonoBehaviour
 							}
 							workpos = new Vector3(0f, -Screen.height * 0.2f, 0f);
 							workpos=m_ViewCamera.ScreenToWorldPoint(workpos);
-							Vector3 ds=Helper.FindInChildren(tot1.GfxTiles, "topl").transform.position;
+							Vector3 ds=Helper.FindInChildren(edgeTile.GfxTiles, "topl").transform.position;
 							workpos.y=ds.y-workpos.y;
 						}
 						else{
@@ -216,7 +216,7 @@ public class gps_tilemaps : MonoBehaviour
 							}
 							workpos = new Vector3(0f, ScreenHeight, 0f);
 							workpos=m_ViewCamera.ScreenToWorldPoint(workpos);
-							Vector3 ds=Helper.FindInChildren(tot1.GfxTiles, "botr").transform.position;
+							Vector3 ds=Helper.FindInChildren(edgeTile.GfxTiles, "botr").transform.position;
 							workpos.y=ds.y-workpos.y;
 						}
 						
@@ -236,19 +236,19 @@ public class gps_tilemaps : MonoBehaviour
 		if(diffx!=0f){
 			for(int i=0;i<tilesheight;i++){
 				
-				TileObj tot1;
+				TileObj edgeTile;
 				
 				if(diffx<0f){
-					tot1 = Tiles[tileswidth-1,i];
+					edgeTile = Tiles[tileswidth-1,i];
 				}
 				else{
-					tot1 = Tiles[0,i];
+					edgeTile = Tiles[0,i];
 				}
-				if(!tot1.fileexist){
-					th = Helper.FindInChildren(tot1.GfxTiles, "topl");
-					botl = m_ViewCamera.WorldToScreenPoint(th.transform.position);
-					th = Helper.FindInChildren(tot1.GfxTiles, "botr");
-					topr = m_ViewCamera.WorldToScreenPoint(th.transform.position);
+				if(!edgeTile.fileexist){
+					marker = Helper.FindInChildren(edgeTile.GfxTiles, "topl");
+					botl = m_ViewCamera.WorldToScreenPoint(marker.transform.position);
+					marker = Helper.FindInChildren(edgeTile.GfxTiles, "botr");
+					topr = m_ViewCamera.WorldToScreenPoint(marker.transform.position);
 
 					if(!first){
 						first=true;
@@ -259,7 +259,7 @@ public class gps_tilemaps : MonoBehaviour
 							}
 							workpos = new Vector3(-Screen.width * 0.2f, 0f, 0f);
 							workpos=m_ViewCamera.ScreenToWorldPoint(workpos);
-							Vector3 ds=Helper.FindInChildren(tot1.GfxTiles, "botr").transform.position;
+							Vector3 ds=Helper.FindInChildren(edgeTile.GfxTiles, "botr").transform.position;
 							workpos.x=ds.x-workpos.x;
 						}
 						else{
@@ -269,7 +269,7 @@ public class gps_tilemaps : MonoBehaviour
 							workpos = new Vector3(ScreenWidth, 0f, 0f);
 							workpos=m_ViewCamera.ScreenToWorldPoint(workpos);
 							
-							Vector3 ds=Helper.FindInChildren(tot1.GfxTiles, "topl").transform.position;
+							Vector3 ds=Helper.FindInChildren(edgeTile.GfxTiles, "topl").transform.position;
 							
 							workpos.x=ds.x-workpos.x;
 						}
@@ -419,38 +419,38 @@ public class gps_tilemaps : MonoBehaviour
         {
             if (Input.touchCount == 2)
             {
-                Vector3 ff2 = new Vector3(0, 0, 0);
-                Vector3 ff3 = new Vector3(0, 0, 0);
+                Vector3 touch0Pos = new Vector3(0, 0, 0);
+                Vector3 touch1Pos = new Vector3(0, 0, 0);
 
-                ff2.x = Input.touches[0].position.x;
-                ff2.y = Input.touches[0].position.y;
-                ff2.z = 0;
-                ff3.x = Input.touches[1].position.x;
-                ff3.y = Input.touches[1].position.y;
-                ff3.z = 0;
+                touch0Pos.x = Input.touches[0].position.x;
+                touch0Pos.y = Input.touches[0].position.y;
+                touch0Pos.z = 0;
+                touch1Pos.x = Input.touches[1].position.x;
+                touch1Pos.y = Input.touches[1].position.y;
+                touch1Pos.z = 0;
 
-                ff2 = m_ViewCamera.ScreenToWorldPoint(ff2);
-                ff3 = m_ViewCamera.ScreenToWorldPoint(ff3);
+                touch0Pos = m_ViewCamera.ScreenToWorldPoint(touch0Pos);
+                touch1Pos = m_ViewCamera.ScreenToWorldPoint(touch1Pos);
                 if (firstdouble)
                 {
-                    startpos = ff2;
-                    startpos2 = ff3;
+                    startpos = touch0Pos;
+                    startpos2 = touch1Pos;
                     firstdouble = false;
                 }
 
-                Vector3 halfway = (ff2 + ff3) / 2;
+                Vector3 halfway = (touch0Pos + touch1Pos) / 2;
                 
                 Vector3 buff = halfway - scaleobject.transform.position;
                 buff = buff / scaleobject.transform.localScale.x;
 
-                float a1 = Vector3.Distance(startpos, startpos2);
-                float a2 = Vector3.Distance(ff2, ff3);
-                float a4 = lastscale * (a2 / a1);
+                float startPinchDistance = Vector3.Distance(startpos, startpos2);
+                float pinchDistance = Vector3.Distance(touch0Pos, touch1Pos);
+                float pinchScale = lastscale * (pinchDistance / startPinchDistance);
                 
-                buff = buff * a4;
+                buff = buff * pinchScale;
                 buff = halfway - buff;
 
-                Vector3 newscale = new Vector3(a4, a4, a4);
+                Vector3 newscale = new Vector3(pinchScale, pinchScale, pinchScale);
                 scaleobject.transform.localScale = newscale;
                 scaleobject.transform.position = buff;
 
