@@ -679,8 +679,8 @@ public class gps_tilemaps : MonoBehaviour
         double x = Math.Round(PixelGlobeCenter.x + lon * XPixelsToDegreesRatio);
         double f = Math.Min(Math.Max(Math.Sin(lat * DegreesToRadiansRatio), -.9999), .9999);
         double y = Math.Round(PixelGlobeCenter.y + .5 * Math.Log((1 + f) / (1 - f)) * -YPixelsToRadiansRatio);
-        tile.x = x / 256.0;
-        tile.y = y / 256.0;
+        tile.x = x / PixelTileSize;
+        tile.y = y / PixelTileSize;
         tile.z = zoomLevel;
         return tile;
     }
