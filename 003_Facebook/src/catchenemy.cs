@@ -82,7 +82,7 @@ void Awake()
   enemynode = gameObject.transform.parent.gameObject;
   Vector3 enemyvec = new Vector3(0,-1.59f,0);
   int zufall = UnityEngine.Random.Range(0, 360);
-  float fw1a = zufall * 0.0174532925f;
+  float fw1a = zufall * Mathf.Deg2Rad;
   float fx = Mathf.Sin(fw1a) * 3.5f;
   float fz = Mathf.Cos(fw1a) * 3.5f;
   enemyvec.x = fx;
