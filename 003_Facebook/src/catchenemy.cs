@@ -81,10 +81,10 @@ void Awake()
   forceGameOverChallenge = false;	
   enemynode = gameObject.transform.parent.gameObject;
   Vector3 enemyvec = new Vector3(0,-1.59f,0);
-  int zufall = UnityEngine.Random.Range(0, 360);
-  float fw1a = zufall * Mathf.Deg2Rad;
-  float fx = Mathf.Sin(fw1a) * 3.5f;
-  float fz = Mathf.Cos(fw1a) * 3.5f;
+  int angleDegrees = UnityEngine.Random.Range(0, 360);
+  float angleRadians = angleDegrees * Mathf.Deg2Rad;
+  float fx = Mathf.Sin(angleRadians) * 3.5f;
+  float fz = Mathf.Cos(angleRadians) * 3.5f;
   enemyvec.x = fx;
   enemyvec.z = fz;
   enemynode.transform.localPosition = enemyvec;
@@ -280,10 +280,10 @@ void Update()
     {
      enemynode = gameObject.transform.parent.gameObject;
      Vector3 enemyvec = new Vector3(0,-1.59f,0);
-     int zufall = 0;
-     float fw1a = zufall * (2 * Mathf.PI) / 360.0f;
-     float fx = Mathf.Sin(fw1a) * 3.5f;
-     float fz = Mathf.Cos(fw1a) * 3.5f;
+     int angleDegrees = 0;
+     float angleRadians = angleDegrees * (2 * Mathf.PI) / 360.0f;
+     float fx = Mathf.Sin(angleRadians) * 3.5f;
+     float fz = Mathf.Cos(angleRadians) * 3.5f;
      enemyvec.x = fx;
      enemyvec.z = fz;
      enemynode.transform.localPosition = enemyvec;
@@ -330,9 +330,9 @@ public void PersoTrigger(float value)
     //kill him gently ...
     if (catchmainscript.gametype == catchmainscript.CatchGameType.autoheal) 
     {
-      float fk = catchmainscript.myballcount - 3; if (fk<1) fk = 1;
-      float fkg = 1000/fk; 
-      catchmainscript.myscore+=(int)fkg; if (catchmainscript.myscore>1000) catchmainscript.myscore = 1000;
+      float ballsOverThree = catchmainscript.myballcount - 3; if (ballsOverThree<1) ballsOverThree = 1;
+      float scoreGain = 1000/ballsOverThree; 
+      catchmainscript.myscore+=(int)scoreGain; if (catchmainscript.myscore>1000) catchmainscript.myscore = 1000;
     }
 
     if (catchmainscript.gametype == catchmainscript.CatchGameType.threeballs) 
