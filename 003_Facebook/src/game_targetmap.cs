@@ -315,17 +315,17 @@ public class game_targetmap : MonoBehaviour
 		}
 
 		Vector3 mypos = new Vector3(0,0,0);
-		Vector3 mpos;
+		Vector3 pointerPos;
 		if (compass.activeInHierarchy)
 		{
 			myposition = GameObject.Find("2D_Pointer");
 			targetposition = selecticon;
-			mpos = myposition.transform.position;
+			pointerPos = myposition.transform.position;
 			mypos = targetposition.transform.position;
-			float srx3 = Mathf.Atan2(-(mypos.x - mpos.x), mypos.z - mpos.z);
-			srx3 = srx3 * 360 / (2f * Mathf.PI);
+			float bearing = Mathf.Atan2(-(mypos.x - pointerPos.x), mypos.z - pointerPos.z);
+			bearing = bearing * 360 / (2f * Mathf.PI);
 			mypos = compass.transform.eulerAngles;
-			mypos.z = srx3;
+			mypos.z = bearing;
 			compass.transform.eulerAngles = mypos; 
 		}
 
