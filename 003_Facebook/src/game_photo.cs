@@ -192,9 +192,9 @@ public class game_photo : MonoBehaviour
 		{
 			
 			
-			Vector3 ttt = photoapply.transform.eulerAngles;
-			ttt.z = 270;
-			photoapply.transform.eulerAngles = ttt;
+			Vector3 euler = photoapply.transform.eulerAngles;
+			euler.z = 270;
+			photoapply.transform.eulerAngles = euler;
 			
 			int rotationby = wct.videoRotationAngle;
 			
@@ -202,8 +202,8 @@ public class game_photo : MonoBehaviour
 			
 			photoapply.transform.rotation = baseRotation * Quaternion.AngleAxis(rotationby, Vector3.forward);
 			
-			Vector3 ssss = photoapply.transform.localScale;
-			ssss.y = (devices[currentCamera].isFrontFacing == false) ? 1 : -1;
+			Vector3 previewScale = photoapply.transform.localScale;
+			previewScale.y = (devices[currentCamera].isFrontFacing == false) ? 1 : -1;
 			
 			float ratiowindow = (float)(Screen.height) / (float)(Screen.width);
 			float ratioimage = (float)(wct.height) / (float)(wct.width);
@@ -212,16 +212,16 @@ public class game_photo : MonoBehaviour
 			if (ratiow > ratiowindow)
 			{ 
 				
-				ssss.x = (1 / ratioimage);
-				ssss.y = 1;
+				previewScale.x = (1 / ratioimage);
+				previewScale.y = 1;
 			}else
 			{
 				
-				ssss.x = ratiowindow;
-				ssss.y = ssss.y  * (ratiowindow * ratioimage * (float)((float)(Screen.width) / (float)(Screen.height)));
+				previewScale.x = ratiowindow;
+				previewScale.y = previewScale.y  * (ratiowindow * ratioimage * (float)((float)(Screen.width) / (float)(Screen.height)));
 			}
 			
-			photoapply.transform.localScale = ssss;
+			photoapply.transform.localScale = previewScale;
 			
 			if(copyrawimage != null)
 			{
