@@ -22,8 +22,8 @@ public class button_backwhennolocation : MonoBehaviour {
 		overall=overallinterfaceObject.GetComponent<overallinterface>();
 		overall.LogSceneStack();
 		if(bufferme.HasKey("treasure_hunt")){
-			overallinterface qqqq=overallinterface.GetOver().GetComponent<overallinterface>();
-			qqqq.LogSceneStack();
+			overallinterface overallInterface=overallinterface.GetOver().GetComponent<overallinterface>();
+			overallInterface.LogSceneStack();
 			overall.OpenScene("game_treasuremenu");
 		}else{
 			if(overallinterface.NoChallengeMap){
