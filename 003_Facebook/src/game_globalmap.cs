@@ -603,19 +603,19 @@ public class game_globalmap : MonoBehaviour {
 		} 
 		else
 		{
-			string xxx = "challengeposition" + bufferme.GetInt("nextchal_" +  bufferme.GetString("current_gamecode"));
-			GameObject whereisnext = GameObject.Find(xxx);
+			string nextPositionName = "challengeposition" + bufferme.GetInt("nextchal_" +  bufferme.GetString("current_gamecode"));
+			GameObject whereisnext = GameObject.Find(nextPositionName);
 			
 			if ( whereisnext != null && trip_portal.ChallengeState(bufferme.GetInt("nextchal_" + bufferme.GetString("current_gamecode"))) > 0)
 			{
 				//only if its one is open with spinning redline to attract attention
 				
 				whereisnext = Helper.FindInChildren(whereisnext,"smalliconroot");
-				Vector3 vvv = whereisnext.transform.localScale;
-				vvv.x = vvv.x * 1.5f;
-				vvv.y = vvv.y * 1.5f;
+				Vector3 iconScale = whereisnext.transform.localScale;
+				iconScale.x = iconScale.x * 1.5f;
+				iconScale.y = iconScale.y * 1.5f;
 				whereisnext.transform.localPosition = new Vector3(whereisnext.transform.localPosition.x,4,whereisnext.transform.localPosition.z);
-				whereisnext.transform.localScale = vvv;
+				whereisnext.transform.localScale = iconScale;
 				whereisnext.AddComponent<wobblesize>();
 			}
 		}
