@@ -362,16 +362,16 @@ public class ServerConnector : MonoBehaviour
 		}
 
 		Uri logged = Helper.HTTP_Logger(wantedurl);
-		HTTPRequest Crr = checkinternet.put(logged, OnRequestFinished);
-		checkinternet.BestHTTPHeader(Crr);
-		Crr.SetHeader("Content-Type", "application/octet-stream");
+		HTTPRequest request = checkinternet.put(logged, OnRequestFinished);
+		checkinternet.BestHTTPHeader(request);
+		request.SetHeader("Content-Type", "application/octet-stream");
 
-		Crr.AddBinaryData("Content", bytes);
+		request.AddBinaryData("Content", bytes);
 		waitingforreturn = false;
 
 		if (!playerstats.debugmode)
 		{
-			Crr.Send();
+			request.Send();
 		}
 	}
 
