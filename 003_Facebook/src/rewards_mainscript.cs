@@ -48,11 +48,11 @@ public class rewards_mainscript : MonoBehaviour {
             if (onegame["EndOfGameReward"] != null)
             {
                 System.Collections.IDictionary reward = (System.Collections.IDictionary)onegame["EndOfGameReward"];
-                string srv2 = (string)reward["RewardImageId"];
-                long coupval2 = (long)reward["CouponType"];
-                if (coupval2 >= 1000)
-                    coupval2 -= 1000;
-                if(!(srv2==null && coupval2!=3 && coupval2!=4))
+                string rewardImageId = (string)reward["RewardImageId"];
+                long couponType = (long)reward["CouponType"];
+                if (couponType >= 1000)
+                    couponType -= 1000;
+                if(!(rewardImageId==null && couponType!=3 && couponType!=4))
                     mycount++;
             }
 
@@ -63,11 +63,11 @@ public class rewards_mainscript : MonoBehaviour {
                 if (onereward["ChallengeReward"] != null)
                 {
                     System.Collections.IDictionary reward = (System.Collections.IDictionary)onereward["ChallengeReward"];
-                    string srv2 = (string)reward["RewardImageId"];
-                    long coupval2 = (long)reward["CouponType"];
-                    if (coupval2 >= 1000)
-                        coupval2 -= 1000;
-                    if (!(srv2 == null && coupval2 != 3 && coupval2 != 4))
+                    string rewardImageId = (string)reward["RewardImageId"];
+                    long couponType = (long)reward["CouponType"];
+                    if (couponType >= 1000)
+                        couponType -= 1000;
+                    if (!(rewardImageId == null && couponType != 3 && couponType != 4))
                         mycount++;
                 }
             }
@@ -227,9 +227,9 @@ public class rewards_mainscript : MonoBehaviour {
     }
 
 
-    public static Texture2D LoadNeededTexture(long coupval,string key, string coupvalue)
+    public static Texture2D LoadNeededTexture(long couponType,string key, string coupvalue)
     {
-        if(coupval==3)
+        if(couponType==3)
         {
             // EAN
             CielaSpike.Unity.Barcode.IBarcodeEncoder encoder = CielaSpike.Unity.Barcode.Barcode.GetEncoder(CielaSpike.Unity.Barcode.BarcodeType.EAN_13);
@@ -251,7 +251,7 @@ public class rewards_mainscript : MonoBehaviour {
             }
         }
 
-        if (coupval == 4)
+        if (couponType == 4)
         {
             // QR
             CielaSpike.Unity.Barcode.IBarcodeEncoder encoder = CielaSpike.Unity.Barcode.Barcode.GetEncoder(CielaSpike.Unity.Barcode.BarcodeType.QR_CODE);
@@ -314,9 +314,9 @@ public class rewards_mainscript : MonoBehaviour {
             System.Collections.IDictionary reward = (System.Collections.IDictionary)onegame["EndOfGameReward"];
             if(reward["RewardImageId"]!=null)
             {
-                string srv = (string)reward["RewardImageId"];
+                string rewardImageId = (string)reward["RewardImageId"];
                 string link = (string)reward["RewardImageLink"];
-                if (allrewards[srv] == null)
+                if (allrewards[rewardImageId] == null)
                     return false;
             }
         }
@@ -329,9 +329,9 @@ public class rewards_mainscript : MonoBehaviour {
                 System.Collections.IDictionary reward = (System.Collections.IDictionary)onereward["ChallengeReward"];
                 if (reward["RewardImageId"] != null)
                 {
-                    string srv = (string)reward["RewardImageId"];
+                    string rewardImageId = (string)reward["RewardImageId"];
                     string link = (string)reward["RewardImageLink"];
-                    if (allrewards[srv] == null)
+                    if (allrewards[rewardImageId] == null)
                         return false;
                 }
             }
@@ -353,15 +353,15 @@ public class rewards_mainscript : MonoBehaviour {
         if (onegame["EndOfGameReward"] != null)
         {
             System.Collections.IDictionary reward = (System.Collections.IDictionary)onegame["EndOfGameReward"];
-            string srv = (string)reward["RewardImageId"];
-            long coupval = (long)reward["CouponType"];
-            if (coupval >= 1000)
-                coupval -= 1000;
-            if (!(srv == null && coupval != 3 && coupval != 4))
+            string rewardImageId = (string)reward["RewardImageId"];
+            long couponType = (long)reward["CouponType"];
+            if (couponType >= 1000)
+                couponType -= 1000;
+            if (!(rewardImageId == null && couponType != 3 && couponType != 4))
             {
                 GameObject mycpr;
                 Button mybt;
-                if(coupval==0)
+                if(couponType==0)
                 {
                     mycpr = Instantiate(CloneMeRewards);
                     mycpr.transform.SetParent(ScrollPanel.transform);
@@ -403,7 +403,7 @@ public class rewards_mainscript : MonoBehaviour {
                 mycpr.transform.localScale = Vector3.one;
                 mycpr.name = "reward_" + nr + "_eog";
                 Text slic = Helper.FindInChildren(mycpr, "name").GetComponent<Text>();
-                slic.text = srv;
+                slic.text = rewardImageId;
 
                 Image imag = Helper.FindInChildren(mycpr, "image").GetComponent<Image>();
                 mycpr.SetActive(true);
@@ -413,11 +413,11 @@ public class rewards_mainscript : MonoBehaviour {
 				if(reward["CouponValue"]!=null)
 					coupvalue = (string)reward ["CouponValue"];
 
-                Texture2D tex = LoadNeededTexture(coupval,srv,coupvalue);
+                Texture2D tex = LoadNeededTexture(couponType,rewardImageId,coupvalue);
                 if (tex != null)
                 {
                     imag.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2());
-                    if (coupval != 2)
+                    if (couponType != 2)
                     {
                         Helper.FindInChildren(mycpr, "bonusimage").SetActive(false);
                         Helper.FindInChildren(mycpr, "name").SetActive(false);
@@ -439,14 +439,14 @@ public class rewards_mainscript : MonoBehaviour {
             if (onereward["ChallengeReward"] != null)
             {
                 System.Collections.IDictionary reward = (System.Collections.IDictionary)onereward["ChallengeReward"];
-                string srv = (string)reward["RewardImageId"];
+                string rewardImageId = (string)reward["RewardImageId"];
 
                 GameObject mycpr;
-                long coupval = (long)reward["CouponType"];
-                if (coupval >= 1000)
-                    coupval -= 1000;
+                long couponType = (long)reward["CouponType"];
+                if (couponType >= 1000)
+                    couponType -= 1000;
 
-                if(coupval==0)
+                if(couponType==0)
                 {
                     mycpr = Instantiate(CloneMeRewards);
                     mycpr.transform.SetParent(ScrollPanel.transform);
@@ -492,14 +492,14 @@ public class rewards_mainscript : MonoBehaviour {
                 if(reward["CouponValue"]!=null)
                     coupvalue = (string)reward ["CouponValue"];
                 Image imag = Helper.FindInChildren(mycpr, "image").GetComponent<Image>();
-                Texture2D tex = LoadNeededTexture(coupval,srv,coupvalue);
+                Texture2D tex = LoadNeededTexture(couponType,rewardImageId,coupvalue);
                 if (tex != null)
                     imag.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2());
                 mycpr.transform.localScale = Vector3.one;
 
                 mycpr.SetActive(true);
                 string name = (string)reward["CouponName"];
-                if (coupval != 2)
+                if (couponType != 2)
                 {
                     Helper.FindInChildren(mycpr, "bonusimage").SetActive(false);
                     Helper.FindInChildren(mycpr, "name").SetActive(false);
@@ -721,20 +721,20 @@ public class rewards_mainscript : MonoBehaviour {
                 System.Collections.IDictionary reward =(System.Collections.IDictionary) onegame["EndOfGameReward"];
                 if (reward["RewardImageLink"] != null)
                 {
-                    string srv = (string)reward["RewardImageId"];
+                    string rewardImageId = (string)reward["RewardImageId"];
                     string link = (string)reward["RewardImageLink"];
-                    if (current_allrewards[srv] == null)
+                    if (current_allrewards[rewardImageId] == null)
                     {
-                        string scfile = GetFname(rewardroot + "/" + srv, link);
+                        string scfile = GetFname(rewardroot + "/" + rewardImageId, link);
                         if (!File.Exists(scfile))
                         {
                             HTTPRequest req = checkinternet.get(Helper.HTTP_Logger(link), new OnRequestFinishedDelegate(OnRequestFinished));
-                            req.Tag = srv;
+                            req.Tag = rewardImageId;
                             ++numberofdownloadsonthego;
                             req.Send();
                         }
                         else if (IsInsideFolder(scfile, rewardroot))
-                            current_allrewards[srv] = scfile.Replace(Application.persistentDataPath, string.Empty);
+                            current_allrewards[rewardImageId] = scfile.Replace(Application.persistentDataPath, string.Empty);
                     }
 
                 }
@@ -747,22 +747,22 @@ public class rewards_mainscript : MonoBehaviour {
                 if (challengereward["ChallengeReward"] != null)
                 {
                     System.Collections.IDictionary reward = (System.Collections.IDictionary)challengereward["ChallengeReward"];
-                    string srv = (string)reward["RewardImageId"];
+                    string rewardImageId = (string)reward["RewardImageId"];
                     string link = (string)reward["RewardImageLink"];
                     if (reward["RewardImageLink"] != null)
                     {
-                        if (current_allrewards[srv] == null)
+                        if (current_allrewards[rewardImageId] == null)
                         {
-                            string scfile = GetFname(rewardroot + "/" + srv, link);
+                            string scfile = GetFname(rewardroot + "/" + rewardImageId, link);
                             if (!File.Exists(scfile))
                             {
                                 HTTPRequest req = checkinternet.get(Helper.HTTP_Logger(link), new OnRequestFinishedDelegate(OnRequestFinished));
-                                req.Tag = srv;
+                                req.Tag = rewardImageId;
                                 ++numberofdownloadsonthego;
                                 req.Send();
                             }
                             else if (IsInsideFolder(scfile, rewardroot))
-                                current_allrewards[srv] = scfile.Replace(Application.persistentDataPath, string.Empty);
+                                current_allrewards[rewardImageId] = scfile.Replace(Application.persistentDataPath, string.Empty);
                         }
                     }
                 }
@@ -886,13 +886,13 @@ public class rewards_mainscript : MonoBehaviour {
             if (onegame["EndOfGameReward"] != null)
             {
                 System.Collections.IDictionary reward = (System.Collections.IDictionary)onegame["EndOfGameReward"];
-                string srv2 = (string)reward["RewardImageId"];
-                long coupval2 = (long)reward["CouponType"];
-                if (coupval2 >= 1000)
-                    coupval2 -= 1000;
-                if(!(srv2==null && coupval2!=3 && coupval2!=4))
+                string rewardImageId = (string)reward["RewardImageId"];
+                long couponType = (long)reward["CouponType"];
+                if (couponType >= 1000)
+                    couponType -= 1000;
+                if(!(rewardImageId==null && couponType!=3 && couponType!=4))
                 {
-                    if(coupval2!=0 && !bufferme.HasKey((string)onegame["GameId"] + "_redeemed") && reward["RedeemDate"]!=null)
+                    if(couponType!=0 && !bufferme.HasKey((string)onegame["GameId"] + "_redeemed") && reward["RedeemDate"]!=null)
                     {
                         string datum = (string)reward["RedeemDate"];
                         System.DateTime resultat;
@@ -917,13 +917,13 @@ public class rewards_mainscript : MonoBehaviour {
                 if (onereward["ChallengeReward"] != null)
                 {
                     System.Collections.IDictionary reward = (System.Collections.IDictionary)onereward["ChallengeReward"];
-                    string srv2 = (string)reward["RewardImageId"];
-                    long coupval2 = (long)reward["CouponType"];
-                    if (coupval2 >= 1000)
-                        coupval2 -= 1000;
-                    if (!(srv2 == null && coupval2 != 3 && coupval2 != 4))
+                    string rewardImageId = (string)reward["RewardImageId"];
+                    long couponType = (long)reward["CouponType"];
+                    if (couponType >= 1000)
+                        couponType -= 1000;
+                    if (!(rewardImageId == null && couponType != 3 && couponType != 4))
                     {
-                        if(coupval2!=0 && !bufferme.HasKey((string)onereward["ChallengeId"] + "_redeemed") &&  reward["RedeemDate"]!=null)
+                        if(couponType!=0 && !bufferme.HasKey((string)onereward["ChallengeId"] + "_redeemed") &&  reward["RedeemDate"]!=null)
                         {
                             string datum = (string)reward["RedeemDate"];
                             System.DateTime resultat;
