@@ -458,19 +458,19 @@ public class FacebookScript : MonoBehaviour
     void FacebookLoggedIn(Dictionary<string, object> result)
     {
         bool IsLoggedInAlready = false;
-        string k1 = "is_logged_in";
-        string k2 = "opened";
-        string k3 = "access_token";
-        string k4 = "user_id";
+        string isLoggedInKey = "is_logged_in";
+        string openedKey = "opened";
+        string accessTokenKey = "access_token";
+        string userIdKey = "user_id";
         foreach(KeyValuePair<string, object> entry in result)
         {
-            if(entry.Key == k1) IsLoggedInAlready = true;
-            if(entry.Key == k2) IsLoggedInAlready = true;
-            if(entry.Key == k4 )
+            if(entry.Key == isLoggedInKey) IsLoggedInAlready = true;
+            if(entry.Key == openedKey) IsLoggedInAlready = true;
+            if(entry.Key == userIdKey )
             {
                 fbid = entry.Value.ToString();
             }
-            if(entry.Key ==  k3  )
+            if(entry.Key ==  accessTokenKey  )
             {
                 fbaccesstoken = entry.Value.ToString();
             }
@@ -493,12 +493,12 @@ public class FacebookScript : MonoBehaviour
     /// </summary>
     void FacebookMessageIsPostedToWall(Dictionary<string, object> result)
     {
-        string k1 = "cancelled";
-        string k2 = "true";
+        string cancelledKey = "cancelled";
+        string trueValue = "true";
             
         foreach(KeyValuePair<string, object> entry in result)
         {
-            if(entry.Key == k1   && ((string)entry.Value == k2))
+            if(entry.Key == cancelledKey   && ((string)entry.Value == trueValue))
             {
                 return;
             }
