@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class game_Do : ChallengeStatus
 {
-    public enum aEnum : byte
+    public enum AnswerState : byte
     {
         not_filled_in,
         result_true,
@@ -13,7 +13,7 @@ public class game_Do : ChallengeStatus
 
     private bool exitonce = false; 
     
-    public aEnum answerState = aEnum.not_filled_in;
+    public AnswerState answerState = AnswerState.not_filled_in;
     private InputField inputField;
     private ChallengeStatus challengeStatus;
 
@@ -63,24 +63,24 @@ public class game_Do : ChallengeStatus
 
     public void ButtonTrue()
     {
-        answerState = aEnum.result_true;
+        answerState = AnswerState.result_true;
         StateCheckAndEndSequence();
     }
 
     public void ButtonFalse()
     {
-        answerState = aEnum.result_false;
+        answerState = AnswerState.result_false;
         StateCheckAndEndSequence();
     }
 
     public override bool IsChallengeCorrect()
     {
-        return(answerState == aEnum.result_true);
+        return(answerState == AnswerState.result_true);
     }
 
     public override bool IsChallengeFilledIn()
     {
-        return (answerState != aEnum.not_filled_in);
+        return (answerState != AnswerState.not_filled_in);
     }
 
     public override string GetChallengeAnswer()
@@ -91,13 +91,13 @@ public class game_Do : ChallengeStatus
     public override void SetChallengeAnswer(string answer)
     {
         try {
-            answerState = (aEnum)System.Enum.Parse(typeof(aEnum), answer);
+            answerState = (AnswerState)System.Enum.Parse(typeof(AnswerState), answer);
         }
         catch(System.ArgumentException) {
-            Debug.LogFormat("'{0}' is not a member of aEnum.", answer);
+            Debug.LogFormat("'{0}' is not a member of AnswerState.", answer);
         }
         catch(System.OverflowException) {
-            Debug.LogFormat("'{0}' is not a member of aEnum.", answer);
+            Debug.LogFormat("'{0}' is not a member of AnswerState.", answer);
         }
     }
 
