@@ -18,8 +18,8 @@ public class ADS_FindItemInVideo_ImageItemData
         this.imageToFind = imageToFind;
         this.x_Position = imageItemData.x;
         this.y_Position = imageItemData.y;
-        this.timeToShow = imageItemData.TTS;
-        this.timeToHide = imageItemData.TTH;
+        this.timeToShow = imageItemData.TimeToShow;
+        this.timeToHide = imageItemData.TimeToHide;
         x_scale = 1.0f;
         y_scale = 1.0f;
     }

@@ -33,8 +33,8 @@ public class ADS_FindItemInVideo_LoadDataFromTALTANO : MonoBehaviour
             {
                 x = int.Parse(ee[0]),
                 y = int.Parse(ee[1]),
-                TTS = int.Parse(ee[2]),
-                TTH = int.Parse(ee[3])
+                TimeToShow = int.Parse(ee[2]),
+                TimeToHide = int.Parse(ee[3])
             };
             positions.Add(pos);
         }

@@ -2,23 +2,23 @@ public class VideoPosition
 {
     public float x;
     public float y;
-    public int TTS;
-    public int TTH;
+    public int TimeToShow;
+    public int TimeToHide;
 
     public VideoPosition()
     {
     }
 
-    public VideoPosition(float x, float y, int TTS, int TTH)
+    public VideoPosition(float x, float y, int timeToShow, int timeToHide)
     {
         this.x = x;
         this.y = y;
-        this.TTS = TTS;
-        this.TTH = TTH;
+        this.TimeToShow = timeToShow;
+        this.TimeToHide = timeToHide;
     }
 
     public override string ToString()
     {
-        return "Video image position: " + this.x + ", " + this.y + " TTS: " + this.TTS + " TTH: " + this.TTH;
+        return "Video image position: " + this.x + ", " + this.y + " TTS: " + this.TimeToShow + " TTH: " + this.TimeToHide;
     }
 }
