@@ -11,8 +11,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-using init = overallinterface;
-
 using BestHTTP;
 
 public class versionoverlay : MonoBehaviour
@@ -29,7 +27,7 @@ public class versionoverlay : MonoBehaviour
 		if (gameObject.name != "UpgradeCanvas")
 			return;
 
-		var o = init.GetOver ();
+		var o = overallinterface.GetOver ();
 
 		// When GetOver returns null, both lookups are skipped and the fields keep their earlier
 		// values.
