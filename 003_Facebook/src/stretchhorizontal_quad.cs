@@ -3,9 +3,9 @@ using ZXing;
 using ZXing.QrCode;
 
 public class stretchhorizontal_quad : MonoBehaviour {
-	public enum AglineH { Top, Center, Bottom }
+	public enum VerticalAlign { Top, Center, Bottom }
 	public bool onlyScaleUp = false;
-	public AglineH aglineH = AglineH.Center;
+	public VerticalAlign aglineH = VerticalAlign.Center;
 
 	float bottomOrig;
 
@@ -52,9 +52,9 @@ public class stretchhorizontal_quad : MonoBehaviour {
 		}
 
 		float yAdd = 0;
-		if (aglineH == AglineH.Top)
+		if (aglineH == VerticalAlign.Top)
 			yAdd = (origscale.y - gameObject.transform.localScale.y);
-		else if (aglineH == AglineH.Bottom)
+		else if (aglineH == VerticalAlign.Bottom)
 			yAdd = (gameObject.transform.localScale.y - origscale.y);
 		gameObject.transform.position += new Vector3(0, yAdd/2, 0);
 
