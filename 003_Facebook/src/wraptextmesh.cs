@@ -169,7 +169,7 @@ public class wraptextmesh : MonoBehaviour
 		int loopskip=5;
 		// At most 19 shrinks happen, so the text can reach 0.95^19≈0.377 of its starting size.
 		int avoidendless=20;
-		Vector3 bnds;
+		Vector3 textSize;
 		GameObject lastclone=null;
 		while(true)
 		{
@@ -199,11 +199,11 @@ public class wraptextmesh : MonoBehaviour
 				{
 					tm.text=curword;
 				}
-				Bounds tmbnds=rend.bounds;
-				bnds=tmbnds.size;
+				Bounds textBounds=rend.bounds;
+				textSize=textBounds.size;
 				// An overflowing word always starts a new line, even when that word alone is wider
 				// than the box.
-				if(bnds.x<wrapwidth)
+				if(textSize.x<wrapwidth)
 				{			
 					if(news!=string.Empty)
 					{
@@ -276,9 +276,9 @@ public class wraptextmesh : MonoBehaviour
 			// check if height is oke
 			tm.text=news;
 			Bounds heightbnds=rend.bounds;
-			bnds=heightbnds.size;
+			textSize=heightbnds.size;
 			// If the text is too tall, it is rewrapped from the original text at the smaller size.
-			if(bnds.y<height)
+			if(textSize.y<height)
 			{
 				break;
 			}
@@ -346,8 +346,8 @@ public class wraptextmesh : MonoBehaviour
 									testline+=" "+words[i];
 								}
 								tm.text=news+testline;
-								bnds=rend.bounds.size;
-								if(bnds.x>=wrapwidth)
+								textSize=rend.bounds.size;
+								if(textSize.x>=wrapwidth)
 								{
 									break;
 								}
