@@ -12,15 +12,15 @@ public class video_quit: buttonswap {
 		_Update ();	
 	}
 	public static void SwapDisplay() {
-		GameObject use1 = Helper.FindInChildren(inner_anchor, "videoguide_black");
-		Vector3 moveme = use1.transform.localPosition;
+		GameObject guideObject = Helper.FindInChildren(inner_anchor, "videoguide_black");
+		Vector3 moveme = guideObject.transform.localPosition;
 		moveme.x = 1000f;
-		use1.transform.localPosition = moveme;
+		guideObject.transform.localPosition = moveme;
 
-		use1 = Helper.FindInChildren(inner_anchor, "videoguide_start");
-		moveme = use1.transform.localPosition;
+		guideObject = Helper.FindInChildren(inner_anchor, "videoguide_start");
+		moveme = guideObject.transform.localPosition;
 		moveme.x = 0f;
-		use1.transform.localPosition = moveme;
+		guideObject.transform.localPosition = moveme;
 
 
 		if (game_storyboard.ami360) {
