@@ -124,15 +124,15 @@ public class leaderboard_button : MonoBehaviour
 
         string pathy = Application.persistentDataPath + "/facebookimage.jpg";
 
-        Texture2D out2 = DownloadAndDecompress.CropTexture(outtext, outtext.height * 4 / 6);
-        byte[] imagetxt = out2.EncodeToJPG();
+        Texture2D croppedTexture = DownloadAndDecompress.CropTexture(outtext, outtext.height * 4 / 6);
+        byte[] imagetxt = croppedTexture.EncodeToJPG();
         System.IO.File.WriteAllBytes(pathy, imagetxt);
 
        
 
         yield return new WaitForSeconds(0.2f);
         Destroy(outtext);
-        Destroy(out2);
+        Destroy(croppedTexture);
         imagetxt = null;
         overallinterface overall = overallinterface.GetOver().GetComponent<overallinterface>();
 
