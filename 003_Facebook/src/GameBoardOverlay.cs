@@ -33,38 +33,38 @@ public class GameBoardOverlay : MonoBehaviour
 		ScoreText = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "ScorePlace"), "Text").GetComponent<Text>();
 		TimerText.color = BrandData.GetThemeColor("primary");
 
-		var go2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerPanel");
-		Image img = go2.GetComponent<Image>();
+		var timerPart = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerPanel");
+		Image img = timerPart.GetComponent<Image>();
 		img.color = BrandData.GetThemeColor("tertiary");
 
 		TimerBorderMove1 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorderMove1");
 
-		go2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorder1");
-		img = go2.GetComponent<Image>();
+		timerPart = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorder1");
+		img = timerPart.GetComponent<Image>();
 		img.color = BrandData.GetThemeColor("secondary");
 
 		TimerBorderMove2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorderMove2");
 
-		go2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorder2");
-		img = go2.GetComponent<Image>();
+		timerPart = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorder2");
+		img = timerPart.GetComponent<Image>();
 		img.color = BrandData.GetThemeColor("secondary");
 
 		ScoreText.color = BrandData.GetThemeColor("primary");
 
-		go2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerClock");
-		img = go2.GetComponent<Image>();
+		timerPart = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerClock");
+		img = timerPart.GetComponent<Image>();
 		img.color = BrandData.GetThemeColor("primary");
 
-		go2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorderMove1");
-		img = go2.GetComponent<Image>();
+		timerPart = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorderMove1");
+		img = timerPart.GetComponent<Image>();
 		img.color = BrandData.GetThemeColor("primary");
 
-		go2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorderMove2");
-		img = go2.GetComponent<Image>();
+		timerPart = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerBorderMove2");
+		img = timerPart.GetComponent<Image>();
 		img.color = BrandData.GetThemeColor("primary");
 
-		go2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerPanelBorder");
-		img = go2.GetComponent<Image>();
+		timerPart = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerPanelBorder");
+		img = timerPart.GetComponent<Image>();
 		img.color = BrandData.GetThemeColor("secondary");
 		if (overallinterface.loadedLevelname() == "game_target_ebeacon") {
 			Helper.FindInChildren(this.gameObject, "ScorePlace").SetActive(false);
@@ -229,8 +229,8 @@ public class GameBoardOverlay : MonoBehaviour
  
 	IEnumerator BlinkPanel() {
 	
-		var go2 = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerPanel");
-		Image img = go2.GetComponent<Image>();
+		var timerPanel = Helper.FindInChildren(Helper.FindInChildren(this.gameObject, "TimerPlace"), "TimerPanel");
+		Image img = timerPanel.GetComponent<Image>();
 		Color startcol = BrandData.GetThemeColor("secondary");
 		Color endcol = BrandData.GetThemeColor("tertiary");
 		float dr = (endcol.r - startcol.r) / 20;
