@@ -23,7 +23,7 @@ public class overallinterface : MonoBehaviour
         repeatinglight
     }
 
-    public enum INTERTNET { FILLED = 0, FAILED = 1, EMPTY = 2 }
+    public enum INTERNET { FILLED = 0, FAILED = 1, EMPTY = 2 }
 
     private static string brandstring = string.Empty;
     public static string _CURRENTGAME = "c";

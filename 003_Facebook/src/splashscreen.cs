@@ -72,9 +72,9 @@ public class splashscreen : MonoBehaviour
 	private void OnRequestFinished(BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response)
 	{
 		int num = (int)request.Tag;
-		switch ((overallinterface.INTERTNET)overallinterface.TestInternetFailed(response, request, "[INIT_GMDTL]"))
+		switch ((overallinterface.INTERNET)overallinterface.TestInternetFailed(response, request, "[INIT_GMDTL]"))
 		{
-		case overallinterface.INTERTNET.FILLED:
+		case overallinterface.INTERNET.FILLED:
 			if (response.StatusCode >= 200 && response.StatusCode < 300)
 			{
 				IDictionary dictionary = (IDictionary)MiniJSON.Json.Deserialize(response.DataAsText);
@@ -86,10 +86,10 @@ public class splashscreen : MonoBehaviour
 				BrandData.EmbeddedGamesVersions[num] = 0;
 			}
 			return;
-		case overallinterface.INTERTNET.FAILED:
+		case overallinterface.INTERNET.FAILED:
 			BrandData.EmbeddedGamesVersions[num] = 0;
 			return;
-		case overallinterface.INTERTNET.EMPTY:
+		case overallinterface.INTERNET.EMPTY:
 			BrandData.EmbeddedGamesVersions[num] = 0;
 			return;
 		default:
@@ -622,13 +622,13 @@ public class splashscreen : MonoBehaviour
 	private static void LocationOnRequestFinished(BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response)
 	{
 		locate_buffer.ForceLocalSettings();
-		switch ((overallinterface.INTERTNET)overallinterface.TestInternetFailed(response, request, "[LB_POS]"))
+		switch ((overallinterface.INTERNET)overallinterface.TestInternetFailed(response, request, "[LB_POS]"))
 		{
-		case overallinterface.INTERTNET.FAILED:
+		case overallinterface.INTERNET.FAILED:
 			break;
-		case overallinterface.INTERTNET.EMPTY:
+		case overallinterface.INTERNET.EMPTY:
 			break;
-		case overallinterface.INTERTNET.FILLED:
+		case overallinterface.INTERNET.FILLED:
 		{
 			IDictionary dictionary = (IDictionary)MiniJSON.Json.Deserialize(response.DataAsText);
 			if (dictionary != null)
