@@ -116,7 +116,7 @@ public class MapNav : MonoBehaviour
 	private Camera GallebexCamera;
 	
 	private double PixelTileSize = 256d;  //number of mercator pixels for 1 tile
-	private double RadiansToDegreesRatio = Math.PI / 180d;
+	private double DegreesToRadiansRatio = Math.PI / 180d;
 	private GameObject localtiles;
 	private GameObject smallgfx;
 	private GameObject largergfx;
@@ -1799,7 +1799,7 @@ private PointF FromCoordinatesToPixel(double lon, double lat, double zoomLevel)
 	double point_x = System.Math.Round(PixelGlobeCenter.x + lon * XPixelsToDegreesRatio);
 	
 	// Intermediate step for latitude.
-	double sin = Math.Min(Math.Max(Math.Sin((lat * RadiansToDegreesRatio)), -0.9999D), 0.9999D);
+	double sin = Math.Min(Math.Max(Math.Sin((lat * DegreesToRadiansRatio)), -0.9999D), 0.9999D);
 	
 	// Transform latitude to pixels.
 	double point_y = System.Math.Round(PixelGlobeCenter.y + 0.5D * Math.Log((1D + sin) / (1D - sin)) * -YPixelsToRadiansRatio);
