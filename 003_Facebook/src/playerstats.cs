@@ -108,12 +108,12 @@ public class playerstats : MonoBehaviour {
             jsonstring = "[]";
             farr = (List<object>)MiniJSON.Json.Deserialize(jsonstring);
         }
-        IDictionary lll = new Dictionary<string, object>();
-        lll.Add("command", command);
-        lll.Add("unique", unique);
-        lll.Add("brandName", BrandData.BrandPreciseName);
+        IDictionary statEntry = new Dictionary<string, object>();
+        statEntry.Add("command", command);
+        statEntry.Add("unique", unique);
+        statEntry.Add("brandName", BrandData.BrandPreciseName);
         
-        lll.Add("userId", GetUserId());
+        statEntry.Add("userId", GetUserId());
 
 
         if (crypt)
@@ -121,8 +121,8 @@ public class playerstats : MonoBehaviour {
             injson = bufferme.Encrypt(injson);
         }
 
-        lll.Add("json", injson);
-        farr.Add(lll);
+        statEntry.Add("json", injson);
+        farr.Add(statEntry);
         string json2 = MiniJSON.Json.Serialize(farr);
         File.WriteAllText(Application.persistentDataPath + "/" + GetPrefix() + "statfile" + ".txt", json2);
     }
@@ -547,7 +547,7 @@ public class playerstats : MonoBehaviour {
                                 if (cnt.Length > 0)
                                 {
                                     string[] hh = cnt.Split(',');
-                                    lang = (string)hh[0];
+                                    lang = hh[0];
                                     break;
                                 }
                             }
@@ -650,8 +650,7 @@ public class playerstats : MonoBehaviour {
 
     private static string ComposeUniquePrefix(string gameid)
     {
-        string ra = "uniqueid_" + (gameid);
-        return ra;
+        return "uniqueid_" + (gameid);
     }
 
     private static string UniquePrefix()
