@@ -22,8 +22,7 @@ public static class StatsHelper
 		List<string> propertyBuff = bagItems.ToList();
 		propertyBuff.Add(addition);
 		propertyBuff.Remove(string.Empty);
-		string prop = string.Join(",,,", propertyBuff.ToArray());
-		return prop;
+		return string.Join(",,,", propertyBuff.ToArray());
 	}
 
 	public static string AddStringToPropertyBag(string propertybag, string addition)
