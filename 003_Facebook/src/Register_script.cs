@@ -187,8 +187,8 @@ public class Register_script : MonoBehaviour
 		{
 			if (fbaccesstoken != string.Empty && fbid != string.Empty)
 			{
-				string lphp = trip_portal.BASEURL.Replace("http", "https").Replace("localhost:2573", "localhost:44300") + "Account?facebookId=" + fbid + "&facebookAccessToken=" + fbaccesstoken + "&deviceName=phone" + "&brand=" + BrandData.BrandPreciseName;
-				HTTPRequest hTTPRequest = checkinternet.get(Helper.HTTP_Logger(lphp), OnRequestFinished);
+				string accountUrl = trip_portal.BASEURL.Replace("http", "https").Replace("localhost:2573", "localhost:44300") + "Account?facebookId=" + fbid + "&facebookAccessToken=" + fbaccesstoken + "&deviceName=phone" + "&brand=" + BrandData.BrandPreciseName;
+				HTTPRequest hTTPRequest = checkinternet.get(Helper.HTTP_Logger(accountUrl), OnRequestFinished);
                 hTTPRequest.SetHeader("Content-Type", "application/json; charset=UTF-8");
 				hTTPRequest.Send();
 			}
@@ -216,13 +216,13 @@ public class Register_script : MonoBehaviour
 			bufferme.SetString("login_token", (string)dictionary["Token"]);
 			overallinterface.getExternalParameterTime = 3f;
 			bufferme.SetString("userId", (string)dictionary["Id"]);
-			string lphp = trip_portal.BASEURL.Replace("http", "https").Replace("localhost:2573", "localhost:44300") + "Account?userId=" + bufferme.GetString("userId");
-			HTTPRequest hTTPRequest = checkinternet.get(Helper.HTTP_Logger(lphp), OnRequestFinishedFindInformation);
+			string accountUrl = trip_portal.BASEURL.Replace("http", "https").Replace("localhost:2573", "localhost:44300") + "Account?userId=" + bufferme.GetString("userId");
+			HTTPRequest hTTPRequest = checkinternet.get(Helper.HTTP_Logger(accountUrl), OnRequestFinishedFindInformation);
 			checkinternet.BestHTTPHeader(hTTPRequest);
             hTTPRequest.SetHeader("Content-Type", "application/json; charset=UTF-8");
 			hTTPRequest.Send();
-			lphp = trip_portal.BASEURL.Replace("http", "https").Replace("localhost:2573", "localhost:44300") + "AccountDetails?userId=" + bufferme.GetString("userId") + "&BrandName=" + BrandData.BrandPreciseName;
-			hTTPRequest = checkinternet.get(Helper.HTTP_Logger(lphp), OnRequestFinishedFindAccountInformation);
+			accountUrl = trip_portal.BASEURL.Replace("http", "https").Replace("localhost:2573", "localhost:44300") + "AccountDetails?userId=" + bufferme.GetString("userId") + "&BrandName=" + BrandData.BrandPreciseName;
+			hTTPRequest = checkinternet.get(Helper.HTTP_Logger(accountUrl), OnRequestFinishedFindAccountInformation);
 			checkinternet.BestHTTPHeader(hTTPRequest);
             hTTPRequest.SetHeader("Content-Type", "application/json; charset=UTF-8");
 			hTTPRequest.Send();
