@@ -162,11 +162,11 @@ public class ProfileEditScript : MonoBehaviour
     {
         GlobalAnalytics.LogScene("Profile_Edit");
 
-        string s1 = BrandData.playerSettings.versionnr.Substring(0, 1);
-        string s2 = BrandData.playerSettings.versionnr.Substring(1, 2);
-        string s3 = BrandData.playerSettings.versionnr.Substring(3);
+        string versionMajor = BrandData.playerSettings.versionnr.Substring(0, 1);
+        string versionMinor = BrandData.playerSettings.versionnr.Substring(1, 2);
+        string versionPatch = BrandData.playerSettings.versionnr.Substring(3);
 
-        Version.text = "Version : " + BrandData.BrandPreciseName + "_" + s1 + "." + s2 + "." + s3;
+        Version.text = "Version : " + BrandData.BrandPreciseName + "_" + versionMajor + "." + versionMinor + "." + versionPatch;
         if (GameObject.Find("back_button"))
         {
             overallBackButton = GameObject.Find("back_button");
