@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static AppWideTests;
 
-// Issue 13, more of the app-wide parts: navigation widgets, language list, brand loaders, carousels, debug tools.
+// More of the app-wide parts: navigation widgets, language list, brand loaders, carousels, debug tools.
 public class AppWideMoreTests : AppTest
 {
 	static string Scene => SceneManager.GetActiveScene().name;

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 13: the app-wide parts (language, navigation, brand, helpers, samples, debug tools).
+// The app-wide parts (language, navigation, brand, helpers, samples, debug tools).
 public class AppWideTests : AppTest
 {
 	internal static GameObject Make(string name, Transform parent = null)

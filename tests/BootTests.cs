@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 6: the app boots against the server stand-in through the start's scenes (stubs/Player BootScenes).
+// The app boots against the server stand-in through the start's scenes (stubs/Player BootScenes).
 public class BootTests : AppTest
 {
 	const string Game1 = "11111111-1111-1111-1111-111111111111";

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static CatalogueSupport;
 
-// Issue 8, the sub-parts CatalogueTests leaves: language picker, login-to-play, password scene, search filters, page commands, e-mail.
+// The sub-parts CatalogueTests leaves: language picker, login-to-play, password scene, search filters, page commands, e-mail.
 public class CatalogueMoreTests : AppTest
 {
 	// The download button as the details scene holds it (label "text", the GameChoicePanel popup).

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static CatalogueSupport;
 
-// Issue 8: the game catalogue (list, page, details, download, play, delete, purchase, search, links, store).
+// The game catalogue (list, page, details, download, play, delete, purchase, search, links, store).
 public class CatalogueTests : AppTest
 {
 	[Fact]

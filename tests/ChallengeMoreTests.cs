@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static ChallengeSupport;
 
-// Issue 11: the open question, QR code, photo and puzzle challenges played from their scenes' scripts,
+// The open question, QR code, photo and puzzle challenges played from their scenes' scripts,
 // and the lose/give-up/time-out paths of the challenges.
 public class ChallengeMoreTests : AppTest
 {

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static ChallengeSupport;
 
-// Issue 11, the other challenges: swiping puzzle, e-mail, catch, info and results, video.
+// The other challenges: swiping puzzle, e-mail, catch, info and results, video.
 public class ChallengeRestTests : AppTest
 {
 	public ChallengeRestTests()

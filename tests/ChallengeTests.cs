@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static ChallengeSupport;
 
-// Issue 11: each challenge type played from its scene's scripts to its end.
+// Each challenge type played from its scene's scripts to its end.
 public class ChallengeTests : AppTest
 {
 	public ChallengeTests()

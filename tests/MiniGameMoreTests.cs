@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static MiniGameSupport;
 
-// Issue 12, more jobs: the platform jumper's difficulty, generator, spawners and win; Slap's friendly tap, Whack-'em's bonus, Collect's friend line, Invaders' win.
+// More jobs: the platform jumper's difficulty, generator, spawners and win; Slap's friendly tap, Whack-'em's bonus, Collect's friend line, Invaders' win.
 public class MiniGameMoreTests : AppTest
 {
 	// The scene builders of MiniGameTests, reused as they are.

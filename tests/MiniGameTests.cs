@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static MiniGameSupport;
 
-// Issue 12: each mini-game played from its scene's scripts, hosted by TaltanoLink.
+// Each mini-game played from its scene's scripts, hosted by TaltanoLink.
 public class MiniGameTests : AppTest
 {
 	public MiniGameTests()

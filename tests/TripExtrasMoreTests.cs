@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using static ChallengeSupport;
 
-// Issue 10, the rest: profile leaderboard and rewards screens, the storyboard video, the AR page and the camera swap.
+// The rest: profile leaderboard and rewards screens, the storyboard video, the AR page and the camera swap.
 public class TripExtrasMoreTests : AppTest
 {
 	static readonly LocalServer.Store store = LocalServer.ServerStandIn.Store;
@@ -92,7 +92,7 @@ public class TripExtrasMoreTests : AppTest
 		return GameObject.Find(path).GetComponent<Text>().text;
 	}
 
-	// Job 7: the world list ranks the players' totals with the player's line marked; picking a game in the game
+	// The world list ranks the players' totals with the player's line marked; picking a game in the game
 	// list shows that game's board; the share card is drawn with the player's rank and score and opens the post.
 	[Fact]
 	public void WorldAndGameLeaderboardsAndShareCard()
@@ -184,7 +184,7 @@ public class TripExtrasMoreTests : AppTest
 		new GameObject("Main").AddComponent<reward_display>();
 	}
 
-	// Job 7: the rewards screen lists the rewards earned by game (a coupon with its place and expiry date);
+	// The rewards screen lists the rewards earned by game (a coupon with its place and expiry date);
 	// picking one shows it, redeeming stores the redeemed date and goes back to the list, where it shows as used.
 	[Fact]
 	public void RewardsByGameRedeemNow()
@@ -230,7 +230,7 @@ public class TripExtrasMoreTests : AppTest
 		Assert.False(coupon.transform.Find("bottompart").gameObject.activeSelf);
 	}
 
-	// Job 7: a reward image that fails to download still lets the list show.
+	// A reward image that fails to download still lets the list show.
 	[Fact]
 	public void RewardsListShowsWhenAnImageFails()
 	{
@@ -245,7 +245,7 @@ public class TripExtrasMoreTests : AppTest
 		Assert.True(Host.RunUntil(() => GameObject.Find("Canvas/redeemresume/ScrollPanel/reward_0_eog") != null && GameObject.Find("Canvas/waiting") == null, 10));
 	}
 
-	// Job 7: a coupon whose redeem date has passed counts as used when the rewards arrive; one still valid does not.
+	// A coupon whose redeem date has passed counts as used when the rewards arrive; one still valid does not.
 	[Fact]
 	public void ExpiredCouponCountsAsRedeemed()
 	{
@@ -277,7 +277,7 @@ public class TripExtrasMoreTests : AppTest
 		return anchor;
 	}
 
-	// Job 11: a guide video on the first of two storyboard pages loads into the player and plays with game time; its
+	// A guide video on the first of two storyboard pages loads into the player and plays with game time; its
 	// length and position are shown, pause and play hold and resume it, a tap shows the controls with the slider at the
 	// position, and its end turns the
 	// page. Quitting it on the last page goes on to the next scene.
@@ -323,7 +323,7 @@ public class TripExtrasMoreTests : AppTest
 		Assert.Equal(1, bufferme.GetInt("current_storyboard_page"));
 	}
 
-	// Job 11: on the AR page the "please wait" shows after a moment; the target's model shows when the AR camera finds
+	// On the AR page the "please wait" shows after a moment; the target's model shows when the AR camera finds
 	// the target and hides when it loses it; the back button brings the interface back and opens the next storyboard page.
 	[Fact]
 	public void ArPageFollowsTheTargetAndGoesBack()
@@ -361,7 +361,7 @@ public class TripExtrasMoreTests : AppTest
 		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_storyboard", 5));
 	}
 
-	// Job 11: the photo camera starts on the rear camera; with two cameras the swap button stays in place and swaps
+	// The photo camera starts on the rear camera; with two cameras the swap button stays in place and swaps
 	// to the front one; the no-camera warning shows while the camera permission is missing and goes once granted.
 	[Fact]
 	public void CameraSwapAndPermissionWarning()

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using static ChallengeSupport;
 
-// Issue 10: around the trip — timed events, score, statistics, leaderboards, rewards, sharing, rating.
+// Around the trip — timed events, score, statistics, leaderboards, rewards, sharing, rating.
 public class TripExtrasTests : AppTest
 {
 	public TripExtrasTests()
@@ -51,7 +51,7 @@ public class TripExtrasTests : AppTest
 		return overallinterface.challenge;
 	}
 
-	// Job 5: logged stats are stacked in the stat file, go up as PlayerStats/<command> every 20 s from the
+	// Logged stats are stacked in the stat file, go up as PlayerStats/<command> every 20 s from the
 	// scene fader, and what the server took is removed so it is not sent again.
 	[Fact]
 	public void StatsAreUploadedEveryTwentySecondsAndRemoved()
@@ -73,7 +73,7 @@ public class TripExtrasTests : AppTest
 		Assert.Equal(events + 2, Sent("PlayerStats/gameplaystat?").Count);
 	}
 
-	// Job 3: a challenge whose unlock time is ahead is refused with a countdown (the node asked about is the
+	// A challenge whose unlock time is ahead is refused with a countdown (the node asked about is the
 	// one tested, not the current challenge), and the timer manager sends the player back once it closes.
 	[Fact]
 	public void TimedChallengeIsRefusedWithCountdownAndClosesBack()
@@ -121,7 +121,7 @@ public class TripExtrasTests : AppTest
 		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "game_challengemap", 30));
 	}
 
-	// Job 9: with no retry left the retry button is locked; a share through Facebook unlocks it (SaveRetry(99)),
+	// With no retry left the retry button is locked; a share through Facebook unlocks it (SaveRetry(99)),
 	// and offline the share button only alerts.
 	[Fact]
 	public void ShareUnlocksTheRetry()
@@ -158,7 +158,7 @@ public class TripExtrasTests : AppTest
 		Assert.True(Stats() > stats);
 	}
 
-	// Job 10: the stars chosen in the panel go to GameRating with the message, and the thank-you alert shows.
+	// The stars chosen in the panel go to GameRating with the message, and the thank-you alert shows.
 	[Fact]
 	public void RatingSendsTheStarsChosen()
 	{
@@ -183,7 +183,7 @@ public class TripExtrasTests : AppTest
 			Assert.Contains(store.Data.Ratings, r => r.GameId == Game1 && r.Score == 4 && r.Message == "Message test");
 	}
 
-	// Job 6: the end-of-game leaderboard comes from the server (kept encrypted) and shows four leaders and the
+	// The end-of-game leaderboard comes from the server (kept encrypted) and shows four leaders and the
 	// player's own rank; "2X" shares, doubles the score once and asks again; quit goes to the rating.
 	[Fact]
 	public void EndOfGameLeaderboardAndDoublePoints()
@@ -260,7 +260,7 @@ public class TripExtrasTests : AppTest
 		}
 	}
 
-	// Job 7: the profile page asks for the user's leaderboards and rewards, counts the rewards earned, and its
+	// The profile page asks for the user's leaderboards and rewards, counts the rewards earned, and its
 	// buttons open the leaderboard and rewards screens once the data are there.
 	[Fact]
 	public void ProfileAsksForLeaderboardsAndRewards()
@@ -327,7 +327,7 @@ public class TripExtrasTests : AppTest
 		return root.AddComponent<GameBoardOverlay>();
 	}
 
-	// Job 4: win, location and treasure points go to score_<game>, a challenge timer adds a bonus by the time
+	// Win, location and treasure points go to score_<game>, a challenge timer adds a bonus by the time
 	// left, the time-out halves; the overlay counts up to the score, and hides it when the game keeps none.
 	[Fact]
 	public void ScoreRulesAndOverlay()
@@ -367,7 +367,7 @@ public class TripExtrasTests : AppTest
 		Assert.False(Overlay().transform.Find("ScorePlace").gameObject.activeSelf);
 	}
 
-	// Job 1: the game's TimeLimit counts down on the timer display; at zero timer_over opens, and with
+	// The game's TimeLimit counts down on the timer display; at zero timer_over opens, and with
 	// TimerType ContinueHalfPoints its button halves future scores and goes back to the map.
 	[Fact]
 	public void GameTimeLimitRunsOutToTimerOver()
@@ -397,7 +397,7 @@ public class TripExtrasTests : AppTest
 		Assert.Equal(50, bufferme.GetInt("score_" + codeGame));
 	}
 
-	// Job 2: a challenge's own countdown (forced on from the start screen) fills the timer bar; at zero the
+	// A challenge's own countdown (forced on from the start screen) fills the timer bar; at zero the
 	// answer 9999 is saved, the time-up panel shows, and its OK dispatches on to the result.
 	[Fact]
 	public void ChallengeCountdownRunsOut()
@@ -431,7 +431,7 @@ public class TripExtrasTests : AppTest
 		Assert.False(rewardScript.dataToDisplay.waswin);
 	}
 
-	// Job 11: a photo the player took waits in UserPictures; posting it uploads it to UserPicture, hands the
+	// A photo the player took waits in UserPictures; posting it uploads it to UserPicture, hands the
 	// returned id to FacebookScript for the post's link, and removes the file.
 	[Fact]
 	public void PhotoIsUploadedAndItsIdPosted()
@@ -490,7 +490,7 @@ public class TripExtrasTests : AppTest
 		Assert.Contains("not", PluginHost.Dialogs[0], StringComparison.OrdinalIgnoreCase);
 	}
 
-	// Job 8: after a won challenge the reward popup counts the score, shows the prize, encodes the coupon value
+	// After a won challenge the reward popup counts the score, shows the prize, encodes the coupon value
 	// as a QR code under a scratch pad (kept for a scratch coupon), and redeeming stores the redeemed mark.
 	[Fact]
 	public void ChallengeRewardPopupShowsQrAndRedeems()

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static TripTests;
 
-// Issue 9: the GPS map, the Bluetooth beacon, the picture map's button states and the treasure hunt.
+// The GPS map, the Bluetooth beacon, the picture map's button states and the treasure hunt.
 public class TripMapsTests : AppTest
 {
 	// A GPS map marker as the scene holds it: selecticon*/smalliconroot/smallicon (the button) placed by SetGeolocation and setmygeoposition.

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TripTests;
 
-// Issue 9: arrival at the target (storyboard, skips), the end of the treasure hunt, the branch from the intro
+// Arrival at the target (storyboard, skips), the end of the treasure hunt, the branch from the intro
 // and the picture map's button states.
 public class TripMoreTests : AppTest
 {
@@ -54,7 +54,7 @@ public class TripMoreTests : AppTest
 		MakeOverlay();
 	}
 
-	// Job 7: inside the trigger distance the location is scored, counted up on the overlay, and the arrival storyboard opens.
+	// Inside the trigger distance the location is scored, counted up on the overlay, and the arrival storyboard opens.
 	[Fact]
 	public void ArrivalCountsTheScoreThenOpensTheStoryboard()
 	{
@@ -65,7 +65,7 @@ public class TripMoreTests : AppTest
 		Assert.Equal(1, trip_portal.ChallengeLoadFlags(0));
 	}
 
-	// Job 7: far from the target, the emergency popup's skip asks first; refused it stays, confirmed it opens the
+	// Far from the target, the emergency popup's skip asks first; refused it stays, confirmed it opens the
 	// storyboard without scoring the location; the demo button skips as if arrived (scored).
 	[Fact]
 	public void SkipButtonsLeaveTheTargetMap()
@@ -96,7 +96,7 @@ public class TripMoreTests : AppTest
 		Assert.Equal(overallinterface.Score_OnLocation, Score());
 	}
 
-	// Job 10: the final hunt ends at the treasure's location: Score_Treasure is added and the end reward comes up.
+	// The final hunt ends at the treasure's location: Score_Treasure is added and the end reward comes up.
 	[Fact]
 	public void TreasureHuntEndsWithTreasureScoreAndReward()
 	{
@@ -118,7 +118,7 @@ public class TripMoreTests : AppTest
 		Assert.Equal("game_gps_targetmap", Scene());
 	}
 
-	// Job 2: a game without a GameStoryBoard goes from the intro's play button straight to its map: the GPS map
+	// A game without a GameStoryBoard goes from the intro's play button straight to its map: the GPS map
 	// for a geomap game, else the picture map.
 	[Fact]
 	public void IntroWithoutStoryboardOpensTheMap()
@@ -173,7 +173,7 @@ public class TripMoreTests : AppTest
 		return "none";
 	}
 
-	// Job 4: the map's buttons from the saved progress: done, open (selectable, its number set), locked (hint).
+	// The map's buttons from the saved progress: done, open (selectable, its number set), locked (hint).
 	[Fact]
 	public void ChallengeMapButtonsFollowTheProgress()
 	{
@@ -196,7 +196,7 @@ public class TripMoreTests : AppTest
 		Assert.NotNull(GameObject.Find("ChallengeSelect_" + locked).GetComponentInChildren<InaccessibleChallengeScript>());
 	}
 
-	// Job 4: a NoChallengeMap game skips the map: the first available challenge is made current and its storyboard opens.
+	// A NoChallengeMap game skips the map: the first available challenge is made current and its storyboard opens.
 	[Fact]
 	public void NoChallengeMapStartsTheFirstAvailableChallenge()
 	{
@@ -239,7 +239,7 @@ public class TripMoreTests : AppTest
 		map.AddComponent<game_scrollchallengemap>();
 	}
 
-	// Job 7: on the treasure hunt the emergency popup offers no skip while treasure hints are still missing.
+	// On the treasure hunt the emergency popup offers no skip while treasure hints are still missing.
 	[Fact]
 	public void NoEmergencySkipWhileTreasureHintsAreMissing()
 	{

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TripTests;
 
-// Issue 9, jobs 1 and 3: the game details screen (game_loader) and the storyboards (game_storyboard).
+// The game details screen (game_loader) and the storyboards (game_storyboard).
 public class TripScreensTests : AppTest
 {
 	const string PricedGame = "44444444-4444-4444-4444-444444444444";
@@ -77,7 +77,7 @@ public class TripScreensTests : AppTest
 		return string.Join(",", shown);
 	}
 
-	// Job 1: a logged-in user on a priced game that is not installed: the details are filled from GameDetails,
+	// A logged-in user on a priced game that is not installed: the details are filled from GameDetails,
 	// the purchase state is asked (GamePurchase: not bought), only the buy button shows with the tier's price,
 	// a press is refused by the billing stand-in, and the thumbnail is cached.
 	[Fact]
@@ -107,7 +107,7 @@ public class TripScreensTests : AppTest
 		Assert.Equal("buy_button", Shown());
 	}
 
-	// Job 1: the one button follows the login state, what is installed, the saved game and who may reset it;
+	// The one button follows the login state, what is installed, the saved game and who may reset it;
 	// a free game is not checked for purchase.
 	[Fact]
 	public void DetailsButtonFollowsLoginInstallAndSave()
@@ -196,7 +196,7 @@ public class TripScreensTests : AppTest
 		Host.Frame();
 	}
 
-	// Job 3: the game's storyboard page by page with the play button, then the picture map.
+	// The game's storyboard page by page with the play button, then the picture map.
 	[Fact]
 	public void GameStoryboardPagesThenMap()
 	{
@@ -227,7 +227,7 @@ public class TripScreensTests : AppTest
 		File.WriteAllText(xml, File.ReadAllText(xml).Replace(from, to));
 	}
 
-	// Job 3: before a challenge, its route's storyboard, then its preview page, then the target map; on arrival
+	// Before a challenge, its route's storyboard, then its preview page, then the target map; on arrival
 	// the pages after the preview, then the challenge scene of its xsi:type.
 	[Fact]
 	public void ChallengeStoryboardsLeadToTargetMapThenChallenge()
@@ -254,7 +254,7 @@ public class TripScreensTests : AppTest
 		Assert.True(Host.RunUntil(() => Scene() == "game_multiplechoice", 3));
 	}
 
-	// Job 3: the end-of-game storyboard asks for the e-mail once when the game has an e-mail entry, then goes
+	// The end-of-game storyboard asks for the e-mail once when the game has an e-mail entry, then goes
 	// to the leaderboard; a ShowOnlyOnce storyboard is passed by the second time.
 	[Fact]
 	public void EndOfGameAndShowOnlyOnceStoryboards()
@@ -280,7 +280,7 @@ public class TripScreensTests : AppTest
 		Assert.True(Host.RunUntil(() => Scene() == "game_challengemap", 3));
 	}
 
-	// Job 3: the treasure hunt's storyboard shows the search message and leads to the treasure's target map.
+	// The treasure hunt's storyboard shows the search message and leads to the treasure's target map.
 	[Fact]
 	public void TreasureStoryboardLeadsToTreasureTargetMap()
 	{
@@ -300,7 +300,7 @@ public class TripScreensTests : AppTest
 		Assert.True(Host.RunUntil(() => Scene() == "game_treasuremenu", 3));
 	}
 
-	// Job 3: an information challenge's arrival pages: the audio guide of a page plays and pauses with its buttons;
+	// An information challenge's arrival pages: the audio guide of a page plays and pauses with its buttons;
 	// after the last page the challenge is done and scored.
 	[Fact]
 	public void AudioGuidePageAndInformationChallengeEnd()

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 9: playing a trip (details screen, intro, storyboards, maps, targets, progress, treasure hunt).
+// Playing a trip (details screen, intro, storyboards, maps, targets, progress, treasure hunt).
 public class TripTests : AppTest
 {
 	internal static GameObject Make(string name, GameObject parent = null)
