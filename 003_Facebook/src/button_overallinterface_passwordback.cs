@@ -20,34 +20,7 @@ public class button_overallinterface_passwordback : buttonswap
 		base.gameObject.transform.localPosition = localPosition;
 		if (Application.platform == RuntimePlatform.Android && Input.GetKeyUp(KeyCode.Escape))
 		{
-			GameObject editfield = GameObject.Find("game_password4");
-			if (editfield)
-			{
-				editfield = Helper.FindInChildren(editfield, "editfield");
-				if (editfield)
-				{
-					UnityEngine.Object.Destroy(editfield);
-				}
-			}
-			editfield = GameObject.Find("game_password6");
-			if (editfield)
-			{
-				editfield = Helper.FindInChildren(editfield, "editfield");
-				if (editfield)
-				{
-					UnityEngine.Object.Destroy(editfield);
-				}
-			}
-			if (Input.location.status == LocationServiceStatus.Initializing || Input.location.status == LocationServiceStatus.Running)
-			{
-				Input.location.Stop();
-			}
-			GameObject gameObject = GameObject.Find("permanent_editor_bottombar");
-			if (gameObject != null)
-			{
-				UnityEngine.Object.Destroy(gameObject);
-			}
-			this.overall.OpenLastScene();
+			this.Pressed_result();
 		}
 		if (base.gameObject.name == "back_button")
 		{
