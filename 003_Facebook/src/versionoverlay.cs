@@ -41,15 +41,7 @@ public class versionoverlay : MonoBehaviour
 	{
 		GlobalAnalytics.LogEvent ("Rate_App_ButtonClicked", string.Empty, null);
 
-		// If the market link cannot be opened, the store's web address for the same bundle id is
-		// opened instead.
-		try {
-			if (!update_button.CanOpenUrl ("market://details?id=" + BrandData.playerSettings.AndroidBundleIdentifier))
-				throw new System.InvalidOperationException ("No handler for market link");
-			Application.OpenURL ("market://details?id=" + BrandData.playerSettings.AndroidBundleIdentifier);
-		} catch {
-			Application.OpenURL ("https://play.google.com/store/apps/details?id=" + BrandData.playerSettings.AndroidBundleIdentifier);
-		}
+		open_store.openStore ();
 	}
 
 	/// <summary>
