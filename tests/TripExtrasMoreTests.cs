@@ -38,6 +38,16 @@ public class TripExtrasMoreTests : AppTest
 		rewards_mainscript.rewardsjson = null;
 	}
 
+	// The player has finished the sample game and the profile's rewards have arrived from the server.
+	void RewardsArrived()
+	{
+		Player();
+		lock (store.Sync)
+			store.Data.Finishes.Add(new LocalServer.FinishRecord { UserId = me, GameId = Game1, Time = DateTime.UtcNow });
+		overallinterface.RequestProfileBoards();
+		Assert.True(Host.RunUntil(() => rewards_mainscript.rewardsjson != null, 10));
+	}
+
 	void Scores(params (string user, string first, string game, long score)[] rows)
 	{
 		lock (store.Sync)
@@ -234,11 +244,7 @@ public class TripExtrasMoreTests : AppTest
 	[Fact]
 	public void RewardsListShowsWhenAnImageFails()
 	{
-		Player();
-		lock (store.Sync)
-			store.Data.Finishes.Add(new LocalServer.FinishRecord { UserId = me, GameId = Game1, Time = DateTime.UtcNow });
-		overallinterface.RequestProfileBoards();
-		Assert.True(Host.RunUntil(() => rewards_mainscript.rewardsjson != null, 10));
+		RewardsArrived();
 		rewards_mainscript.rewardsjson = rewards_mainscript.rewardsjson.Replace("GameImage?id=", "NoImage?id=");
 		Host.SceneBuilder = name => { if (name == "profilerewards") BuildRewardsScene(); };
 		new GameObject("profile").AddComponent<leaderboard_button>().GotoRewardboard();
@@ -249,11 +255,7 @@ public class TripExtrasMoreTests : AppTest
 	[Fact]
 	public void ExpiredCouponCountsAsRedeemed()
 	{
-		Player();
-		lock (store.Sync)
-			store.Data.Finishes.Add(new LocalServer.FinishRecord { UserId = me, GameId = Game1, Time = DateTime.UtcNow });
-		overallinterface.RequestProfileBoards();
-		Assert.True(Host.RunUntil(() => rewards_mainscript.rewardsjson != null, 10));
+		RewardsArrived();
 		Assert.False(bufferme.HasKey(Game1 + "_redeemed"));
 		rewards_mainscript.rewardsjson = rewards_mainscript.rewardsjson.Replace("2099-12-31T00:00:00", DateTime.Now.AddDays(-1).ToString("s"));
 		rewards_mainscript.RedeemExpired();
