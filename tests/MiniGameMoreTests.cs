@@ -29,6 +29,8 @@ public class MiniGameMoreTests : AppTest
 		return go;
 	}
 
+	static GameObject platformAsset, powerupAsset, enemyAsset;
+
 	// PlatformJumper54_Scene with the difficulty on the GameManager and the platform, powerup and enemy spawners the start enables.
 	static void JumperWorld()
 	{
@@ -38,12 +40,12 @@ public class MiniGameMoreTests : AppTest
 		platforms.SetActive(false);
 		PlatformJumper_GameDifficulty difficulty = gm.AddComponent<PlatformJumper_GameDifficulty>();
 		difficulty.platformGenerator = platforms.AddComponent<PlatformJumper_PlatformGenerator>();
-		difficulty.platformGenerator.platformPrefab = Prefab("Platform", typeof(SpriteRenderer), typeof(PlatformJumper_PlatformColliderEnabler));
+		difficulty.platformGenerator.platformPrefab = platformAsset = Prefab("Platform", typeof(SpriteRenderer), typeof(PlatformJumper_PlatformColliderEnabler));
 		difficulty.platformGenerator.autoDestoyPlatformPrefab = Prefab("AutoPlatform", typeof(SpriteRenderer), typeof(PlatformJumper_PlatformColliderEnabler));
 		difficulty.powerups = Inactive("Powerups").AddComponent<PlatformJumper_PowerupSpawner>();
-		difficulty.powerups.powerUp = WithInternals("Powerup", "RocketInternals");
+		difficulty.powerups.powerUp = powerupAsset = WithInternals("Powerup", "RocketInternals");
 		difficulty.enemies = Inactive("Enemies").AddComponent<PlatformJumper_EnemiesSpawner>();
-		difficulty.enemies.enemy = WithInternals("Enemy", "EnemyInternals");
+		difficulty.enemies.enemy = enemyAsset = WithInternals("Enemy", "EnemyInternals");
 		difficulty.enemies.platformGenerator = difficulty.platformGenerator;
 		PlatformJumper_StartGameWhenResourcesAreLoaded start = gm.GetComponent<PlatformJumper_StartGameWhenResourcesAreLoaded>();
 		gm.GetComponent<PlatformJumper_PauseGame>().playerController.GetComponent<PlatformJumper_PlayerWin>().winningHeight = 250;
@@ -67,6 +69,10 @@ public class MiniGameMoreTests : AppTest
 		Assert.Equal(10, GameObject.Find("Powerups").transform.childCount);
 		Assert.Equal(0, GameObject.Find("Enemies").transform.childCount);
 		Assert.Same(Link.CustomTextures[3], GameObject.Find("Powerups").transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().sprite.texture);
+		// The prefab assets themselves stay as they were.
+		Assert.Null(platformAsset.GetComponent<PolygonCollider2D>());
+		Assert.Null(powerupAsset.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite);
+		Assert.Null(enemyAsset.transform.GetChild(0).GetComponent<PolygonCollider2D>());
 		GameObject.Find("GameManager").GetComponent<PlatformJumper_PauseGame>().TogglePause();
 		GameObject player = GameObject.Find("Player");
 		player.transform.position = new Vector3(0, 249.5f, 0);
@@ -205,13 +211,14 @@ public class MiniGameMoreTests : AppTest
 		Host.Frame();
 		Transform enemies = GameObject.Find("Enemies").transform;
 		Assert.Equal(10, enemies.childCount);
-		Assert.All(enemies.Cast<Transform>(), e => Assert.InRange(e.position.y, 10, 200));
+		Assert.All(enemies.Cast<Transform>(), e => { Assert.InRange(e.position.y, 10, 200); Assert.True(e.gameObject.activeSelf); });
 		Assert.Same(Link.CustomTextures[4], enemies.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().sprite.texture);
 		Assert.True(enemies.GetChild(0).GetChild(0).GetComponent<PolygonCollider2D>().isTrigger);
 		Assert.Equal(2, GameObject.Find("Powerups").transform.childCount);
 		Transform[] platforms = GameObject.Find("Platforms").transform.Cast<Transform>().ToArray();
 		Assert.All(platforms.Take(6), p => Assert.StartsWith("Platform_", p.name));
-		Assert.Contains(platforms, p => p.name.StartsWith("AutoDestroyPlatform_"));
+		Assert.Contains(platforms, p => p.name.StartsWith("AutoDestroyPlatform_") && p.gameObject.activeSelf);
+		Assert.True(GameObject.Find("Powerups").transform.GetChild(0).gameObject.activeSelf);
 		Assert.Equal(platforms.Length, platforms.Select(p => p.position.y).Distinct().Count());
 	}
 }

@@ -1,10 +1,10 @@
 /*
- * Places copies of the enemy prefab at random positions. Awake first swaps the prefab's child
- * sprite for the texture at index 4 of TaltanoLink's CustomTextures and gives that child a new
- * trigger polygon collider, so every later copy carries the new image and outline. Start runs
- * after every Awake, so a count set by PlatformJumper_GameDifficulty's Awake is already in place.
- * Start then takes the screen width and the platform generator's endHeight and spawns
- * numberOfEnemiesToSpawn copies, parented to this object.
+ * Places copies of the enemy prefab at random positions. Awake first makes an inactive copy of the
+ * prefab, swaps its child sprite for the texture at index 4 of TaltanoLink's CustomTextures and
+ * gives that child a new trigger polygon collider, so every later copy carries the new image and
+ * outline. Start runs after every Awake, so a count set by PlatformJumper_GameDifficulty's Awake
+ * is already in place. Start then takes the screen width and the platform generator's endHeight
+ * and spawns numberOfEnemiesToSpawn copies, parented to this object.
  */
 using UnityEngine;
 
@@ -33,6 +33,10 @@ public class PlatformJumper_EnemiesSpawner : MonoBehaviour {
     }
 
     private void InitializeEnemyPrefab() {
+        // An inactive copy takes the new sprite and collider, so the prefab asset stays as it is.
+        enemy = Instantiate(enemy);
+        enemy.SetActive(false);
+
         //Get the old gameobjects
         GameObject oldEnemyInternals = enemy.transform.Find("EnemyInternals").gameObject;
 
@@ -42,9 +46,7 @@ public class PlatformJumper_EnemiesSpawner : MonoBehaviour {
 
         //Colliders.
         if(oldEnemyInternals.GetComponent<PolygonCollider2D>() != null) {
-            // The true argument allows removal even when enemy refers to an asset rather than a
-            // scene object.
-            DestroyImmediate(oldEnemyInternals.GetComponent<PolygonCollider2D>(), true);
+            DestroyImmediate(oldEnemyInternals.GetComponent<PolygonCollider2D>());
             AddPolygonCollider();
         }
         else {
@@ -79,6 +81,6 @@ public class PlatformJumper_EnemiesSpawner : MonoBehaviour {
     }
 
     private void SpawnEnemy(Vector2 position) {
-        Instantiate(enemy, position, Quaternion.identity, gameObject.transform);
+        Instantiate(enemy, position, Quaternion.identity, gameObject.transform).SetActive(true);
     }
 }

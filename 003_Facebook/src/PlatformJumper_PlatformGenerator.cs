@@ -115,6 +115,11 @@ public class PlatformJumper_PlatformGenerator : MonoBehaviour
 
     void InitializePlatformPrefab()
     {
+        // Inactive copies take the new sprite and colliders, so the prefab assets stay as they are.
+        platformPrefab = Instantiate(platformPrefab);
+        platformPrefab.SetActive(false);
+        autoDestoyPlatformPrefab = Instantiate(autoDestoyPlatformPrefab);
+        autoDestoyPlatformPrefab.SetActive(false);
         SetupPlatformPrefab();
         SetupAutoDestroyPlatformPrefab();
        
@@ -125,7 +130,7 @@ public class PlatformJumper_PlatformGenerator : MonoBehaviour
         GenerateSprite();
         if (platformPrefab.GetComponent<PolygonCollider2D>() != null)
         {
-            DestroyImmediate(platformPrefab.GetComponent<PolygonCollider2D>(), true);
+            DestroyImmediate(platformPrefab.GetComponent<PolygonCollider2D>());
             AddPolygonCollider(platformPrefab);
         }
         else
@@ -135,7 +140,7 @@ public class PlatformJumper_PlatformGenerator : MonoBehaviour
 
         if (platformPrefab.GetComponent<BoxCollider2D>() != null)
         {
-            DestroyImmediate(platformPrefab.GetComponent<BoxCollider2D>(), true);
+            DestroyImmediate(platformPrefab.GetComponent<BoxCollider2D>());
             AddBoxColliderForEnablingPlatforms(platformPrefab);
         }
         else
@@ -148,7 +153,7 @@ public class PlatformJumper_PlatformGenerator : MonoBehaviour
         GenerateSprite();
         if (autoDestoyPlatformPrefab.GetComponent<PolygonCollider2D>() != null)
         {
-            DestroyImmediate(autoDestoyPlatformPrefab.GetComponent<PolygonCollider2D>(), true);
+            DestroyImmediate(autoDestoyPlatformPrefab.GetComponent<PolygonCollider2D>());
             AddPolygonCollider(autoDestoyPlatformPrefab);
         }
         else
@@ -158,7 +163,7 @@ public class PlatformJumper_PlatformGenerator : MonoBehaviour
 
         if (autoDestoyPlatformPrefab.GetComponent<BoxCollider2D>() != null)
         {
-            DestroyImmediate(autoDestoyPlatformPrefab.GetComponent<BoxCollider2D>(), true);
+            DestroyImmediate(autoDestoyPlatformPrefab.GetComponent<BoxCollider2D>());
             AddBoxColliderForEnablingPlatforms(autoDestoyPlatformPrefab);
         }
         else
@@ -289,6 +294,7 @@ public class PlatformJumper_PlatformGenerator : MonoBehaviour
     void CreatePlatform( Vector2 platformPosition )
     {
         GameObject go = Instantiate( platformPrefab , platformPosition , Quaternion.identity , transform );
+        go.SetActive(true);
         go.name = "Platform_" + numberOfPlatforms;
 
         //performance boost
@@ -306,6 +312,7 @@ public class PlatformJumper_PlatformGenerator : MonoBehaviour
     void CreateAutoDestroyPlatform(Vector2 platformPosition)
     {
         GameObject go = Instantiate(autoDestoyPlatformPrefab, platformPosition, Quaternion.identity, transform);
+        go.SetActive(true);
         go.name = "AutoDestroyPlatform_" + numberOfPlatforms;
 
         //performance boost

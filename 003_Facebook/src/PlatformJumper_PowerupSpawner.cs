@@ -23,6 +23,10 @@ public class PlatformJumper_PowerupSpawner : MonoBehaviour
 
     void InitializePowerupPrefab()
     {
+        // An inactive copy takes the new sprite and collider, so the prefab asset stays as it is.
+        powerUp = Instantiate(powerUp);
+        powerUp.SetActive(false);
+
         GameObject gameobjectToGiveColliderTo = powerUp.transform.Find("RocketInternals").gameObject;
 
         Sprite spriteToUse = PlatformJumper_TextureToSprite.ConvertTextureToSprite(GameObject.Find("TaltanoLink").GetComponent<TaltanoLinkScript>().CustomTextures[3]);
@@ -31,7 +35,7 @@ public class PlatformJumper_PowerupSpawner : MonoBehaviour
 
         if (gameobjectToGiveColliderTo.GetComponent<PolygonCollider2D>() != null)
         {
-            DestroyImmediate(gameobjectToGiveColliderTo.GetComponent<PolygonCollider2D>(), true);
+            DestroyImmediate(gameobjectToGiveColliderTo.GetComponent<PolygonCollider2D>());
             AddPolyognCollider();
         }
         else
@@ -72,6 +76,6 @@ public class PlatformJumper_PowerupSpawner : MonoBehaviour
 
     void SpawnPowerUp(Vector2 position)
     {
-        Instantiate(powerUp, position, Quaternion.identity, gameObject.transform);
+        Instantiate(powerUp, position, Quaternion.identity, gameObject.transform).SetActive(true);
     }
 }
