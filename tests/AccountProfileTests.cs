@@ -438,6 +438,11 @@ public class AccountProfileTests : AppTest
 		button.ImageToPost = new GameObject("image").AddComponent<Image>();
 		button.ImageToPost.sprite = Sprite.Create(new Texture2D(6, 4), new Rect(0, 0, 6, 4), Vector2.zero);
 
+		// A cancelled Facebook login takes the waiting overlay away and lets the user press again.
+		PluginHost.FacebookUserCancels = true;
+		button.ButtonPressed();
+		Assert.True(Host.RunUntil(() => GameObject.Find("waitfacebookpost") == null && bufferme.HasKey("facebook_login_user_canceled"), 5));
+		PluginHost.FacebookUserCancels = false;
 		button.ButtonPressed();
 		Assert.True(Host.RunUntil(() => Scene == "GameList", 10));
 		PictureRecord picture;

@@ -53,8 +53,8 @@ public class FacebookScript : MonoBehaviour
     private InputField inputField;
 
     /// <summary>
-    /// Blocks a second FacebookPost while one is set up. It is cleared only in OnDestroy, so one
-    /// screen instance posts at most once.
+    /// Blocks a second FacebookPost while one is set up. It is cleared in OnDestroy and when the
+    /// Facebook login is cancelled or fails; else one screen instance posts at most once.
     /// </summary>
     private bool PostingImageWait;
     /// <summary>
@@ -303,16 +303,19 @@ public class FacebookScript : MonoBehaviour
     {   
         bufferme.SetString("FaceBookLoginRequested", "yes");
         if (!FB.IsLoggedIn) {
+            bufferme.DeleteKey("facebook_login_user_canceled");
             if(FB.IsInitialized) {
                 FacebookInited();
             }else{
                 NativeToolkit.FacebookInit(FacebookInited);
             }
             
-            // Polls every 0.1 s until FacebookLoggedIn has set both values. There is no time
-            // limit, so the loop waits as long as the object lives.
+            // Polls every 0.1 s until FacebookLoggedIn has set both values, and gives up when the
+            // login was cancelled or failed.
             while (string.IsNullOrEmpty(fbaccesstoken) || string.IsNullOrEmpty (fbid))
             {
+                if (bufferme.HasKey("facebook_login_user_canceled"))
+                    yield break;
                 yield return new WaitForSeconds (0.1f);
             }
         }
@@ -373,6 +376,7 @@ public class FacebookScript : MonoBehaviour
         yield return new WaitForSeconds (0.2f);
         bufferme.SetString("FaceBookLoginRequested", "yes");
         if (!FB.IsLoggedIn) {
+            bufferme.DeleteKey("facebook_login_user_canceled");
             if(FB.IsInitialized) {
                 FacebookInited();
             }else{
@@ -381,6 +385,13 @@ public class FacebookScript : MonoBehaviour
             
             while (string.IsNullOrEmpty(fbaccesstoken) || string.IsNullOrEmpty (fbid))
             {
+                if (bufferme.HasKey("facebook_login_user_canceled"))
+                {
+                    waitfacebookpost.SetActive(false);
+                    PostingImageWait = false;
+                    ServerConnector.FaceBookDescription = string.Empty;
+                    yield break;
+                }
                 yield return new WaitForSeconds (0.1f);
             }
         }
@@ -433,7 +444,7 @@ public class FacebookScript : MonoBehaviour
 
     /// <summary>
     /// Login step that runs once Facebook is initialized. Exceptions from FacebookLogin are logged
-    /// and swallowed, and the waiting coroutine then receives no values.
+    /// and swallowed, and count as a failed login for the waiting coroutine.
     /// </summary>
     void FacebookInited()
     {
@@ -444,10 +455,12 @@ public class FacebookScript : MonoBehaviour
         }
         catch (System.InvalidOperationException e) {
             Debug.Log("WARNING: Facebook says no. InvalidOperationException: " + e.Message);
+            bufferme.SetInt("facebook_login_user_canceled", 1);
         }
         catch (System.Exception e) {
 					
             Debug.Log("WARNING: Facebook says no. Generic Exception: " + e.Message);
+            bufferme.SetInt("facebook_login_user_canceled", 1);
         }
     }
 
