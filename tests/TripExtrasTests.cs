@@ -432,7 +432,8 @@ public class TripExtrasTests : AppTest
 	}
 
 	// A photo the player took waits in UserPictures; posting it uploads it to UserPicture, hands the
-	// returned id to FacebookScript for the post's link, and removes the file.
+	// returned id to FacebookScript for the post's link, and removes the file. A failed upload keeps
+	// the file for the next upload.
 	[Fact]
 	public void PhotoIsUploadedAndItsIdPosted()
 	{
@@ -441,7 +442,7 @@ public class TripExtrasTests : AppTest
 		Host.SetDataFolder(data);
 		bufferme.SetInt("current_url", 2);
 		trip_portal.AssureServer();
-		Install();
+		GameObject over = Install();
 		string user = Guid.NewGuid().ToString();
 		string folder = Path.Combine(Application.persistentDataPath, "UserPictures");
 		Directory.CreateDirectory(folder);
@@ -452,7 +453,12 @@ public class TripExtrasTests : AppTest
 		new GameObject("waitfacebookpost");
 		FacebookScript facebook = new GameObject("facebook").AddComponent<FacebookScript>();
 		Host.Frame();
+		Host.LocalHosts.Remove("localhost"); // offline
 		facebook.StartFacebookPost("Look at this");
+		Assert.True(Host.RunUntil(() => Host.NetRequests.Any(r => r.Url.Contains("UserPicture")) && !PictureSendingHelper.busy, 5));
+		Assert.True(File.Exists(photo));
+		Host.LocalHosts.Add("localhost");
+		over.GetComponent<ServerConnector>().uploadAll();
 		Assert.True(Host.RunUntil(() => PluginHost.FacebookPosts.Count == 1, 15));
 		Assert.False(File.Exists(photo));
 		LocalServer.Store store = LocalServer.ServerStandIn.Store;

@@ -109,11 +109,8 @@ public static class PictureSendingHelper
 
                     if (sendingcall != null)
                     {
-                        if (sendingcall.error != null)
-                        {
-                            File.Delete(fileName);
-                        }
-                        else
+                        // A picture whose upload failed stays for the next upload.
+                        if (sendingcall.error == null)
                         {
                             if (ServerConnector.lastTakenPicture == fileName)
                             {
