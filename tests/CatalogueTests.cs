@@ -140,8 +140,19 @@ public class CatalogueTests : AppTest
 		File.WriteAllText(save, "saved");
 		bufferme.SetInt("score_" + Game1, 300);
 		bufferme.SetInt("finished_" + Game1, 1);
+		bufferme.SetString("current_gamecode", Game1);
+		playerstats.CreateUniqueId();
+		string playId = playerstats.MyUniqueId();
+		// A cancelled reset keeps the progress and the play id.
+		PluginHost.DialogAnswer = (title, message, buttons) => 1;
 		Send("uniwebview://details?type=reset&id=" + Game1);
 		Host.Frame();
+		Assert.True(File.Exists(save));
+		Assert.Equal(playId, playerstats.MyUniqueId());
+		PluginHost.DialogAnswer = null;
+		Send("uniwebview://details?type=reset&id=" + Game1);
+		Host.Frame();
+		Assert.NotEqual(playId, playerstats.MyUniqueId());
 		Assert.Contains(PluginHost.Dialogs, d => d.Contains("Sample Trip"));
 		Assert.False(File.Exists(save));
 		Assert.False(bufferme.HasKey("score_" + Game1) || bufferme.HasKey("finished_" + Game1));

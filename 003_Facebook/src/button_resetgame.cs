@@ -16,7 +16,6 @@ public class button_resetgame : buttonswap{
 		if (System.IO.File.Exists(Application.persistentDataPath+"/"+gamecode+"/game.sav"))
 		{
 			ConfirmInterface.ShowConfirm(localization.GetTextWithKey("WARNINGTITLE_RESET"), localization.GetTextWithKey("WARNINGTEXT_WISHTORESET") + " '" + StaticHelper.GetGameDetailsString("Name", bufferme.GetString("current_gamecode")) + "' ?", this.DialogFinished);
-			playerstats.ResetUniqueId();
 		}
 		
 	}
@@ -70,6 +69,7 @@ public class button_resetgame : buttonswap{
 	
 	void DialogFinished(bool result){
 		if (result){
+			playerstats.ResetUniqueId();
 		 ResetCurrentGame();
 			
 			
