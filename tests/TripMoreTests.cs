@@ -119,7 +119,7 @@ public class TripMoreTests : AppTest
 	}
 
 	// A game without a GameStoryBoard goes from the intro's play button straight to its map: the GPS map
-	// for a geomap game, else the picture map.
+	// for a geomap game, else the picture map. Their definitions also lack IsNavigationMapFullScreen.
 	[Fact]
 	public void IntroWithoutStoryboardOpensTheMap()
 	{
@@ -130,7 +130,7 @@ public class TripMoreTests : AppTest
 			GameSupport.MakeOverall();
 			GameSupport.Install(game);
 			string xml = GameSupport.GameFolder(game) + "/GameDefinition.xml";
-			File.WriteAllText(xml, Regex.Replace(File.ReadAllText(xml), "<GameStoryBoard .*?</GameStoryBoard>", string.Empty, RegexOptions.Singleline));
+			File.WriteAllText(xml, Regex.Replace(File.ReadAllText(xml), "<GameStoryBoard .*?</GameStoryBoard>", string.Empty, RegexOptions.Singleline).Replace(" IsNavigationMapFullScreen=\"false\"", string.Empty));
 			GameSupport.Load(game);
 			game_intro intro = (game_intro)typeof(TripTests).GetMethod("MakeIntro", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			Host.Frame();

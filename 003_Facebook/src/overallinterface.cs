@@ -1796,7 +1796,7 @@ public class overallinterface : MonoBehaviour
         overallinterface.gametimerlimit = overallinterface.GetMyValueFromRootNode("TimeLimit", overallinterface.rootnode);
         timer_timer.InitGlobalTimer(overallinterface.gametimerlimit, string.Empty);
 
-        if (overallinterface.rootnode.Attributes.GetNamedItem("IsNavigationMapFullScreen").Value == "false")
+        if (overallinterface.rootnode.Attributes.GetNamedItem_Value("IsNavigationMapFullScreen", "false") == "false")
         {
             overallinterface.FullScreenCompass = false;
         }
