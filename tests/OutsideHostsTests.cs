@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -76,5 +78,30 @@ public class OutsideHostsTests : AppTest
 		Assert.True(Host.RunUntil(() => (items = city.AutoCompleteListContianer.GetComponentsInChildren<cityselectscript>()).Length > 0, 5));
 		Assert.Equal(new[] { "Bruges", "Brussels" }, items.Select(c => c.CityName));
 		Assert.Equal(new[] { "Bruges", "Brussels" }, items.Select(c => c.GetComponentInChildren<Text>().text));
+	}
+
+	// The download speed screen: when the first download fails, it goes on to the second.
+	[Fact]
+	public void DownloadTest_FirstDownloadFails_SecondStarts()
+	{
+		IWebProxy proxy = WebRequest.DefaultWebProxy;
+		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9"); // nothing listens there: the first download fails at once
+		try
+		{
+			new GameObject("Text2").AddComponent<Text>();
+			GameObject first = new GameObject("Text1");
+			first.AddComponent<Text>();
+			first.AddComponent<testdownload>();
+			for (int i = 0; i < 250 && !Host.NetRequests.Any(r => r.Url.Contains("downloads.example")); i++)
+			{
+				Thread.Sleep(20);
+				Host.Frame();
+			}
+			Assert.Contains(Host.NetRequests, r => r.Url.Contains("downloads.example"));
+		}
+		finally
+		{
+			WebRequest.DefaultWebProxy = proxy;
+		}
 	}
 }

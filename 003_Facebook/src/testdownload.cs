@@ -29,8 +29,7 @@ public class testdownload : MonoBehaviour
 		webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(DownloadFileCompleted);
 		webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressCallback);
 		webClient.DownloadFileAsync(new Uri("http://www.downloads.example/download/f70e94a7-de30-4130-9962-3035e37b30a7.zip"),Application.persistentDataPath+"/"+"xxxyy"+".zip");
-		// finished is set only when completion reports no error; after a failed download this loop
-		// keeps showing the last percentage.
+		// finished is set when the download completes, also when it failed.
 		while(!finished)
 		{
 			tm.text="DL:"+downloadpercent+"%  ("+(Time.time -startt)+"sec)";
@@ -57,10 +56,11 @@ public class testdownload : MonoBehaviour
 	}
 	void DownloadFileCompleted(System.Object sender, AsyncCompletedEventArgs e)
 	{
-		if(e.Error==null)
+		if(e.Error!=null)
 		{
-			finished=true;
+			Debug.Log(e.Error.Message);
 		}
+		finished=true;
 	}
 	public void startgame()
 	{
