@@ -62,11 +62,16 @@ public class ChallengeMoreTests : AppTest
 		Host.RunFor(0.2f);
 		Assert.Equal("What did you like most on this trip?", GameObject.Find("Question").GetComponent<Text>().text);
 		Assert.False(Check().activeSelf);
+		ButtonCheck look = Check().AddComponent<ButtonCheck>();
+		look.checkButton = Check().GetComponent<Image>();
+		look.checkButtonEnabled = new Texture2D(4, 4);
 		int answers;
 		lock (ServerStandIn.Store.Sync) answers = ServerStandIn.Store.Data.Answers.Count;
 		Object.FindObjectOfType<InputField>().text = "The fountain & the gallery";
 		Host.Frame();
 		Assert.True(Check().activeSelf);
+		Host.Frame();
+		Assert.Same(look.checkButtonEnabled, look.checkButton.sprite.texture);
 		Object.FindObjectOfType<game_Question>().ButtonCheckPressed();
 		Assert.Equal("1000", FinishCounter("game_Question"));
 		Assert.Equal("finished:The fountain & the gallery", Saved(4));

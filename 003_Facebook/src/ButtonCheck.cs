@@ -13,8 +13,8 @@ public class ButtonCheck : MonoBehaviour
 {
 	ChallengeStatus challengeStatus;
 	public Image checkButton;
-	Texture2D checkButtonEnabled;
-	Texture2D checkButtonDisabled;
+	public Texture2D checkButtonEnabled;
+	public Texture2D checkButtonDisabled;
 
 	bool prevFilledInState;
 
